@@ -1,0 +1,566 @@
+using MicroMvvm;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+using System.Windows;
+using StockPC.Models;using Newtonsoft.Json;
+using Utilities;using System.Net;using System.IO;
+using System.Threading;using StockPC.ViewModelsKLine.Comm;
+using System.Runtime.Remoting.Messaging;
+using System.Windows.Input;
+namespace StockPC.ViewModelsKLine.ViewModel
+{
+    public class SelectInfoViewModel : ObservableObject
+    {
+        #region 字段和属性
+        public Visibility _ISDate = Visibility.Collapsed;
+        private string _BeginTime;
+
+        public string BeginTime
+        {
+            get {if (_BeginTime == null)
+                { _BeginTime = DateTime.Now.ToString("yyyy-MM-dd"); }
+                return _BeginTime;
+            }
+            set
+            {
+                _BeginTime = value; RaisePropertyChanged("BeginTime");
+            }
+        }
+        private string _EndTime;
+
+        public string EndTime
+        {
+            get
+            {
+                if (_EndTime == null)
+                {
+                    _EndTime = DateTime.Now.ToString("yyyy-MM-dd");
+                }
+                return _EndTime;
+            }
+            set
+            {
+                _EndTime = value; RaisePropertyChanged("EndTime");
+            }
+        }
+        private int _SelectIndex;
+        public int SelectIndex
+        { get {return _SelectIndex; }
+            set { _SelectIndex = value; RaisePropertyChanged("SelectIndex");
+            }
+        }
+        public Visibility _ISExport = Visibility.Collapsed;
+        public Visibility ISDate
+        {
+            get {return _ISDate ; }
+            set
+            {
+                if (_ISDate == value)
+                {
+                    return;
+                }
+                _ISDate = value;
+                this.RaisePropertyChanged("ISDate");
+            }
+        }
+        public Visibility ISExport
+        {
+            get { return _ISExport; }
+            set
+            {
+                if (_ISExport == value)
+                {
+                    return;
+                }
+                _ISExport = value;
+                this.RaisePropertyChanged("ISExport");
+            }
+        }
+        public Visibility _ISChangeType = Visibility.Collapsed;
+
+        public Visibility ISChangeType
+        {
+            get { return _ISChangeType; }
+            set
+            {
+                if (_ISChangeType == value)
+                {
+                    return;
+                }
+                _ISChangeType = value;
+                this.RaisePropertyChanged("ISChangeType");
+            }
+        }
+        public static bool IsChecked=false ;
+        public static List<int> ChangetypeList = new List<int>();
+        public Visibility _LoadVisibility = Visibility.Collapsed;
+        public Visibility LoadVisibility
+        {
+            get
+            {
+                return _LoadVisibility;
+            }
+            set
+            {
+                if (_LoadVisibility == value)
+                {
+                    return;
+                }
+                _LoadVisibility = value;
+                this.RaisePropertyChanged("LoadVisibility");
+            }
+        }
+        #endregion
+
+        #region 查询命令
+
+        public void SelctExecuteChanged()
+        {
+            if (Convert.ToDateTime(EndTime) < Convert.ToDateTime(BeginTime))
+            {
+                Utilities.StockMessageBox.Show("结束时间不能小于开始时间", "操作提示", MessageBoxButton.OK);
+                return;
+            }
+            HttpRequestModel hrm = new HttpRequestModel();
+            hrm.beginTime = Convert.ToDateTime(BeginTime).ToString("yyyy-MM-dd");
+            hrm.endTime = Convert.ToDateTime(EndTime).ToString("yyyy-MM-dd");
+            hrm.userId = UserInfoHelper.UserId;
+            LoadVisibility = Visibility.Visible;
+           if(SelectIndex==2)
+            {
+                Func<HttpRequestModel, string> func = HttpReqOrderHisData;
+                func.BeginInvoke(hrm, RestOrder, null);
+
+            }
+            else if (SelectIndex == 3)
+            {
+                Func<HttpRequestModel, string> func = HttpReqTraderHisData;
+                func.BeginInvoke(hrm, ResultTrader, null);
+            }
+            else if (SelectIndex ==5)
+            {
+                hrm.changeType = ChangetypeList;
+                Func<HttpRequestModel, string> func = HttpReqFundHisData;
+                func.BeginInvoke(hrm, ResultFund, null);
+            }
+            else if (SelectIndex == 6)
+            {
+                Func<HttpRequestModel, string> func = HttpReqDeliveryHisData;
+                func.BeginInvoke(hrm, ResultDelivery, null);
+            }
+        }
+        private string HttpReqDeliveryHisData(HttpRequestModel hrm)
+        {
+            string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryDeliveryListHistoryReport";
+            try
+            {
+
+                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
+                return res;
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    LoadVisibility = Visibility.Collapsed;
+                    Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+                return null;
+            }
+        }
+        private void ResultDelivery(IAsyncResult ar)
+        {
+            try
+            {
+                AsyncResult tmp = (AsyncResult)ar;
+                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
+               
+                string res = tmp2.EndInvoke(tmp);
+                if (string.IsNullOrEmpty(res))
+                {
+                    return;
+                }
+
+                ResultDeliveryModel rcm = JsonConvert.DeserializeObject<ResultDeliveryModel>(res);
+                var handle = AppUtils.GetInstance().getMainLoopHandle();
+                handle.Post(ResultMainDelivery, rcm);
+
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+            }
+
+
+        }
+        private void ResultMainDelivery(object state)
+        {
+            try
+            {
+                DeliveryViewModel.Instance().Deliveries.Clear();
+                var m = state as ResultDeliveryModel;
+                if (m != null)
+                {
+                    if (m.errorCode == 0)
+                    {
+
+                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        {
+                            foreach (var item in m.data.body)
+                            {
+                                DeliveryViewModel.Instance().Deliveries.Add(new DeliveryModelViewModel(item));
+                            }
+
+                        }
+                        else
+                        {
+                            StockMessageBox.Show("未查到相关数据", "系统提示", MessageBoxButton.OK);
+                        }
+                    }
+                    else
+                    {
+                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                    }
+                }
+                else
+                {
+                    StockMessageBox.Show("请求数据失败", "系统提示", MessageBoxButton.OK);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+            }
+            LoadVisibility = Visibility.Collapsed;
+        }
+        public string HttpReqFundHisData(HttpRequestModel hrm)
+        {
+            string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryFundsRecordHistory";
+            try
+            {
+
+                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
+                return res;
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    LoadVisibility = Visibility.Collapsed;
+                    Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+                return null;
+            }
+        }
+        private void ResultFund(IAsyncResult ar)
+        {
+            try
+            {
+                AsyncResult tmp = (AsyncResult)ar;
+                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = tmp2.EndInvoke(tmp);
+                if (string.IsNullOrEmpty(res))
+                {
+                    return;
+                }
+                ResultFundsRecordRes rcm = JsonConvert.DeserializeObject<ResultFundsRecordRes>(res);
+                var handle = AppUtils.GetInstance().getMainLoopHandle();
+                handle.Post(ResultMainFund, rcm);
+
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+            }
+
+
+        }
+        private void ResultMainFund(object obj)
+        {
+            try
+            {
+                JournalAccountViewModel.Instance().Founds.Clear();
+                var m = obj as ResultFundsRecordRes;
+                if (m != null)
+                {
+                    if (m.errorCode == 0)
+                    {
+                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        {
+                            foreach (var item in m.data.body)
+                            {
+                                JournalAccountViewModel.Instance().Founds.Add(new FundsRecordViewMode(item));
+                            }
+
+                        }
+                        else
+                        {
+                            StockMessageBox.Show("未查到相关数据", "系统提示", MessageBoxButton.OK);
+                        }
+                    }
+                    else
+                    {
+                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                    }
+                }
+                else
+                {
+                    StockMessageBox.Show("请求数据失败", "系统提示", MessageBoxButton.OK);
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+            }
+            LoadVisibility = Visibility.Collapsed;
+        }
+        public string HttpReqTraderHisData(HttpRequestModel hrm)
+        {
+            string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryTradeDealRecordHistory";
+            try
+            {
+                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
+                return res;
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    LoadVisibility = Visibility.Collapsed;
+                    Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+                return null;
+            }
+
+        }
+        private void ResultTrader(IAsyncResult ar)
+        {
+            try
+            {
+
+                AsyncResult tmp = (AsyncResult)ar;
+                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = tmp2.EndInvoke(tmp);
+                if(string.IsNullOrEmpty(res))
+                {
+                    return;
+                }
+                ResultHisTradeModel rcm = JsonConvert.DeserializeObject<ResultHisTradeModel>(res);
+                var handle = AppUtils.GetInstance().getMainLoopHandle();
+                handle.Post(ResultMainTrader, rcm);
+
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+            }
+
+
+        }
+        private void ResultMainTrader(object obj)
+        {
+            try
+            {
+                TradeViewModel.Instance().HistoryTrades.Clear();
+                var m = obj as ResultHisTradeModel;
+                if (m != null)
+                {
+                    if (m.errorCode == 0)
+                    {
+                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        {
+                            foreach (var item in m.data.body)
+                            {
+                                TradeViewModel.Instance().HistoryTrades.Add(new TradeModelViewModel(item));
+                            }
+
+                        }
+                        else
+                        {
+                            StockMessageBox.Show("未查到相关数据", "系统提示", MessageBoxButton.OK);
+                        }
+                    }
+                    else
+                    {
+                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                    }
+                }
+                else
+                {
+                    StockMessageBox.Show("请求数据失败", "系统提示", MessageBoxButton.OK);
+                }
+            }
+            catch (Exception ex)
+            {
+                Utilities.StockMessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+            }
+            LoadVisibility = Visibility.Collapsed;
+        }
+        public string HttpReqOrderHisData(HttpRequestModel hrm)
+        {
+            string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryTradeDelegateRecordHistory";
+           
+                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
+                return res;
+        }
+        private void RestOrder(IAsyncResult ar)
+        {
+            try
+            {
+                AsyncResult tmp = (AsyncResult)ar;
+                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = tmp2.EndInvoke(tmp);
+                ResultHisOrderInfoModel rcm = JsonConvert.DeserializeObject<ResultHisOrderInfoModel>(res);
+                var handle = AppUtils.GetInstance().getMainLoopHandle();
+                handle.Post(RestMainOrder, rcm);
+
+            }
+            catch (Exception ex)
+            {
+                Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                {
+                    MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
+                }));
+            }
+
+
+        }
+        private void RestMainOrder(object obj)
+        {
+            try
+            {
+                OrderViewModel.Instance().Historyorders.Clear();
+                var m = obj as ResultHisOrderInfoModel;
+                if (m != null)
+                {
+                    if (m.errorCode == 0)
+                    {
+                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        {
+                            foreach (var item in m.data.body.OrderBy(x=>x.createTime))
+                            {
+                                OrderViewModel.Instance().Historyorders.Add(new OrderModelViewModel(item));
+                            }
+
+                        }
+                        else
+                        {
+                            StockMessageBox.Show("未查到相关数据", "系统提示", MessageBoxButton.OK);
+                        }
+                    }
+                    else
+                    {
+                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                    }
+                }
+                else
+                {
+                    StockMessageBox.Show("请求数据失败", "系统提示", MessageBoxButton.OK);
+                }
+            }
+            catch (Exception ex)
+            {
+                Utilities.StockMessageBox.Show(ex.Message.ToString(), "系统提示", MessageBoxButton.OK);
+            }
+            LoadVisibility = Visibility.Collapsed;
+        }
+        public bool SelctCanExecuteChanged()
+        {
+            return true;
+        }
+        #endregion
+
+        #region 查询命令绑定
+        public ICommand SelctCommand
+        {
+            get
+            {
+                return new RelayCommand(SelctExecuteChanged, SelctCanExecuteChanged);
+            }
+        }
+
+
+
+        #endregion
+
+        #region 导出命令
+        public ICommand ExportCommand
+        {
+            get
+            {
+                return new RelayCommand(ExportExecuteChanged, ExportCanExecuteChanged);
+            }
+        }
+
+        public void ExportExecuteChanged()
+        {
+            if (JournalAccountViewModel.Instance().Founds.Count == 0)
+                return;
+            System.Collections.ObjectModel.ObservableCollection<FundsRecord> Foundrecord = new System.Collections.ObjectModel.ObservableCollection<FundsRecord>();
+            foreach (var item in JournalAccountViewModel.Instance().Founds)
+            {
+                Foundrecord.Add(item.found);
+            }
+            if (Foundrecord == null)
+                return;
+            Utilities.ExprotHelper.ExportToExcelTemp(Foundrecord, "资金流水", 4);
+        }
+        public bool ExportCanExecuteChanged()
+        {
+            return true;
+        }
+
+        #endregion
+
+        #region 变化命令绑定
+        
+        public ICommand SelectionChangedCommand
+        {
+            get
+            {
+                return new RelayCommand(SelectionChangedExecuteChanged, ExportCanExecuteChanged);
+            }
+        }
+
+        public void SelectionChangedExecuteChanged()
+        {
+            if (SelectIndex == 2 || SelectIndex == 3 || SelectIndex == 5||SelectIndex==6)
+            {
+                if (SelectIndex == 5)
+                { this.ISChangeType = Visibility.Visible;
+                    this.ISExport = Visibility.Visible;
+                }
+                else
+                {
+                    this.ISChangeType = Visibility.Collapsed;
+                    this.ISExport = Visibility.Collapsed;
+                }
+                this.ISDate = Visibility.Visible;
+                
+            }
+            else
+            {
+                this.ISChangeType = Visibility.Collapsed;
+                this.ISDate = Visibility.Collapsed;
+                this.ISExport = Visibility.Collapsed;
+            }
+        }
+
+
+        #endregion
+    }
+}

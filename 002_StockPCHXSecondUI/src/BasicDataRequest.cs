@@ -1,0 +1,45 @@
+/*
+ * Fetches a URL with a GET request and returns the whole response body as text, decoded with the
+ * given charset. It returns null when anything fails.
+ */
+using System;
+using System.Text;
+using System.Net;
+using System.IO;
+
+namespace StockPC.HXSecondUI
+{
+    public class BasicDataRequest
+    {
+        public static string getData(string url, string charset)
+        {
+            string strResult = null;
+            // A null charset defaults to utf-8. The charset is used both in the Content-Type
+            // header and to decode the body.
+            if (charset == null)
+            {
+                charset = "utf-8";
+            }
+            // Every exception is swallowed, including network errors, non-success status codes and
+            // unknown charset names, so callers must treat null as failure.
+            try
+            {
+                HttpWebRequest Req = (HttpWebRequest)WebRequest.Create(url);
+                //定义请求的方式  
+                Req.Method = "GET";
+                Req.ContentType = "text/html;charset=" + charset;
+
+                HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse();
+                Stream steam = Resp.GetResponseStream();
+                StreamReader sr = new StreamReader(steam, Encoding.GetEncoding(charset));
+                strResult = sr.ReadToEnd();
+                sr.Close();
+                steam.Close();
+            }
+            catch (Exception)
+            {
+            }
+            return strResult;
+        }
+    }
+}

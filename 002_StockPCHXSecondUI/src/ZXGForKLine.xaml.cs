@@ -1,0 +1,31 @@
+/*
+ * Shows the favourites in a grid bound to the shared ZXGForKLineViewModel instance. A double-click
+ * passes the selected row's StockViewModel to the CommEventHelper hub, which notifies the
+ * MouseDoubleClickEvent subscribers.
+ */
+using StockPC.ViewModelsKLine;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace StockPC.HXSecondUI
+{
+    /// <summary>
+    /// ZXGForKLine.xaml 的交互逻辑
+    /// </summary>
+    public partial class ZXGForKLine : UserControl
+    {
+        public ZXGForKLine()
+        {
+            InitializeComponent();
+            this.DataContext = ZXGForKLineViewModel.Instance();
+        }
+
+        private void Grid_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            // A selection that is null or not a StockViewModel raises nothing.
+            StockViewModel jg = Grid.SelectedItem as StockViewModel;
+            if (jg == null) return;
+            CommEventHelper.Instance().DoMouseDoubleClick(jg);
+        }
+    }
+}

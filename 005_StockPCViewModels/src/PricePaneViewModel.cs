@@ -1,0 +1,272 @@
+using System;
+using System.Linq;
+
+using Abt.Controls.SciChart;
+using Abt.Controls.SciChart.Model.DataSeries;
+using Abt.Controls.SciChart.Visuals.RenderableSeries;
+using System.Windows.Media;
+using StockPC.ViewModels.Indicator;
+using System.Windows;
+using StockPC.WebScoket;
+
+namespace StockPC.ViewModels
+{
+    /// <summary>
+    /// Price pane: one candlestick series plus six moving-average lines (5, 10, 20, 30, 60, 120),
+    /// all indexed in step with the shared BarSeries.
+    /// </summary>
+    public class PricePaneViewModel : BaseChartPaneViewModel
+    {
+        OhlcPaletteProvider _paletteProvider;
+        OhlcDataSeries<DateTime, double> stockPrices;
+        MA ma5;
+        XyDataSeries<DateTime, double> ma_5;
+        MA ma10;
+        XyDataSeries<DateTime, double> ma_10;
+        MA ma20;
+        XyDataSeries<DateTime, double> ma_20;
+        MA ma30;
+        XyDataSeries<DateTime, double> ma_30;
+        MA ma60;
+        XyDataSeries<DateTime, double> ma_60;
+        MA ma120;
+        XyDataSeries<DateTime, double> ma_120;
+
+        BarSeries _barSeries;
+        /// <summary>
+        /// 初始化
+        /// </summary>
+        /// <param name="parentViewModel"></param>
+        /// <param name="prices"></param>
+        public PricePaneViewModel(CreateMultiPaneStockChartsViewModel parentViewModel, BarSeries prices)
+            : base(parentViewModel)
+        {
+            // With null prices every field stays null, so a later AddNewBar or UpdateLastBar on
+            // this pane throws.
+            if (prices == null)
+                return;
+            // The BarSeries is kept by reference; AddNewBar and UpdateLastBar read bars added to
+            // it later by its owner.
+            _barSeries = prices;
+            stockPrices = new OhlcDataSeries<DateTime, double> { SeriesName = "价格" };
+            stockPrices.Append(prices.Select(x => x.BeginTime), prices.Open, prices.High, prices.Low, prices.Close);
+            // This palette provider gets its prices but is never attached to the candlestick
+            // series, so it does not affect drawing.
+            _paletteProvider = new OhlcPaletteProvider();
+            _paletteProvider.Prices = prices;
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          stockPrices,
+                                          new FastCandlestickRenderableSeries()
+                                          {
+                                              AntiAliasing = false,
+                                              UpBodyBrush = new SolidColorBrush(Colors.Black),
+                                              DownBodyBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#00e6e6")),
+                                              UpWickColor = Colors.Red,
+                                              DownWickColor = (Color)ColorConverter.ConvertFromString("#00e6e6"),
+                                          }));
+
+            // Each MA shares the same BarSeries, so Calculate after new bars sees them; an invalid
+            // MA leaves its line empty instead of misaligned.
+            ma5 = new MA(prices, 5);
+            ma5.Calculate();
+            ma_5 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA5" };
+            // Points are appended one per bar with the bar's BeginTime, so MA index i matches
+            // candle index i.
+            if (ma5.IsValid)
+                for (int i = 0; i < prices.Count; i++)
+                    ma_5.Append(prices[i].BeginTime, ma5[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_5,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.White,
+                                              StrokeThickness = 1,
+                                          }));
+
+            ma10 = new MA(prices, 10);
+            ma10.Calculate();
+            ma_10 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA10" };
+            if (ma10.IsValid)
+                for (int i = 0; i < prices.Count; i++)
+                    ma_10.Append(prices[i].BeginTime, ma10[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_10,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.Yellow,
+                                              StrokeThickness = 1,
+                                          }));
+
+
+            ma20 = new MA(prices, 20);
+            ma20.Calculate();
+            ma_20 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA20" };
+            if (ma20.IsValid)
+                for (int i = 0; i < prices.Count; i++)
+                    ma_20.Append(prices[i].BeginTime, ma20[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_20,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.Gray,
+                                              StrokeThickness = 1,
+                                          }));
+
+
+            ma30 = new MA(prices, 30);
+            ma30.Calculate();
+            ma_30 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA30" };
+            if (ma30.IsValid)
+                for (int i = 0; i < prices.Count; i++)
+                    ma_30.Append(prices[i].BeginTime, ma30[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_30,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.Green,
+                                              StrokeThickness = 1,
+                                          }));
+
+
+
+            ma60 = new MA(prices, 60);
+            ma60.Calculate();
+            ma_60 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA60" };
+            if (ma60.IsValid)
+                for (int i = 0; i < prices.Count; i++)
+                    ma_60.Append(prices[i].BeginTime, ma60[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_60,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.LightBlue,
+                                              StrokeThickness = 1,
+                                          }));
+
+
+
+            ma120 = new MA(prices, 120);
+            ma120.Calculate();
+            ma_120 =
+                new XyDataSeries<DateTime, double>(
+                ) { SeriesName = "MA120" };
+            if(ma120.IsValid)
+            for (int i = 0; i < prices.Count; i++)
+                ma_120.Append(prices[i].BeginTime, ma120[i]);
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(
+                                          ma_120,
+                                          new FastLineRenderableSeries()
+                                          {
+                                              SeriesColor = Colors.Gold,
+                                              StrokeThickness = 1,
+                                          }));
+
+            // Axis formats: prices with two decimals, dates as year-month-day.
+            YAxisTextFormatting = "0.00";
+            XAxisTextFormatting = "yyyy-MM-dd";
+        }
+
+        /// <summary>
+        /// Appends only bars past what the candle series already holds; Calculate must run first so
+        /// the MA values for the new indices exist.
+        /// </summary>
+        internal override void AddNewBar()
+        {
+
+            // If no bars were added since the last call, nothing is recalculated.
+            if (stockPrices.Count < _barSeries.Count)
+            {
+                ma5.Calculate();
+                ma10.Calculate();
+                ma20.Calculate();
+                ma30.Calculate();
+                ma60.Calculate();
+                ma120.Calculate();
+
+                for (int i = stockPrices.Count; i < _barSeries.Count; i++)
+                    stockPrices.Append(_barSeries[i].BeginTime, _barSeries[i].Open, _barSeries[i].High, _barSeries[i].Low, _barSeries[i].Close);
+
+                // Each MA line resumes from its own count, so a line that was empty while invalid
+                // fills from index 0 once it becomes valid.
+                if (ma5.IsValid)
+                    for (int i = ma_5.Count; i < _barSeries.Count; i++)
+                        ma_5.Append(_barSeries[i].BeginTime, ma5[i]);
+
+                if (ma10.IsValid)
+                    for (int i = ma_10.Count; i < _barSeries.Count; i++)
+                        ma_10.Append(_barSeries[i].BeginTime, ma10[i]);
+
+                if (ma20.IsValid)
+                    for (int i = ma_20.Count; i < _barSeries.Count; i++)
+                        ma_20.Append(_barSeries[i].BeginTime, ma20[i]);
+
+                if (ma30.IsValid)
+                    for (int i = ma_30.Count; i < _barSeries.Count; i++)
+                        ma_30.Append(_barSeries[i].BeginTime, ma30[i]);
+
+                if (ma60.IsValid)
+                    for (int i = ma_60.Count; i < _barSeries.Count; i++)
+                        ma_60.Append(_barSeries[i].BeginTime, ma60[i]);
+
+                if (ma120.IsValid)
+                    for (int i = ma_120.Count; i < _barSeries.Count; i++)
+                        ma_120.Append(_barSeries[i].BeginTime, ma120[i]);
+            }
+        }
+
+        /// <summary>
+        /// Rewrites the last point in place for a bar that is still forming; this assumes at least
+        /// one bar, since an empty series gives index -1.
+        /// </summary>
+        internal override void UpdateLastBar()
+        {
+
+            ma5.Calculate();
+            ma10.Calculate();
+            ma20.Calculate();
+            ma30.Calculate();
+            ma60.Calculate();
+            ma120.Calculate();
+
+            // The last bar's BeginTime is passed as the key, so the chart point with that time is
+            // the one replaced.
+            var i = _barSeries.Count - 1;
+            stockPrices.Update(_barSeries[i].BeginTime, _barSeries[i].Open, _barSeries[i].High, _barSeries[i].Low, _barSeries[i].Close);
+
+            if (ma5.IsValid)
+                ma_5.Update(_barSeries[i].BeginTime, ma5[i]);
+
+            if (ma10.IsValid)
+                ma_10.Update(_barSeries[i].BeginTime, ma10[i]);
+
+            if (ma20.IsValid)
+                ma_20.Update(_barSeries[i].BeginTime, ma20[i]);
+
+            if (ma30.IsValid)
+                ma_30.Update(_barSeries[i].BeginTime, ma30[i]);
+
+            if (ma60.IsValid)
+                ma_60.Update(_barSeries[i].BeginTime, ma60[i]);
+
+            if (ma120.IsValid)
+                ma_120.Update(_barSeries[i].BeginTime, ma120[i]);
+        }
+
+        /// <summary>
+        /// Intentionally does nothing for this pane.
+        /// </summary>
+        internal override void SetNewDatas(BarSeries prices)
+        {
+        }
+    }
+}
