@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using StockPC.Models;
-using StockPC.Models.JsonModel;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Utilities;
@@ -24,7 +23,7 @@ namespace StockPC.ViewModelsKLine
             {
                 string code = exchangeCD + stockCode;
 
-                string url = string.Format("http://web.ifzq.gtimg.cn/appstock/app/minute/query?_var=min_data_{0}&code={1}&r=0.4298343683547474", code, code);
+                string url = string.Format("http://{2}:{3}/appstock/app/minute/query?_var=min_data_{0}&code={1}&r=0.4298343683547474", code, code, Comm.ServerHelper.SitePath.HistoryQuotesIP, Comm.ServerHelper.SitePath.HistoryQuotesIPPort);
                 string rd = HttpHelper.getData(url, "utf-8");
                 // The reply is a script assignment beginning min_data_<code>=, so removing that
                 // prefix leaves JSON that JObject can parse.

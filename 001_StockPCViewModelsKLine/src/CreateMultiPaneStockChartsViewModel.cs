@@ -303,11 +303,11 @@ namespace StockPC.ViewModelsKLine
                     // sh prefix regardless of ExchangeCD.
                     if (_stock.StockName == "上证指数")
                     {
-                        url = @" http://web.ifzq.gtimg.cn/appstock/app/fqkline/get?_var=kline_dayqfq&param=sh" + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
+                        url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=sh" + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
                     }
                     else
                     {
-                       url = @" http://web.ifzq.gtimg.cn/appstock/app/fqkline/get?_var=kline_dayqfq&param=" + exchancode + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
+                       url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=" + exchancode + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
                     }
                     // The daily reply is read from the qfqday array when present and from the day
                     // array otherwise.
@@ -335,7 +335,7 @@ namespace StockPC.ViewModelsKLine
                 case EnumBarType._5mins:
                     // Minute periods read a single key named after the period (m5, m30 or m60) and
                     // return null when it is missing.
-                    url = @" http://ifzq.gtimg.cn/appstock/app/kline/mkline?param="+exchancode + _stock.StockCode + @",m5,,"+mum+ @"&_var=m5_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param="+exchancode + _stock.StockCode + @",m5,,"+mum+ @"&_var=m5_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m5_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m5"] != null)
                     {
@@ -347,7 +347,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case EnumBarType._30mins:
-                    url = @" http://ifzq.gtimg.cn/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m30,,"+mum+ @"&_var=m30_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m30,,"+mum+ @"&_var=m30_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m30_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m30"] != null)
                     {
@@ -359,7 +359,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case EnumBarType._60mins:
-                    url = @" http://ifzq.gtimg.cn/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m60,,"+mum+ @"&_var=m60_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m60,,"+mum+ @"&_var=m60_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m60_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m60"] != null)
                     {
@@ -373,7 +373,7 @@ namespace StockPC.ViewModelsKLine
                 case EnumBarType._1week:
                     // Weekly data tries qfqweek, then week, and returns null when neither key
                     // exists.
-                    url = @" http://web.ifzq.gtimg.cn/appstock/app/fqkline/get?_var=kline_weekqfq&param=" + exchancode + _stock.StockCode + @",week,,,"+mum+",qfq&r=0.5855119274929166";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_weekqfq&param=" + exchancode + _stock.StockCode + @",week,,,"+mum+",qfq&r=0.5855119274929166";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("kline_weekqfq=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["qfqweek"] != null)
                     {

@@ -1,7 +1,5 @@
 using StockPC.Models.Request;
-using StockPC.Models.Response;
 using StockPC.ViewModelsKLine.Comm;
-using StockPC.ViewModelsKLine.Common;
 using StockPC.ViewModelsKLine.ViewModel;
 using StockPC.WebScoketKLine;
 using System;

@@ -13,7 +13,6 @@ using Newtonsoft.Json.Linq;
 using StockPC.Models;
 using StockPC.ViewModelsKLine.Comm;
 using StockPC.ViewModelsKLine.Enum;
-using StockPC.ViewModelsKLine.Tools;
 using StockPC.ViewModelsKLine.ViewModel;
 using StockPC.WebScoketKLine;
 using System;

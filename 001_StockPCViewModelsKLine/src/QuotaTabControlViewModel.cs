@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using MicroMvvm;
 using System.Windows.Input;
-using StockPC.ViewModelsKLine.Stockes;
 using StockPC.WebScoketKLine;
 using StockPC.ViewModelsKLine.Comm;
 using System.Windows;

@@ -103,6 +103,7 @@ namespace StockPC.Models
         /// </summary>
         public int type { set; get; }
         public string pinyin { set; get; }
+        public int lissectorcd { set; get; }
     }
     /// <summary>
     /// Index quote. It uses different keys from QuotationEntity, so one entity cannot read both
@@ -160,6 +161,7 @@ namespace StockPC.Models
         public string Time { set; get; }
         public int type { set; get; }
         public string pinyin { get; set; }
+        public int lissectorcd { set; get; }
     }
 
     /// <summary>

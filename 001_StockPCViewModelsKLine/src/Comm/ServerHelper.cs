@@ -37,9 +37,9 @@ namespace StockPC.ViewModelsKLine.Comm
             }
 
             /// <summary>
-            /// Despite the name, this sets the quotes-server status text and brush.
+            /// Sets the quotes-server status text and brush.
             /// </summary>
-            public void TradeState(String Msg)
+            public void QuestState(String Msg)
             {
                 QuotesServerStatus = Msg;
                 // Only the exact text 已连接 gives green. Any other text, including null, gives red.
@@ -53,9 +53,9 @@ namespace StockPC.ViewModelsKLine.Comm
             }
 
 
-            public void QuestState(String Msg)
+            public void TradeState(String Msg)
             {
-                // Sets the trade-server status, the counterpart of TradeState above.
+                // Sets the trade-server status, the counterpart of QuestState above.
                 TradeServerStatus = Msg;
                 if (Msg == "已连接")
                 {

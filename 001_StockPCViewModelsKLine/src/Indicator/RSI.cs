@@ -175,11 +175,11 @@ namespace StockPC.ViewModelsKLine.Indicator
 
             if (!IsValid)
             {
-                // FormatHead adds N entries, then one RSI is added from those N changes, so
-                // _malist holds N + 1 values for indices 0..N.
+                // FormatHead adds N entries for bars 0..N-1; the last of them takes the RSI of
+                // those N changes, so _malist stays one value per bar.
                 FormatHead();
                 double rsi = CalculateRSI();
-                _malist.Add(rsi);
+                _malist.Last = rsi;
                 // Taking the close at N - 1 as the latest value lets the next step detect a
                 // changed head bar.
                 _latestValue = OrigBar[N-1];

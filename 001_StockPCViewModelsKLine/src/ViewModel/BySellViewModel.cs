@@ -3678,7 +3678,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             reqorder.data = order;
             // Nothing is sent unless the confirmation dialog returns OK. The request is then
             // serialized to JSON and sent through ServerHelper.tSClient.
-            if (StockPC.Utilities.StockMessageBox.Show(message, "委托确认", MessageBoxButton.OKCancel, true, message1) == MessageBoxResult.OK)
+            if (Utilities.StockMessageBox.Show(message, "委托确认", MessageBoxButton.OKCancel, true, message1) == MessageBoxResult.OK)
             {
                 ServerHelper.tSClient.sendMessage(Newtonsoft.Json.JsonConvert.SerializeObject(reqorder));
             }
@@ -3751,6 +3751,17 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 }
             }
 
+        }
+
+        /// <summary>
+        /// TabControl选项切换事件
+        /// </summary>
+        public ICommand SelectionChangedCommand
+        {
+            get
+            {
+                return new RelayCommand(SelectionChangedExecuteChanged, RbAllCanExecuteChanged);
+            }
         }
 
         public void SelectionChangedExecuteChanged()

@@ -1,6 +1,5 @@
 using MicroMvvm;
 using StockPC.Models;
-using StockPC.ViewModelsKLine.Comm.ServerHelper;
 using StockPC.WebScoketKLine;
 using Utilities;
 

@@ -4,14 +4,35 @@ using Abt.Controls.SciChart.Visuals.RenderableSeries;
 using System.Collections.ObjectModel;
 
 
-namespace StockPC.ViewModels
+namespace StockPC.ViewModelsKLine
 {
     /// <summary>
     /// Base for one chart pane; the parent view model calls AddNewBar, UpdateLastBar and
     /// SetNewDatas on each pane when data changes.
     /// </summary>
-    public abstract class BaseChartPaneViewModel : BaseViewModel
+    public abstract class BaseChartPaneViewModel : MicroMvvm.ObservableObject
     {
+        /// <summary>
+        /// The stock the panes are drawn for; CreateMultiPaneStockChartsViewModel sets it.
+        /// </summary>
+        public static StockViewModel _stock;
+
+        public string ChartName { get; set; }
+
+        private bool _isFirstChartPane;
+        public bool IsFirstChartPane
+        {
+            get { return _isFirstChartPane; }
+            set { _isFirstChartPane = value; RaisePropertyChanged("IsFirstChartPane"); }
+        }
+
+        private bool _isLastChartPane;
+        public bool IsLastChartPane
+        {
+            get { return _isLastChartPane; }
+            set { _isLastChartPane = value; RaisePropertyChanged("IsLastChartPane"); }
+        }
+
         private double _height = 500;
         public double Height
         {
@@ -84,6 +105,6 @@ namespace StockPC.ViewModels
         /// </summary>
         internal abstract void UpdateLastBar();
 
-        internal abstract void SetNewDatas(BarSeries prices);
+        internal virtual void SetNewDatas(BarSeries prices) { }
     }
 }
