@@ -2,7 +2,6 @@
  * Code-behind for the deposit form. It fills the PayType selector with a fixed list of bank names,
  * which is held in an instance field and attached once in the constructor.
  */
-using StockPC.HXSecondUI.Command;
 using StockPC.ViewModelsKLine;
 using StockPC.ViewModelsKLine.ViewModel;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@
  * Code-behind for the withdrawal form; the constructor only builds the visual tree declared in the
  * XAML.
  */
-using StockPC.HXSecondUI.Command;
 using StockPC.ViewModelsKLine;
 using StockPC.ViewModelsKLine.ViewModel;
 using System.Windows;

@@ -146,6 +146,11 @@ namespace StockPC.HXSecondUI
             Process.Start(ConfigurationManager.AppSettings["InMoneyWeb"]);
         }
 
+        private void txtPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            lvm.Password = txtPassword.Password;
+        }
+
         private void min_Click(object sender, RoutedEventArgs e)
         {
             WindowState = WindowState.Minimized;

@@ -7,6 +7,8 @@ using StockPC.ViewModelsKLine;
 using StockPC.ViewModelsKLine.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using StockPC.Models;
 using StockPC.WebScoketKLine.TCPCommunication;
@@ -26,6 +28,29 @@ namespace StockPC.HXSecondUI
             // here.
             this.DataContext = OrderViewModel.Instance();
         }
+
+        /// <summary>
+        /// Set by a host to show another OrderViewModel list than Orders (CannelOrders,
+        /// Historyorders); the grid's selection is then unbound until SelectPath names a property.
+        /// </summary>
+        public string ItemsPath
+        {
+            get { return itemsPath; }
+            set
+            {
+                itemsPath = value;
+                Grid.SetBinding(ItemsControl.ItemsSourceProperty, value);
+                BindingOperations.ClearBinding(Grid, Selector.SelectedItemProperty);
+            }
+        }
+        string itemsPath;
+
+        public string SelectPath
+        {
+            get { return selectPath; }
+            set { selectPath = value; Grid.SetBinding(Selector.SelectedItemProperty, value); }
+        }
+        string selectPath;
 
         private void Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {

@@ -7,6 +7,7 @@ using StockPC.ViewModelsKLine;
 using StockPC.ViewModelsKLine.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using StockPC.Models;
 using StockPC.WebScoketKLine.TCPCommunication;
 
@@ -33,6 +34,17 @@ namespace StockPC.HXSecondUI
             // Without this, the bubbling SelectionChanged from the grid would reach any enclosing
             // TabControl's handler as though the tab had changed.
             e.Handled = true;
+        }
+
+        // A click picks the selected position's stock for trading; a double-click opens the sell tab.
+        private void Grid_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            PotionViewModel.Instance().LeftButtonUpIndexCommand.Execute(null);
+        }
+
+        private void Grid_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        {
+            PotionViewModel.Instance().MouseDoubleClickCommand.Execute(null);
         }
     }
 }

@@ -7,6 +7,8 @@ using StockPC.ViewModelsKLine;
 using StockPC.ViewModelsKLine.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace StockPC.HXSecondUI
 {
@@ -20,6 +22,22 @@ namespace StockPC.HXSecondUI
             InitializeComponent();
             this.DataContext = TradeViewModel.Instance();
         }
+
+        /// <summary>
+        /// Set by a host to show another TradeViewModel list than Trades (HistoryTrades); the
+        /// grid's selection is then left unbound.
+        /// </summary>
+        public string ItemsPath
+        {
+            get { return itemsPath; }
+            set
+            {
+                itemsPath = value;
+                Grid.SetBinding(ItemsControl.ItemsSourceProperty, value);
+                BindingOperations.ClearBinding(Grid, Selector.SelectedItemProperty);
+            }
+        }
+        string itemsPath;
 
         private void Button_Click(object sender, RoutedEventArgs e)
         {

@@ -1,7 +1,7 @@
 /*
  * Shows the favourites in a grid bound to the shared ZXGForKLineViewModel instance. A double-click
  * passes the selected row's StockViewModel to the CommEventHelper hub, which notifies the
- * MouseDoubleClickEvent subscribers.
+ * MouseDoubleClickEvent subscribers; a single click runs the view model's LeftButtonUpIndexCommand.
  */
 using StockPC.ViewModelsKLine;
 using System.Windows;
@@ -26,6 +26,14 @@ namespace StockPC.HXSecondUI
             StockViewModel jg = Grid.SelectedItem as StockViewModel;
             if (jg == null) return;
             CommEventHelper.Instance().DoMouseDoubleClick(jg);
+        }
+
+        /// <summary>
+        /// A single click, after the row is selected, runs the view model's LeftButtonUpIndexCommand.
+        /// </summary>
+        private void Grid_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            ZXGForKLineViewModel.Instance().LeftButtonUpIndexCommand.Execute(null);
         }
     }
 }

@@ -1,4 +1,6 @@
-using StockPC.ViewModels.ViewModel;
+using StockPC.ViewModelsKLine.ViewModel;
+using StockPC.HXSecondUI;
+using Utilities;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.ObjectModel;
+using System.Windows;
 using System.Windows.Controls;
 using Abt.Controls.SciChart.Visuals.Axes;
 using Abt.Controls.SciChart.Visuals.RenderableSeries;
@@ -31,6 +32,18 @@ namespace Abt.Controls.SciChart.Visuals
         public ObservableCollection<IRenderableSeries> RenderableSeries { get; } = new ObservableCollection<IRenderableSeries>();
         public Canvas ModifierSurface { get; } = new Canvas();
         public Grid RootGrid { get; } = new Grid();
+
+        public static readonly DependencyProperty SeriesSourceProperty = DependencyProperty.Register(
+            "SeriesSource", typeof(ObservableCollection<IChartSeriesViewModel>), typeof(SciChartSurface));
+
+        /// <summary>
+        /// The series a view binds to the surface, e.g. a chart pane's ChartSeriesViewModels.
+        /// </summary>
+        public ObservableCollection<IChartSeriesViewModel> SeriesSource
+        {
+            get { return (ObservableCollection<IChartSeriesViewModel>)GetValue(SeriesSourceProperty); }
+            set { SetValue(SeriesSourceProperty, value); }
+        }
 
         /// <summary>
         /// Nothing is redrawn here, so there is nothing to hold back.
