@@ -148,12 +148,13 @@ namespace StockPC.ViewModelsKLine
         {
             get { return _StockViewModel.cp; }
             // This setter has no equality check, so every assignment raises cp. It also raises
-            // TotalMarketValue, which multiplies the volume by this price.
+            // TotalMarketValue, which multiplies the volume by this price, and the price colour.
             set
             {
                 _StockViewModel.cp = value;
                 RaisePropertyChanged("cp");
                 RaisePropertyChanged("TotalMarketValue");
+                RaisePropertyChanged("LastPriceColor");
             }
         }
 

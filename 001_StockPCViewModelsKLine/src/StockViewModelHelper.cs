@@ -54,6 +54,7 @@ namespace StockPC.ViewModelsKLine
                                     q.sn = smc.contractName;
                                     q.ed = smc.exchangeId;
                                     q.pinyin = smc.pinyin;
+                                    q.lissectorcd = smc.lissectorcd;
                                     StockViewModel svm = new StockViewModel(q);
                                     svm.TotalVolume = smc.totalShares;
 

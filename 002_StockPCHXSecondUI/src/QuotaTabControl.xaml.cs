@@ -830,8 +830,8 @@ namespace StockPC.HXSecondUI
         /// <param name="e"></param>
         private void IndexData_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // SelectedItem is null when the click lands on a header or empty space, and then
-            // nothing is raised.
+            // Raised from the rows (RowStyle), so header and scroll bar clicks never get here;
+            // SelectedItem is null only while no row is selected, and then nothing is raised.
             var stock = IndexData.SelectedItem as StockViewModel;
 
             if (stock == null) return;

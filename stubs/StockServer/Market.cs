@@ -346,7 +346,11 @@ class Market
         return bars;
     }
 
-    /// <summary>Every code, indexes included, ordered by a quote field; null for an unknown field.</summary>
+    /// <summary>
+    /// Every code, indexes included, ordered by a quote field; null for an unknown field. The client keeps the
+    /// codes of the one list it sorts, by bare code, so a code held by a stock and an index (000001) goes out
+    /// once, after the stocks and the indexes ranked before it, and the order holds within either list.
+    /// </summary>
     public List<string> Sort(string field, bool desc)
     {
         Func<Instrument, double> f = field switch
@@ -371,8 +375,16 @@ class Market
         if (f == null) return null;
         lock (Gate)
         {
-            var list = All.OrderBy(f).Select(s => s.Code).ToList();
-            if (desc) list.Reverse();
+            Func<IEnumerable<Instrument>, List<string>> order = l => (desc ? l.OrderByDescending(f) : l.OrderBy(f)).Select(s => s.Code).ToList();
+            List<string> list = new List<string>(), stocks = order(Stocks);
+            foreach (var code in order(Indexes))
+            {
+                int at = stocks.IndexOf(code) + 1;
+                list.AddRange(stocks.Take(at));
+                stocks.RemoveRange(0, at);
+                if (!list.Contains(code)) list.Add(code);
+            }
+            list.AddRange(stocks);
             return list;
         }
     }
