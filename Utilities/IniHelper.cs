@@ -3,10 +3,13 @@
  * it also runs under Mono. Section and key names match without regard to case. Reading a missing
  * file, section or key gives "". Writing replaces the key's line, or adds the key at the end of its
  * section, or adds the section at the end of the file (creating the file); other lines are kept.
+ * The file is read and written in the system code page (Encoding.Default), as the Windows profile
+ * API does; LoginViewModel re-decodes the LoginTitle it reads on that basis.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 
 namespace Utilities
 {
@@ -18,7 +21,7 @@ namespace Utilities
         {
             if (!File.Exists(path))
                 return "";
-            string[] lines = File.ReadAllLines(path);
+            string[] lines = File.ReadAllLines(path, Encoding.Default);
             int start = FindSection(lines, section);
             if (start < 0)
                 return "";
@@ -33,7 +36,7 @@ namespace Utilities
 
         public static void ProfileWriteValue(string section, string key, string value, string path)
         {
-            List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path)) : new List<string>();
+            List<string> lines = File.Exists(path) ? new List<string>(File.ReadAllLines(path, Encoding.Default)) : new List<string>();
             string line = key + "=" + value;
             int start = FindSection(lines, section);
             if (start < 0)
@@ -51,7 +54,7 @@ namespace Utilities
                     if (ReadKey(lines[i], key, out old))
                     {
                         lines[i] = line;
-                        File.WriteAllLines(path, lines);
+                        File.WriteAllLines(path, lines, Encoding.Default);
                         return;
                     }
                     if (lines[i].Trim().Length > 0)
@@ -59,7 +62,7 @@ namespace Utilities
                 }
                 lines.Insert(insertAt, line);
             }
-            File.WriteAllLines(path, lines);
+            File.WriteAllLines(path, lines, Encoding.Default);
         }
 
         private static int FindSection(IList<string> lines, string section)

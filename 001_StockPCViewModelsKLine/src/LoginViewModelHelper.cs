@@ -112,6 +112,7 @@ namespace StockPC.ViewModelsKLine
                         TradeServerWSClient.Instance().Dispaly();
 
                         LoginViewModel.Instace().ClosedThis();
+                        MainViewModel.GetInstance().ClearThis();
                         CommHelper.Instance().DoUpdatePwsSussEvent();
                         
                     }

@@ -193,8 +193,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// </summary>
         public void ClosedThis()
         {
-            // Drops the singleton only. Event handlers already attached to WebScoketHelper stay
-            // attached to the old instance.
+            // Drops the singleton and its reconnect handler, so a later account switch logs in
+            // once, through the new instance. The status handlers stay attached.
+            WebScoketHelper.GetInstance().ReconnectionEvent -= ReconnectionEvent;
             _instance = null;
         }
 
