@@ -8,6 +8,7 @@ using Newtonsoft.Json.Linq;
 using StockPC.Models;
 using StockPC.Models.Result;
 using StockPC.ViewModelsKLine;
+using StockPC.ViewModelsKLine.ViewModel;
 using StockPC.WebScoketKLine.TCPCommunication;
 using System;
 
@@ -70,10 +71,16 @@ namespace StockPC.WebScoketKLine
         }
 
         /// <summary>
-        /// The server sends each list whole in one message, so there is no partial list to clear.
+        /// Empties the cached lists, as the refresh button does per tab, before a login reloads
+        /// them, so a second login (an account switch) does not add its rows to the first one's.
         /// </summary>
         public void CreateNewList()
         {
+            PotionViewModel.Instance().Tempall.Clear();
+            OrderViewModel.Instance().CannelOrders.Clear();
+            OrderViewModel.Instance().Tempall.Clear();
+            TradeViewModel.Instance().Tempall.Clear();
+            FoundsViewModel.Instance().Founds.Clear();
         }
 
         public void destroy()
