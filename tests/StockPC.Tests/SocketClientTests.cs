@@ -137,6 +137,31 @@ namespace StockPC.Tests
             Assert.NotEqual(0, posts.WaitFor<ResultOrderModel>(r => r.code == 4090).errorCode);
         }
 
+        [Fact]
+        public void MarketBuy_FillPushesTradePositionAndFunds_BoughtVolumeNotSellableToday()
+        {
+            server.Login("test3", "888888");
+            posts.Clear();
+            ServerHelper.SendCommCode(1510);
+            double before = posts.WaitFor<ResultFoundModel>(r => r.code == 1510).data.allowUseFunds;
+
+            Send(4090, new OrderInfo { contractId = "000002", direction = 1, price = 0, priceType = 2, userId = UserInfoHelper.UserId, volume = 100 });
+            var trade = posts.WaitFor<SentTradeModel>(r => r.code == 8014).data;
+            Assert.Equal("000002", trade.contractId);
+            Assert.Equal(100, trade.volume);
+            Assert.True(trade.commissionFee >= 5);
+            Assert.Equal(0, trade.stampFee);
+            var position = posts.WaitFor<SendPostionModel>(r => r.code == 8013 && r.data.contractId == "000002").data;
+            Assert.Equal(100, position.volume);
+            Assert.Equal(0, position.ableSellVolume);
+            var funds = posts.WaitFor<ResultFoundModel>(r => r.code == 1511).data;
+            Assert.Equal(before - trade.totalPrice - trade.commissionFee, funds.allowUseFunds, 2);
+
+            posts.Clear();
+            Send(4090, new OrderInfo { contractId = "000002", direction = 2, price = 0, priceType = 2, userId = UserInfoHelper.UserId, volume = 100 });
+            Assert.NotEqual(0, posts.WaitFor<ResultOrderModel>(r => r.code == 4090).errorCode);
+        }
+
         static void Send(int code, OrderInfo order) =>
             ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(new ReqOrderModel { code = code, data = order, serialNum = Guid.NewGuid().ToString() }));
 
