@@ -95,6 +95,9 @@ namespace StockPC.HXSecondUI
 
         private void AuthCode_OnMouseDown(object sender, MouseButtonEventArgs e)
         {
+            // The press stays with the captcha, so the window's DragMove doesn't swallow the
+            // release that draws a new code.
+            e.Handled = true;
         }
 
         /// <summary>

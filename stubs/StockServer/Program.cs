@@ -38,6 +38,7 @@ trade.Map("/ws", async ctx =>
     await ses.Conn.Run(text => trading.Handle(ses, text));
     trading.Leave(ses);
 });
+trade.MapGet("/", () => Results.Text("StockServer: a stand-in for the broker's web site; online registration is not offered here.", "text/plain; charset=utf-8"));
 trade.MapPost("/http/report/{name}", async (HttpContext ctx, string name) =>
 {
     string reply = trading.Report(name, await new StreamReader(ctx.Request.Body).ReadToEndAsync());

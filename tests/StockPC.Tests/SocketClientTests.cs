@@ -162,6 +162,31 @@ namespace StockPC.Tests
             Assert.NotEqual(0, posts.WaitFor<ResultOrderModel>(r => r.code == 4090).errorCode);
         }
 
+        [Fact]
+        public void ChangePassword_ReachesLoginHelper_NewPasswordLogsIn_WrongOldPasswordGivesAnError()
+        {
+            server.Login("test2", "654321");
+            posts.Clear();
+            Send(new PswModel { oldPassword = "wrong", newPassword = "111111" });
+            Assert.NotEqual(0, posts.WaitFor<ResultUpdatePswModel>(r => true).errorCode);
+
+            // UpdatePswViewModel sends this model; its checks show WPF message boxes, so it can't run here.
+            posts.Clear();
+            Send(new PswModel { oldPassword = "654321", newPassword = "111111" });
+            var changed = posts.WaitFor<ResultUpdatePswModel>(r => true);
+            Assert.Equal(0, changed.errorCode);
+            Assert.Equal("111111", changed.data.newPassword);
+            Assert.Equal(0, server.Login("test2", "111111").errorCode);
+
+            // test2's password goes back for the other tests.
+            posts.Clear();
+            Send(new PswModel { oldPassword = "111111", newPassword = "654321" });
+            Assert.Equal(0, posts.WaitFor<ResultUpdatePswModel>(r => true).errorCode);
+        }
+
+        static void Send(PswModel psw) =>
+            ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(new ReqUpdatePswModel { code = 1007, data = psw }));
+
         static void Send(int code, OrderInfo order) =>
             ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(new ReqOrderModel { code = code, data = order, serialNum = Guid.NewGuid().ToString() }));
 
