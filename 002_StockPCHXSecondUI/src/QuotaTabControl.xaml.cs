@@ -6,7 +6,7 @@
  * subscribe and type 2 unsubscribe lists through the ScoketManager instance, while index codes go
  * once as type 3. The static _stockCode, the selected stock, is never unsubscribed by the timer.
  * Column-header clicks sort the list named by gridname, which tab changes keep current, and grid
- * clicks, the context menu and a one-shot startup timer pass stocks on to CommEventHelper or
+ * clicks, the context menu and a one-shot startup timer pass stocks on to CommEventHelper, the order ticket or
  * ServerHelper.
  */
 using System;
@@ -848,6 +848,9 @@ namespace StockPC.HXSecondUI
             if (stock == null) return;
             showkLine();
             CommEventHelper.Instance().DoMouseDoubleClick(stock);
+            // Its rows are the all-stocks rows, so the order ticket takes it as the selected contract.
+            _quotaModel.StockSelectItem = stock;
+            _quotaModel.LeftButtonUpCommand.Execute(null);
         }
 
         private void GMEData_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -857,6 +860,9 @@ namespace StockPC.HXSecondUI
             if (stock == null) return;
             showkLine();
             CommEventHelper.Instance().DoMouseDoubleClick(stock);
+            // Its rows are the all-stocks rows, so the order ticket takes it as the selected contract.
+            _quotaModel.StockSelectItem = stock;
+            _quotaModel.LeftButtonUpCommand.Execute(null);
         }
 
         private void OptStockData_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -866,6 +872,9 @@ namespace StockPC.HXSecondUI
             if (stock == null) return;
             showkLine();
             CommEventHelper.Instance().DoMouseDoubleClick(stock);
+            // Its rows are the all-stocks rows, so the order ticket takes it as the selected contract.
+            _quotaModel.StockSelectItem = stock;
+            _quotaModel.LeftButtonUpCommand.Execute(null);
         }
 
         private void AllStockData_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -875,6 +884,8 @@ namespace StockPC.HXSecondUI
             if (stock == null) return;
             showkLine();
             CommEventHelper.Instance().DoMouseDoubleClick(stock);
+            // The row is StockSelectItem by binding; the command hands it to the order ticket.
+            _quotaModel.LeftButtonUpCommand.Execute(null);
         }
 
         /// <summary>

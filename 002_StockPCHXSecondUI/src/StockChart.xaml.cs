@@ -4,8 +4,8 @@
  * new intraday model; the previous intraday model's refresh timer is stopped, and the current one
  * runs only while this view is visible. The quote panel shows the stock, the side grid the
  * watchlist. The back button returns to the quote list through DoKLineBackEvent, and the trade
- * panel's ShowMin event adds or removes the third (MACD) pane, and each pushed quote goes to the
- * K-line model's SxKChar to move the newest bar.
+ * panel's ShowMin event adds or removes the third (MACD) pane, and while day bars are shown each
+ * pushed quote goes to the K-line model's SxKChar to move the newest bar.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -35,7 +35,7 @@ namespace StockPC.HXSecondUI
             InitializeComponent();
             CommEventHelper.Instance().MouseDoubleClickEvent += ShowStock;
             CommEventHelper.Instance().ShowMin += ShowMin;
-            CommHelper.Instance().StoketSendEvent += stock => { if (_kLineModel != null) _kLineModel.SxKChar(stock); };
+            CommHelper.Instance().StoketSendEvent += stock => { if (_kLineModel != null && _kLineModel.IsOneDaySelected) _kLineModel.SxKChar(stock); };
         }
 
         /// <summary>
