@@ -512,7 +512,6 @@ class Trading
         Book(u, 5, released, "撤单 " + o.delegateCode, false);
         var pos = u.Positions.GetValueOrDefault(o.contractId);
         if (o.direction == 2) pos.freezeVolume -= rest;
-        Deliver(u, o, now, o.price, rest, 0, 0, 0, 0, o.delegateCode, "", pos?.volume ?? 0);
         ses.Conn.Send(Reply(4091, 0, "撤单已提交", sn, o));
         Push(u, 8012, o);
         if (o.direction == 1) Push(u, 1511, Funds(u));

@@ -733,6 +733,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             //缓存 置为空 防止登录
             TradeServerWSClient.Instance(null, null).CreateNewList();
+            // Everything below is reloaded whole, so a new account (a switch) shows its own rows only.
+            PotionViewModel.Instance().Tempall.Clear();
+            OrderViewModel.Instance().CannelOrders.Clear();
+            OrderViewModel.Instance().Tempall.Clear();
+            TradeViewModel.Instance().Tempall.Clear();
+            FoundsViewModel.Instance().Founds.Clear();
+            QuotaTabControlViewModel.Instance().OptList.Clear();
+            ZXGForKLineViewModel.Instance().OptList.Clear();
             //请求合约
             ReqContractBllCode();
             //刷新持仓

@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using StockPC.Models;
 using StockPC.Models.Result;
 using StockPC.ViewModelsKLine;
-using StockPC.ViewModelsKLine.ViewModel;
 using StockPC.WebScoketKLine.TCPCommunication;
 using System;
 
@@ -71,16 +70,11 @@ namespace StockPC.WebScoketKLine
         }
 
         /// <summary>
-        /// Empties the cached lists, as the refresh button does per tab, before a login reloads
-        /// them, so a second login (an account switch) does not add its rows to the first one's.
+        /// Called before lists are reloaded. The server sends each list whole in one message, so
+        /// the client keeps no buffers to reset; each caller empties the lists it reloads itself.
         /// </summary>
         public void CreateNewList()
         {
-            PotionViewModel.Instance().Tempall.Clear();
-            OrderViewModel.Instance().CannelOrders.Clear();
-            OrderViewModel.Instance().Tempall.Clear();
-            TradeViewModel.Instance().Tempall.Clear();
-            FoundsViewModel.Instance().Founds.Clear();
         }
 
         public void destroy()
