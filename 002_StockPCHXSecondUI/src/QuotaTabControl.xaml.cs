@@ -6,8 +6,8 @@
  * subscribe and type 2 unsubscribe lists through the ScoketManager instance, while index codes go
  * once as type 3. The static _stockCode, the selected stock, is never unsubscribed by the timer.
  * Column-header clicks sort the list named by gridname, which tab changes keep current, and grid
- * clicks, the context menu and a one-shot startup timer pass stocks on to CommEventHelper, the order ticket or
- * ServerHelper.
+ * clicks, the context menu and a one-shot startup timer pass stocks on to CommEventHelper, the
+ * order ticket or ServerHelper.
  */
 using System;
 using System.Collections.Generic;
