@@ -44,8 +44,8 @@ namespace StockPC.ViewModelsKLine
                         // seconds turns a field such as 0931 into a full yyyyMMddHHmmss stamp on
                         // the record's date.
                         vb.RealTime = DateTime.ParseExact(rtviewmodel.date + templist[0] + "00", "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
-                        vb.Price = Convert.ToDouble(templist[1]);
-                        vb.TotalVolume = Convert.ToDouble(templist[2]);
+                        vb.Price = Convert.ToDouble(templist[1], System.Globalization.CultureInfo.InvariantCulture);
+                        vb.TotalVolume = Convert.ToDouble(templist[2], System.Globalization.CultureInfo.InvariantCulture);
                         // When liss is 4, the cumulative figure is divided by 100 and rounded
                         // before differencing, and TotalVolume is stored in that unit. For
                         // example, totals of 1000 then 1500 give volumes of 10 and 5, and would
@@ -70,10 +70,10 @@ namespace StockPC.ViewModelsKLine
             }
             catch (Exception e)
             {
-                // Any failure, such as a short line or a field that won't parse, is only logged.
-                // Records already added stay in the list, so callers can get a partial day or an
-                // empty list.
+                // Any failure, such as a short line or a field that won't parse, is logged and
+                // gives an empty list, which callers take as no data rather than a partial day.
                 LogHelper.Info(e.Message);
+                realData.Clear();
             }
             return realData;
         }

@@ -223,12 +223,12 @@ namespace StockPC.ViewModelsKLine
         }
         /// <summary>
         /// Every 30 seconds, refreshes the full series, but only while the newest bar starts inside
-        /// today's windows 9:30–11:30 or 13:00–15:00. With no series loaded, or with the newest bar
+        /// today's windows 9:30–11:30 or 13:00–15:00. With no series or an empty one loaded, or with the newest bar
         /// outside these windows, it does nothing.
         /// </summary>
         private void dispatcherTimer_Tick(object sender,EventArgs e)
         {
-            if (_barSeries == null)
+            if (_barSeries == null || _barSeries.Count == 0)
             {
                 return;
             }
@@ -526,11 +526,11 @@ namespace StockPC.ViewModelsKLine
                         Bar bar = new Bar();
                         List<JToken> oneBar = total[k].ToList();
                         List<JToken> otherBar = total[k].ToList();
-                        bar.Open = double.Parse(oneBar[1].ToString());
-                        bar.High = double.Parse(oneBar[3].ToString());
-                        bar.Low = double.Parse(oneBar[4].ToString());
-                        bar.Close = double.Parse(oneBar[2].ToString());
-                        bar.Volume = double.Parse(oneBar[5].ToString());
+                        bar.Open = double.Parse(oneBar[1].ToString(), CultureInfo.InvariantCulture);
+                        bar.High = double.Parse(oneBar[3].ToString(), CultureInfo.InvariantCulture);
+                        bar.Low = double.Parse(oneBar[4].ToString(), CultureInfo.InvariantCulture);
+                        bar.Close = double.Parse(oneBar[2].ToString(), CultureInfo.InvariantCulture);
+                        bar.Volume = double.Parse(oneBar[5].ToString(), CultureInfo.InvariantCulture);
                         // For Lissectorcd 4, volume is divided by 100 and rounded. For example,
                         // 12345 becomes 123, and 40 becomes 0, which the zero filter below then
                         // drops.
@@ -634,7 +634,7 @@ namespace StockPC.ViewModelsKLine
         {
             // Every 3 seconds, requests a single bar for the last requested stock and period and
             // treats total[0] as the current bar. It returns early when no request has been made
-            // yet.
+            // yet; failures are logged.
             TimeSpan amstart = TimeSpan.Parse("9:30");
             TimeSpan amclose = TimeSpan.Parse("11:30:00");
             TimeSpan pmstart = TimeSpan.Parse("13:00");
@@ -643,16 +643,18 @@ namespace StockPC.ViewModelsKLine
             {
                 return;
             }
+            try
+            {
             JArray total = getHttpUrl(tempStockViewModel, tempType,1);
             if (total != null)
                 {
                     Bar bar = new Bar();
                     List<JToken> oneBar = total[0].ToList();
-                    bar.Open = double.Parse(oneBar[1].ToString());
-                    bar.High = double.Parse(oneBar[3].ToString());
-                    bar.Low = double.Parse(oneBar[4].ToString());
-                    bar.Close = double.Parse(oneBar[2].ToString());
-                    bar.Volume = double.Parse(oneBar[5].ToString());
+                    bar.Open = double.Parse(oneBar[1].ToString(), CultureInfo.InvariantCulture);
+                    bar.High = double.Parse(oneBar[3].ToString(), CultureInfo.InvariantCulture);
+                    bar.Low = double.Parse(oneBar[4].ToString(), CultureInfo.InvariantCulture);
+                    bar.Close = double.Parse(oneBar[2].ToString(), CultureInfo.InvariantCulture);
+                    bar.Volume = double.Parse(oneBar[5].ToString(), CultureInfo.InvariantCulture);
 
                     // _1month appears only here; getHttpUrl has no case for it and returns null,
                     // so nothing is read.
@@ -694,6 +696,13 @@ namespace StockPC.ViewModelsKLine
                         }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                // A failed request, an empty reply or no shown series leaves the chart as it is
+                // until the next tick.
+                LogHelper.Info(ex.Message);
+            }
         }
         /// <summary>
         /// 分钟K线图
@@ -703,7 +712,8 @@ namespace StockPC.ViewModelsKLine
         {
             // Applies a pushed quote to the newest bar. This only happens from 9:31, one minute
             // later than the bar checks elsewhere, to 11:30 and from 13:00 to 15:00 by the clock,
-            // and only for a quote with the same StockCode and Type as the shown stock.
+            // and only for a quote with the same StockCode and Type as the shown stock, while a
+            // series with bars is shown.
             DateTime now = DateTime.Now;
             TimeSpan amstart = TimeSpan.Parse("9:31");
             TimeSpan amclose = TimeSpan.Parse("11:30:00");
@@ -711,7 +721,7 @@ namespace StockPC.ViewModelsKLine
             TimeSpan pmclose = TimeSpan.Parse("15:00");
             if ((now >= DateTime.Today + amstart && now < DateTime.Today + amclose) || (now >= DateTime.Today + pmstart && now < DateTime.Today + pmclose))
             {
-                if (stockTemp.StockCode != _stock.StockCode || stockTemp.Type != _stock.Type)
+                if (stockTemp.StockCode != _stock.StockCode || stockTemp.Type != _stock.Type || _barSeries == null || _barSeries.Count == 0)
                 {
                     return;
                 }
@@ -1004,8 +1014,9 @@ namespace StockPC.ViewModelsKLine
                 _isOneWeekSelected = false;
                 BarSeries ps = GetBarDataKChar(EnumBarType._5mins, _stock);
                 // Same range rule as in GetBarDataKChar, applied even after first has become 1, so
-                // a period switch always jumps to the newest bars.
-                if (ps.Count <100)
+                // a period switch always jumps to the newest bars. A failed fetch (null) leaves
+                // an empty chart, as in the constructor.
+                if (ps == null || ps.Count < 100)
                 {
                     XVisibleRange = new IndexRange(0, 100);
                 }
@@ -1031,7 +1042,7 @@ namespace StockPC.ViewModelsKLine
                 _isFiveMinuteSelected = false;
                 BarSeries ps = GetBarDataKChar(EnumBarType._30mins, _stock);
 
-                if (ps.Count < 100)
+                if (ps == null || ps.Count < 100)
                 {
                     XVisibleRange = new IndexRange(0, 100);
                 }
@@ -1058,7 +1069,7 @@ namespace StockPC.ViewModelsKLine
                 _isOneWeekSelected = false;
                 BarSeries ps = GetBarDataKChar(EnumBarType._60mins, _stock);
 
-                if (ps.Count < 100)
+                if (ps == null || ps.Count < 100)
                 {
                     XVisibleRange = new IndexRange(0, 100);
                 }
@@ -1083,7 +1094,7 @@ namespace StockPC.ViewModelsKLine
                 _isOneWeekSelected = false;
                 BarSeries ps = GetBarDataKChar(EnumBarType._1day, _stock);
 
-                if (ps.Count < 100)
+                if (ps == null || ps.Count < 100)
                 {
                     XVisibleRange = new IndexRange(0, 100);
                 }
@@ -1109,7 +1120,7 @@ namespace StockPC.ViewModelsKLine
                 _isOneDaySelected = false;
                 _isOneWeekSelected = true;
                 BarSeries ps = GetBarDataKChar(EnumBarType._1week, _stock);
-                if (ps.Count < 100)
+                if (ps == null || ps.Count < 100)
                 {
                     XVisibleRange = new IndexRange(0, 100);
                 }

@@ -200,8 +200,9 @@ namespace StockPC.ViewModelsKLine
                         if (item != null)
                         {
                             // Fields are copied in place rather than replacing the wrapper, so the
-                            // shared object in CannelOrders sees the new values; CannelOrders
-                            // membership is not changed here even if State changes.
+                            // shared object in CannelOrders sees the new values; a state outside
+                            // UnDeal, PartDeal and Commit, such as cancelled, takes it out of
+                            // CannelOrders.
                             item.CancelVolume = pm.data.cancelVolume;
                             item.ContractId = pm.data.contractId;
                             item.ContractName = pm.data.contractName;
@@ -219,6 +220,10 @@ namespace StockPC.ViewModelsKLine
                             item.UpdateTime = pm.data.updateTime;
                             item.Volume = pm.data.volume;
                             item.StateName = pm.data.stateName;
+                            if (item.State != (int)EnumData.DealState.UnDeal && item.State != (int)EnumData.DealState.PartDeal && item.State != (int)EnumData.DealState.Commit)
+                            {
+                                OrderViewModel.Instance().CannelOrders.Remove(item);
+                            }
                         }
                         #endregion
                     }

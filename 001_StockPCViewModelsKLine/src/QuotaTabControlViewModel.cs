@@ -325,12 +325,15 @@ namespace StockPC.ViewModelsKLine
 
         /// <summary>
         /// Asks the server to add the selected code to the watchlist with request code 4001, then
-        /// logs the code. This class does not change OptList here.
+        /// logs the code. With no row selected it does nothing. This class does not change OptList here.
         /// </summary>
         public void AddExecuteChanged()
         {
-            ServerHelper.SendCommCode1(4001, StockSelectItem.StockCode);
-            LogHelper.Info(string.Format("新增自选股：{0}", StockSelectItem.StockCode));
+            if (StockSelectItem != null)
+            {
+                ServerHelper.SendCommCode1(4001, StockSelectItem.StockCode);
+                LogHelper.Info(string.Format("新增自选股：{0}", StockSelectItem.StockCode));
+            }
         }
 
         public bool AddCanExecuteChanged()
@@ -351,12 +354,14 @@ namespace StockPC.ViewModelsKLine
 
         /// <summary>
         /// Asks the server to remove the selected code from the watchlist with request code 4002.
-        /// Unlike the add request, this one is not logged.
+        /// Unlike the add request, this one is not logged. With no row selected it does nothing.
         /// </summary>
         public void DelExecuteChanged()
         {
-            ServerHelper.SendCommCode1(4002, StockSelectItem.StockCode);
-            
+            if (StockSelectItem != null)
+            {
+                ServerHelper.SendCommCode1(4002, StockSelectItem.StockCode);
+            }
         }
 
         public bool DelCanExecuteChanged()

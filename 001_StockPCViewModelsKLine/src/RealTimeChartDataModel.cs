@@ -41,13 +41,14 @@ namespace StockPC.ViewModelsKLine
         DoubleRange yVisibleRangeRight = new DoubleRange(double.MaxValue, double.MinValue);
         DoubleRange yVisibleRangeLeft2 = new DoubleRange(double.MaxValue, double.MinValue);
         /// <summary>
-        /// Running low and high of every price seen over this object's life; the low ignores prices
-        /// at or below 0.000001.
+        /// Running low and high of every price seen on the shown day; the low ignores prices at or
+        /// below 0.000001.
         /// </summary>
         double yLeftPrice_min = double.MaxValue;
         double yLeftPrice_max = double.MinValue;
         /// <summary>
-        /// Largest single-minute volume seen so far; it only grows, so the volume axis only widens.
+        /// Largest single-minute volume seen on the shown day; it only grows within the day, so the
+        /// volume axis only widens.
         /// </summary>
         double yLeftVolume_max;
         double preClose;
@@ -179,6 +180,11 @@ namespace StockPC.ViewModelsKLine
                         {
                             _dt = DateTime.Now.AddYears(-20);
                         }
+                        // A new day starts its extremes afresh from that day's previous close.
+                        yLeftPrice_min = double.MaxValue;
+                        yLeftPrice_max = double.MinValue;
+                        yLeftVolume_max = 0;
+                        PreClose = _stock.Ytp;
                         _startQuoteTime1 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 9, 30, 0);
                         _startQuoteTime2 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 13, 0, 0);
                         this.PriceDataSeries = InitDataPoint();
@@ -239,12 +245,16 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         private void myTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            List<RealTimeDataViewModel> dataModelList = DrowPannel();
-            if (dataModelList == null || dataModelList.Count < 1)
+            // A tick that starts while the previous one still loads waits for it.
+            lock (objLock)
             {
-                return;
+                List<RealTimeDataViewModel> dataModelList = DrowPannel();
+                if (dataModelList == null || dataModelList.Count < 1)
+                {
+                    return;
+                }
+                this.SetRealTimeSource(dataModelList);
             }
-            this.SetRealTimeSource(dataModelList);
         }
         public IViewportManager ViewportManager
         {
@@ -541,15 +551,12 @@ namespace StockPC.ViewModelsKLine
         }
         double highest;
 
-        /// <summary>
-        /// The setter stores the given value plus 0.5, so a high of 10.3 reads back as 10.8.
-        /// </summary>
         public double Highest
         {
             get { return highest; }
             set
             {
-                highest = value + 0.5;
+                highest = value;
                 OnPropertyChanged("Highest");
             }
         }
@@ -589,6 +596,10 @@ namespace StockPC.ViewModelsKLine
             OnPropertyChanged("LeftTickProvider2");
         }
         System.Timers.Timer myTimer;
+        /// <summary>
+        /// Keeps two timer ticks from loading and applying records at once.
+        /// </summary>
+        object objLock = new object();
 
         int liss;
         /// <summary>

@@ -60,11 +60,13 @@ namespace StockPC.ViewModelsKLine
             (d as SimpleLegendModifier).PerformHitTest();
         }
         /// <summary>
-        /// Indexes outside the X axis's visible range leave the legend unchanged.
+        /// Indexes outside the X axis's visible range, or a surface with no series yet, leave the
+        /// legend unchanged.
         /// </summary>
         private void PerformHitTest()
         {
             if (this.ParentSurface == null || this.ParentSurface.XAxis == null
+                || this.ParentSurface.RenderableSeries.Count == 0
                 || this.ParentSurface.XAxis.VisibleRange == null
                 || CurrDataIndex < (int)this.ParentSurface.XAxis.VisibleRange.Min
                 || CurrDataIndex > (int)this.ParentSurface.XAxis.VisibleRange.Max)

@@ -122,10 +122,10 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         private void PerformHitTest()
         {
-            // Draws only when the surface and its range exist, the index lies inside the visible
-            // range (its bounds cast to int) and the modifier is enabled. Otherwise everything is
-            // cleared, which includes the default index of -1.
-            if (ParentSurface != null && ParentSurface.XAxis != null && ParentSurface.XAxis.VisibleRange != null &&
+            // Draws only when the surface, its range and a series exist, the index lies inside the
+            // visible range (its bounds cast to int) and the modifier is enabled. Otherwise
+            // everything is cleared, which includes the default index of -1.
+            if (ParentSurface != null && ParentSurface.XAxis != null && ParentSurface.XAxis.VisibleRange != null && ParentSurface.RenderableSeries.Count > 0 &&
                   CurrDataIndex >= (int)ParentSurface.XAxis.VisibleRange.Min && CurrDataIndex <= (int)ParentSurface.XAxis.VisibleRange.Max && IsEnabled)
             {
                 var seriesCollections = ParentSurface.RenderableSeries;
@@ -139,7 +139,7 @@ namespace StockPC.ViewModelsKLine
                 pt.X = _dataPointDelta / 2 + (CurrDataIndex - (int)ParentSurface.XAxis.VisibleRange.Min) * _dataPointDelta;
                 //以下代码修正因切换属性显示没有对齐问题
                 bool found = false;
-                // Hit-tests the first renderable series, so at least one must exist. Each miss
+                // Hit-tests the first renderable series. Each miss
                 // shifts X by one slot toward the wanted index. After 1001 tries without a match,
                 // nothing is drawn.
                 for (int i = 0; i <= 1000; i++)
@@ -325,6 +325,17 @@ namespace StockPC.ViewModelsKLine
         }
 
         /// <summary>
+        /// 移除键盘滚动事件
+        /// </summary>
+        public override void OnDetached()
+        {
+            base.OnDetached();
+
+            UIElement sc = (SciChartSurface)this.ParentSurface;
+            sc.PreviewKeyDown -= SciChart_PreviewKeyDown;
+        }
+
+        /// <summary>
         /// 左右滚动
         /// </summary>
         /// <param name="sender"></param>
@@ -377,9 +388,9 @@ namespace StockPC.ViewModelsKLine
 
             var temNew = CurrDataIndex + addIndex;
 
-            // Only the lower bound 0 is checked here. Stepping past the visible edge scrolls the
-            // range instead.
-            if (temNew < 0)
+            // Only the bounds of the data are checked here. Stepping past the visible edge scrolls
+            // the range instead.
+            if (temNew < 0 || ParentSurface.RenderableSeries.Count == 0 || temNew >= ParentSurface.RenderableSeries[0].DataSeries.Count)
             {
                 return;
             }

@@ -79,5 +79,16 @@ namespace StockPC.ViewModelsKLine
             sc.PreviewKeyDown -= SciChart_PreviewKeyDown;
             sc.PreviewKeyDown += SciChart_PreviewKeyDown;
         }
+
+        /// <summary>
+        /// 移除键盘滚动事件
+        /// </summary>
+        public override void OnDetached()
+        {
+            base.OnDetached();
+
+            UIElement sc = (SciChartSurface)this.ParentSurface;
+            sc.PreviewKeyDown -= SciChart_PreviewKeyDown;
+        }
     }
 }

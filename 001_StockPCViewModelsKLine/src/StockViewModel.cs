@@ -185,12 +185,13 @@ namespace StockPC.ViewModelsKLine
             get { return _StockViewModel.ytp; }
             set
             {
-                // Every price colour is measured against this value, but only Ytp itself is raised
-                // here, so a colour re-evaluates only when its own price is next set.
+                // Every price colour is measured against this value, so an empty name is raised as
+                // well, which makes bound cells re-read every property, the colours included.
                 if (value != _StockViewModel.ytp)
                 {
                     _StockViewModel.ytp = value;
                     RaisePropertyChanged("Ytp");
+                    RaisePropertyChanged(string.Empty);
                 }
             }
         }
@@ -657,7 +658,7 @@ namespace StockPC.ViewModelsKLine
             {
                 if (value >= _lastVolume)
                 {
-                    _lastVolume = value - _lastVolume;
+                    value = value - _lastVolume;
                 }
                 if (_lastVolume.Equals(value)) return;
                 _lastVolume = value;

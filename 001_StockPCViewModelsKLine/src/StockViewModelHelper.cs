@@ -348,9 +348,7 @@ namespace StockPC.ViewModelsKLine
                 }
                 else
                 {
-                    // rsm is null on this branch, so reading rsm.message throws. The catch below
-                    // then only logs it.
-                    StockMessageBox.Show(rsm.message, "系统提示");
+                    StockMessageBox.Show("添加自选失败", "系统提示");
                 }
             }
             catch (Exception ex)
@@ -393,7 +391,7 @@ namespace StockPC.ViewModelsKLine
                 }
                 else
                 {
-                    StockMessageBox.Show(rsm.message, "系统提示");
+                    StockMessageBox.Show("删除自选失败", "系统提示");
                 }
             }
             catch (Exception ex)

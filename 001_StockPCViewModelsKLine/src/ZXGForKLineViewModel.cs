@@ -61,7 +61,7 @@ namespace StockPC.ViewModelsKLine
             get { return _OptList; }
             set 
             {
-                if (_OptList == null) return;
+                if (_OptList == value) return;
                 _OptList = value;
                 RaisePropertyChanged("OptList"); 
             }

@@ -9,6 +9,7 @@ namespace Abt.Controls.SciChart.Model.DataSeries
 {
     public interface IDataSeries
     {
+        int Count { get; }
         bool HasValues { get; }
     }
 

@@ -31,6 +31,10 @@ namespace Abt.Controls.SciChart.ChartModifiers
         {
         }
 
+        public virtual void OnDetached()
+        {
+        }
+
         public virtual void OnParentSurfaceRendered(SciChartRenderedMessage e)
         {
         }

@@ -81,7 +81,12 @@ namespace StockPC.Tests
         {
             server.Login("test1", "123456");
             posts.Clear();
-            ServerHelper.SendCommCode1(4001, "600036");
+            var quotes = QuotaTabControlViewModel.Instance();
+            quotes.StockSelectItem = null;
+            quotes.AddCommand.Execute(null);
+            quotes.DelCommand.Execute(null);
+            quotes.StockSelectItem = new StockViewModel(new QuotationEntity { sd = "600036" });
+            quotes.AddCommand.Execute(null);
             var added = posts.WaitFor<ResultContractBllModel1>(r => r.code == 4001);
             Assert.Equal(0, added.errorCode);
             Assert.Equal("600036", added.data.contractId);

@@ -852,7 +852,7 @@ namespace StockPC.ViewModelsKLine.Indicator
             return _malist.Ago(n);
         }
 
-        public new void Dispose()
+        public override void Dispose()
         {
             if (_malist != null)
             {

@@ -291,7 +291,7 @@ namespace StockPC.ViewModelsKLine.Indicator
         }
 
         /// <summary>释放内存占用量</summary>
-        public void Dispose()
+        public override void Dispose()
         {
             // Dispose clears the series and releases the inner EMAs; the object should not be
             // calculated afterwards.

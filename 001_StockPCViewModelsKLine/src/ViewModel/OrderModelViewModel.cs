@@ -184,6 +184,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 {
                     order.price = value;
                     RaisePropertyChanged("Price");
+                    RaisePropertyChanged("ShowPrice");
                 }
             }
         }
@@ -199,6 +200,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 {
                     order.priceType = value;
                     RaisePropertyChanged("PriceType");
+                    RaisePropertyChanged("ShowPrice");
                 }
             }
         }
@@ -213,8 +215,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public string ShowPrice
         {
             // Display text for the price. Only priceType 1 (limit) shows the number, and every
-            // other type shows "市价". No notice is raised for ShowPrice when Price or PriceType
-            // changes, so a bound view keeps the old text until it reads again.
+            // other type shows "市价". The Price and PriceType setters raise ShowPrice too.
             get
             {
                 if (order.priceType == 1)
