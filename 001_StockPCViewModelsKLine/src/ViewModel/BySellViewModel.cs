@@ -114,8 +114,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 if (model.errorCode == 0 && model.data != null && string.Equals(model.data.placeOrderPriceType, "2"))
                 {
                     // The price box is locked before the mode flag changes. If no quote has been
-                    // stored in qetemp yet, the IsMarketPrice setter only records the flag on the
-                    // buy side.
+                    // stored in qetemp yet, the IsMarketPrice setter only records the flag.
                     this.IsPriceEnabled = false;
                     this.IsMarketPrice = true;
                 }
@@ -563,7 +562,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     return;
                 }
                 _IsMarketPrice = value;
-                // On the buy side the whole derivation is skipped until a quote has been stored in
+                // On either side the whole derivation is skipped until a quote has been stored in
                 // qetemp.
                 if (isBuyOrSell)
                 {
@@ -593,9 +592,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
                                 {
                                     this.PriceTxtKC = qetemp.Ytp;
                                 }
-                                // This chain always assigns PriceTxtKC: s1p when it is non-zero,
+                                // Otherwise this chain assigns PriceTxtKC: s1p when it is non-zero,
                                 // b1p when only s1p is zero, and cp when both are zero.
-                                if (qetemp.s1p == 0 && qetemp.b1p == 0)
+                                else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                                 {
                                     this.PriceTxtKC = qetemp.cp;
                                 }
@@ -683,7 +682,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         }
                     }
                 }
-                else
+                else if (qetemp != null)
                 {
                     // Selling never resizes TradeVolume here, because the sellable quantity comes
                     // from the position rather than from the price.
@@ -1932,12 +1931,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
                             {
                                 isBuyandSellPrice = true;
-                                PriceTxt = qetemp.Ytp;
+                                PriceTxtKC = qetemp.Ytp;
                             }
                             else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
                                 isBuyandSellPrice = true;
-                                PriceTxt = qetemp.cp; ;
+                                PriceTxtKC = qetemp.cp; ;
                             }
                             else if (qetemp.b1p == 0)
                             {
@@ -2240,7 +2239,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             {
                                 PriceTxt = qetemp.cp;
                             }
-                            if (qetemp.s1p == 0 && qetemp.b1p == 0)
+                            else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
                                 PriceTxt = 0;
                             }
@@ -2481,7 +2480,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             StockName = qe.StockName;
             // Boards 4 and 2 in market mode. PriceTxt is the direction's limit price (cp when it
             // is 0), and PriceTxtKC is s1p for a buy and b1p for a sell. In limit mode a buy sets
-            // both prices to s1p.
+            // both prices to s1p, and a sell both to b1p.
             if (qe.Lissectorcd == 4 || qe.Lissectorcd == 2)
             {
                 if (IsMarketPrice)
@@ -2516,7 +2515,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     else
                     {
                         PriceTxt = qetemp.b1p;
-                        PriceTxtKC = qetemp.s1p;
+                        PriceTxtKC = qetemp.b1p;
                     }
                 }
             }
@@ -3863,22 +3862,22 @@ namespace StockPC.ViewModelsKLine.ViewModel
             DownLine = "Underline";
 
             // SetBuySellCK runs before the price is set, so its JSSellORBuyNum sizes against the
-            // previous PriceTxtKC. Assigning s1p afterwards resizes TradeVolume through the
-            // PriceTxtKC setter when the price is positive and has changed.
+            // previous PriceTxtKC. Assigning s1p afterwards, once a quote is stored, resizes
+            // TradeVolume through the PriceTxtKC setter when the price is positive and has changed.
             SetBuySellCK();
-            this.PriceTxtKC = qetemp.s1p;
+            if (qetemp != null) { this.PriceTxtKC = qetemp.s1p; }
         }
         public void KCMCExecuteChanged()
         {
             // KC-mode sell. DownLine is cleared so SetBuySellCK selects sell, and PriceTxtKC then
-            // becomes b1p. The PriceTxtKC setter does not resize TradeVolume when selling, so the
-            // sellable quantity from JSSellORBuyNum stays.
+            // becomes b1p once a quote is stored. The PriceTxtKC setter does not resize TradeVolume
+            // when selling, so the sellable quantity from JSSellORBuyNum stays.
             isBuyOrSell = false;
             DownLine = null;
             DownLineSell = "Underline";
             SetBuySellCK();
 
-            PriceTxtKC = qetemp.b1p;
+            if (qetemp != null) { PriceTxtKC = qetemp.b1p; }
         }
         #endregion
 

@@ -181,6 +181,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 string res = tmp2.EndInvoke(tmp);
                 if (string.IsNullOrEmpty(res))
                 {
+                    Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
 
@@ -193,6 +194,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
+                    LoadVisibility = Visibility.Collapsed;
                     MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
                 }));
             }
@@ -268,6 +270,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 string res = tmp2.EndInvoke(tmp);
                 if (string.IsNullOrEmpty(res))
                 {
+                    Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
                 ResultFundsRecordRes rcm = JsonConvert.DeserializeObject<ResultFundsRecordRes>(res);
@@ -279,6 +282,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
+                    LoadVisibility = Visibility.Collapsed;
                     MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
                 }));
             }
@@ -354,6 +358,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 string res = tmp2.EndInvoke(tmp);
                 if(string.IsNullOrEmpty(res))
                 {
+                    Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
                 ResultHisTradeModel rcm = JsonConvert.DeserializeObject<ResultHisTradeModel>(res);
@@ -365,6 +370,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
+                    LoadVisibility = Visibility.Collapsed;
                     MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
                 }));
             }
@@ -433,6 +439,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
                 {
+                    LoadVisibility = Visibility.Collapsed;
                     MessageBox.Show(ex.ToString(), "系统提示", MessageBoxButton.OK);
                 }));
             }
