@@ -39,8 +39,8 @@ namespace StockPC.ViewModels
                         List<string> ls = s.Split(' ').ToList();
                         RealTimeDataViewModel rt = new RealTimeDataViewModel();
                         rt.RealTime = DateTime.ParseExact(vm.date + ls[0] + "00", "yyyyMMddHHmmss", CultureInfo.CurrentCulture);
-                        rt.Price = Convert.ToDouble(ls[1]);
-                        rt.TotalVolume = Convert.ToDouble(ls[2]);//成交量：手
+                        rt.Price = Convert.ToDouble(ls[1], CultureInfo.InvariantCulture);
+                        rt.TotalVolume = Convert.ToDouble(ls[2], CultureInfo.InvariantCulture);//成交量：手
                         // The feed gives running totals, so per-minute volume is the difference
                         // from the previous entry, e.g. totals 100 then 250 give 150.
                         rt.Volume = rt.TotalVolume - totalVolume;

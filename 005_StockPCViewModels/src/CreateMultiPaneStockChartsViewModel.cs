@@ -77,8 +77,8 @@ namespace StockPC.ViewModels
         /// </summary>
         private CategoryDateTimeAxisLabelProvider _xAxisLableProvider = new CategoryDateTimeAxisLabelProvider();
         /// <summary>
-        /// Period label put in front of the stock name in the price pane title. It starts as the
-        /// day label whatever period the constructor gets, and only the period commands change it.
+        /// Period label put in front of the stock name in the price pane title. The constructor sets
+        /// it from the period it gets, and the period commands change it.
         /// </summary>
         private string barTypeName = "日线";
         private string StockCodeName = "";
@@ -124,6 +124,8 @@ namespace StockPC.ViewModels
                 _stock = stock;
                 InstrumentID = stock.StockCode;
                 StockCodeName = stock.StockName;
+                barTypeName = type == EnumBarType.BarTypeFiveMinute ? "5分钟线" : type == EnumBarType.BarTypeThirtyMinute ? "30分钟线"
+                    : type == EnumBarType.BarTypeSixtyMinute ? "60分钟线" : type == EnumBarType.BarTypeOneWeek ? "周线" : "日线";
                 BarSeries InitBarSeriesList = new BarSeries();
                 // The first fetch runs synchronously on the calling thread. A failed fetch returns
                 // null, and SetPricessValue then leaves the pane list empty and the chart hidden.
@@ -134,8 +136,8 @@ namespace StockPC.ViewModels
                 // for other stocks.
                 CommHelper.Instance().StoketSendEvent += new CommHelper.StoketSendHandel(SxKChar);
                 dispatcherTimer.Tick += dispatcherTimer_Tick;
-                // Every 30 seconds dispatcherTimer_Tick fetches again, but only if the newest bar
-                // lies in today's trading sessions.
+                // Every 30 seconds dispatcherTimer_Tick fetches again, but only while the clock is
+                // in today's trading sessions.
                 dispatcherTimer.Interval = new TimeSpan(0, 0, 30);
                 dispatcherTimer.Start();
                 dispatcherTimer1.Tick += dispatcherTimer11_Tick;
@@ -156,19 +158,19 @@ namespace StockPC.ViewModels
             //先找最后一行的时间进务
             if (_barSeries == null || _barSeries.Count == 0)
             {
-                // With no bars there is no newest bar whose time can be tested, so nothing is
-                // fetched.
+                // With no bars on screen there is nothing to refresh, so nothing is fetched.
                 return ;
             }
             TimeSpan timeAM1 = System.TimeSpan.Parse("9:30");
             TimeSpan timeAM2 = System.TimeSpan.Parse("11:30:00");
             TimeSpan timePM1 = System.TimeSpan.Parse("13:00");
             TimeSpan timePM2 = System.TimeSpan.Parse("15:00");
-            // The newest bar must start today within 9:30–11:30 or 13:00–15:00, both ends
-            // half-open. For example, a bar at 11:30 or 15:00 fails the test, and so does any bar
-            // from an earlier day, so stale charts are never refetched.
-            if (_barSeries[_barSeries.Count - 1].BeginTime >= (DateTime.Today + timeAM1) && _barSeries[_barSeries.Count - 1].BeginTime < (DateTime.Today + timeAM2)
-                || _barSeries[_barSeries.Count - 1].BeginTime >= (DateTime.Today + timePM1) && _barSeries[_barSeries.Count - 1].BeginTime < (DateTime.Today + timePM2))
+            // The clock must lie within 9:30–11:30 or 13:00–15:00, both ends half-open, so a
+            // chart whose newest bar is from before the lunch break or an earlier day is still
+            // refetched once trading runs.
+            DateTime now = DateTime.Now;
+            if (now >= (DateTime.Today + timeAM1) && now < (DateTime.Today + timeAM2)
+                || now >= (DateTime.Today + timePM1) && now < (DateTime.Today + timePM2))
             {
                 // Setting first to 1 stops GetBarDataKChar from resetting XVisibleRange, so the
                 // timer refresh keeps the user's view. It stays 1 for the life of this object.
@@ -388,6 +390,12 @@ namespace StockPC.ViewModels
                     {
                         _chartPaneViewModels.Add(new MacdPaneViewModel(this, ps) { ChartName = "MACD(12,26,9)" });
                     }
+                    // An indicator the user chose takes the bottom pane again, as in the
+                    // IndicatorType setter.
+                    if (_indicatorType != "VOL")
+                    {
+                        SetMacdShow(_indicatorType);
+                    }
                     // Marks the top and bottom panes so each pane can tell where it sits. With
                     // three panes, index 0 is first only, index 2 is last only, and index 1 is
                     // neither.
@@ -492,11 +500,11 @@ namespace StockPC.ViewModels
                         Bar bar = new Bar();
                         List<JToken> pp = jArray[i].ToList<JToken>();
                         List<JToken> strTimeValue = jArray[i].ToList<JToken>();
-                        bar.Open = double.Parse(pp[1].ToString());
-                        bar.High = double.Parse(pp[3].ToString());
-                        bar.Low = double.Parse(pp[4].ToString());
-                        bar.Close = double.Parse(pp[2].ToString());
-                        bar.Volume = double.Parse(pp[5].ToString()); 
+                        bar.Open = double.Parse(pp[1].ToString(), CultureInfo.InvariantCulture);
+                        bar.High = double.Parse(pp[3].ToString(), CultureInfo.InvariantCulture);
+                        bar.Low = double.Parse(pp[4].ToString(), CultureInfo.InvariantCulture);
+                        bar.Close = double.Parse(pp[2].ToString(), CultureInfo.InvariantCulture);
+                        bar.Volume = double.Parse(pp[5].ToString(), CultureInfo.InvariantCulture); 
                         if (type == EnumBarType.BarTypeOneDay || type == EnumBarType.BarTypeOneWeek)
                         {
                             // Day and week times go through culture-dependent DateTime.Parse.
@@ -597,7 +605,8 @@ namespace StockPC.ViewModels
             {
                 return;
             }
-            if (!double.IsNaN(stockTemp.cp))
+            // A quote before any bar has loaded has no bar to move, so it is dropped.
+            if (!double.IsNaN(stockTemp.cp) && _barSeries != null && _barSeries.Count > 0)
             {
                 _barSeries[_barSeries.Count - 1].Open = stockTemp.Tp;
                 _barSeries[_barSeries.Count - 1].High = Math.Max(Math.Max(stockTemp.Tmp, stockTemp.Tip), stockTemp.cp);
@@ -634,6 +643,17 @@ namespace StockPC.ViewModels
                     _chartPaneViewModels[i].SetNewDatas(_barSeries); 
                 }
             }
+        }
+
+        /// <summary>
+        /// Called when the chart closes: drops the quote handler and stops both timers, so a
+        /// closed chart no longer fetches or updates and can be freed.
+        /// </summary>
+        public void StopUpdate()
+        {
+            CommHelper.Instance().StoketSendEvent -= new CommHelper.StoketSendHandel(SxKChar);
+            dispatcherTimer.Stop();
+            dispatcherTimer1.Stop();
         }
 
         /// <summary>

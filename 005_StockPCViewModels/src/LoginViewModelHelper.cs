@@ -71,8 +71,8 @@ namespace StockPC.ViewModels
                 }
                 else
                 {
-                    LogHelper.Info(mt.message);
-                    StockMessageBox.Show(mt.message);
+                    LogHelper.Info("登录返回数据无效");
+                    StockMessageBox.Show("登录失败");
                     LoginViewModel.Instace().ProText = "";
                     TradeServerWSClient.Instance(null, null).destroy();
                     LoginViewModel.Instace().IsEnable = true;
@@ -125,8 +125,8 @@ namespace StockPC.ViewModels
                 }
                 else
                 {
-                    LogHelper.Info(mt.message);
-                    StockMessageBox.Show(mt.message);
+                    LogHelper.Info("修改密码返回数据无效");
+                    StockMessageBox.Show("修改密码失败");
                 }
             }
             catch (Exception ex)

@@ -68,9 +68,8 @@ namespace StockPC.ViewModels
         public MainViewModel()
         {
             // Each handler is subscribed here and the matching ServerStatus handler is
-            // unsubscribed, so status events are handled by this view model from now on. The
-            // constructor runs once for each instance, so constructing another instance after
-            // ClearThis adds a second subscription to the same events.
+            // unsubscribed, so status events are handled by this view model from now on. ClearThis
+            // removes these handlers, so an instance built after it holds the only subscription.
             WebScoketHelper.GetInstance().TradeServerServerStatus += TradeState;
             WebScoketHelper.GetInstance().TradeServerServerStatus -= ServerStatus.GetInstance().TradeState;
 
@@ -93,11 +92,13 @@ namespace StockPC.ViewModels
         }
 
         /// <summary>
-        /// Only drops the cached instance. The event subscriptions made in the constructor stay
-        /// attached to the old object.
+        /// Drops the cached instance and the status handlers the constructor subscribed, so the
+        /// old object is freed; the next GetInstance subscribes again.
         /// </summary>
         public void ClearThis()
         {
+            WebScoketHelper.GetInstance().TradeServerServerStatus -= TradeState;
+            WebScoketHelper.GetInstance().QuotesServerStatus -= QuestState;
             _instance = null;
         }
 
@@ -446,7 +447,8 @@ namespace StockPC.ViewModels
 
 
         /// <summary>
-        /// Removes the selected account and then selects the account the session was opened with.
+        /// Removes the selected account and then selects the account the session was opened with,
+        /// or nothing when that was the account removed.
         /// </summary>
         internal void RemoveUser()
         {
@@ -460,7 +462,7 @@ namespace StockPC.ViewModels
             {
                 UserList.Remove(SelectItem);
             }
-            SelectItem = showName;
+            SelectItem = UserList.Contains(showName) ? showName : null;
         }
 
     }

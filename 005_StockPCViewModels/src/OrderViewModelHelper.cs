@@ -220,10 +220,10 @@ namespace StockPC.ViewModels
 						var cvm = OrderViewModel.Instance().CannelOrders.FirstOrDefault(x => x.DelegateId == pm.data.delegateId);
 						if (pm.data.state == 2 || pm.data.state == 4)
 						{
-							if (cvm == null)
+							if (cvm == null && vm != null)
 							{
 								// The shared row object is added, so both lists show the same
-								// instance; if the order is not in Orders, null is added.
+								// instance; an order not in Orders is not added.
 								OrderViewModel.Instance().CannelOrders.Add(vm);
 							}
 						}
@@ -231,7 +231,7 @@ namespace StockPC.ViewModels
 						{
 							if (cvm != null)
 							{
-								OrderViewModel.Instance().CannelOrders.Remove(vm);
+								OrderViewModel.Instance().CannelOrders.Remove(cvm);
 							}
 						}
 					}

@@ -46,7 +46,8 @@ namespace StockPC.ViewModels
         DateTime _startQuoteTime2;
 
         /// <summary>
-        /// Copy of the slot times, taken right after the price series is built.
+        /// Copy of the slot times, taken right after the price series is built; SetRealTimeSource
+        /// finds each bar's slot in it.
         /// </summary>
         private List<DateTime> dateTimeList = new List<DateTime>();
 
@@ -114,8 +115,10 @@ namespace StockPC.ViewModels
                 // The volume axis shows 0 to 1 until UpdateBar sees a positive volume.
                 YVisibleRangeLeft2 = new DoubleRange(0.0, 1.0);
 
-                // The first load runs on the constructing thread, before the timer starts.
-                SetRealTimeSource();
+                // The first load runs on the constructing thread, before the timer starts. A
+                // failure is only logged, so the timer still starts and loads again.
+                try { SetRealTimeSource(); }
+                catch (System.Exception ex) { LogHelper.Info("RealTimeChartDataModel" + ex.ToString()); }
 
                 // No SynchronizingObject is set, so Elapsed is raised on a thread-pool thread and
                 // every later refresh runs there.
@@ -460,7 +463,8 @@ namespace StockPC.ViewModels
         }
 
         /// <summary>
-        /// Only values from 0 to _currMaxDataIndex are accepted; both fields start at -1.
+        /// Only values from 0 to _currMaxDataIndex, the slot of the newest loaded minute, are
+        /// accepted; both fields start at -1.
         /// </summary>
         public int CurrDataIndex{
             get{
@@ -617,6 +621,7 @@ namespace StockPC.ViewModels
                     OnNewData(bar);
                     priceDataSeries.Update(bar.RealTime, bar.Price);
                     volumeDataSeries.Update(bar.RealTime, bar.Volume);
+                    _currMaxDataIndex = Math.Max(_currMaxDataIndex, dateTimeList.IndexOf(bar.RealTime));
                 }
             }
 
@@ -662,7 +667,8 @@ namespace StockPC.ViewModels
         /// Tracks the day's running high and low, then keeps the price range symmetric around
         /// PreClose using the larger deviation. With PreClose 10, high 10.30 and low 9.95, maxDiff
         /// is 0.30, giving 9.70 to 10.30 and a right range of -0.03 to 0.03. Prices at or below
-        /// 1e-06 never lower the minimum, so zero prices are ignored.
+        /// 1e-06 never lower the minimum, and until a price above it arrives both extremes count
+        /// as PreClose, so zero prices are ignored.
         /// </summary>
         private void UpdateBar(RealTimeDataViewModel bar)
         {
@@ -677,8 +683,8 @@ namespace StockPC.ViewModels
                 Lowest = bar.Price;
             }
 
-            double lowDiff = yLeftPrice_min - preClose;
-            double highDiff = yLeftPrice_max - preClose;
+            double lowDiff = yLeftPrice_min == double.MaxValue ? 0 : yLeftPrice_min - preClose;
+            double highDiff = yLeftPrice_max > 1e-06 ? yLeftPrice_max - preClose : 0;
             double maxDiff = Math.Max(Math.Abs(lowDiff), Math.Abs(highDiff));
             double priceC_min = preClose - maxDiff;
             double priceC_max = preClose + maxDiff;

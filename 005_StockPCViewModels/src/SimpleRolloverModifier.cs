@@ -108,12 +108,12 @@ namespace StockPC.ViewModels
 
         /// <summary>
         /// Places the crosshair at CurrDataIndex without a real mouse, and clears it when the
-        /// surface or range is missing, the index is outside the visible range, or the modifier is
-        /// disabled.
+        /// surface, range or series are missing, the index is outside the visible range, or the
+        /// modifier is disabled.
         /// </summary>
         private void PerformHitTest()
         {
-            if (this.ParentSurface == null || this.ParentSurface.XAxis == null || this.ParentSurface.XAxis.VisibleRange == null ||
+            if (this.ParentSurface == null || this.ParentSurface.XAxis == null || this.ParentSurface.XAxis.VisibleRange == null || this.ParentSurface.RenderableSeries.Count == 0 ||
                 CurrDataIndex < (int)this.ParentSurface.XAxis.VisibleRange.Min || CurrDataIndex > (int)this.ParentSurface.XAxis.VisibleRange.Max||!IsEnabled)
             {
                 ClearAll();
@@ -305,6 +305,17 @@ namespace StockPC.ViewModels
             smcs.PreviewKeyDown += SciChart_PreviewKeyDown;
         }
 
+        /// <summary>
+        /// Drops the key handler OnAttached added, so a removed modifier no longer steps on arrow
+        /// keys and the surface no longer keeps it alive.
+        /// </summary>
+        public override void OnDetached()
+        {
+            base.OnDetached();
+            UIElement smcs = (SciChartSurface)ParentSurface;
+            smcs.PreviewKeyDown -= SciChart_PreviewKeyDown;
+        }
+
         private void SciChart_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             int addIndex = 0;
@@ -348,7 +359,8 @@ namespace StockPC.ViewModels
                 return;
             }
             var newIndex = CurrDataIndex + addIndex;
-            if (newIndex<0)
+            // The index stays on the data, so Right on the last point does nothing.
+            if (newIndex<0 || ParentSurface.RenderableSeries.Count == 0 || newIndex >= ParentSurface.RenderableSeries[0].DataSeries.Count)
             {
                 return;
             }

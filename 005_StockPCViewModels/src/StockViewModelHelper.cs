@@ -373,7 +373,7 @@ namespace StockPC.ViewModels
 				}
 				else
 				{
-					StockMessageBox.Show(rsm.message, "系统提示");
+					StockMessageBox.Show("添加自选失败", "系统提示");
 				}
 			}
 			catch (System.Exception e)
@@ -415,7 +415,7 @@ namespace StockPC.ViewModels
 				}
 				else
 				{
-					StockMessageBox.Show(rsm.message, "系统提示");
+					StockMessageBox.Show("删除自选失败", "系统提示");
 				}
 			}
 			catch (System.Exception e)

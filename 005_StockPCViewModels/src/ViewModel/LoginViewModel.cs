@@ -133,8 +133,15 @@ namespace StockPC.ViewModels.ViewModel
             WebscoketMessageInfo.Instance();
         }
 
+        /// <summary>
+        /// Drops the handlers the constructor added to the socket helper along with the instance,
+        /// so the next Instace() call holds the only subscription.
+        /// </summary>
         public void ClosedThis()
         {
+            WebScoket.WebScoketHelper.GetInstance().TradeServerServerStatus -= ServerHelper.ServerStatus.GetInstance().TradeState;
+            WebScoket.WebScoketHelper.GetInstance().QuotesServerStatus -= ServerHelper.ServerStatus.GetInstance().QuestState;
+            WebScoket.WebScoketHelper.GetInstance().ReconnectionEvent -= ReconnectionEvent;
             _instance = null;
         }
 
@@ -421,8 +428,7 @@ namespace StockPC.ViewModels.ViewModel
             UserInfoHelper.Password = this.Password;
             ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(RequestLoginModelobj));
             // When saving is on, the site is remembered by its IP under "SiteTempIp"; GetTxtSiet
-            // reads that key to reselect the site. The clearing branch writes the key "SiteTemp"
-            // instead, so the stored "SiteTempIp" stays as it was.
+            // reads that key to reselect the site. When it is off, the same key is cleared.
             if (IsSave)
             {
                 IniHelper.ProfileWriteValue("User", "Username", LoginName, IniHelper.configpath);
@@ -431,7 +437,7 @@ namespace StockPC.ViewModels.ViewModel
             else
             {
                 IniHelper.ProfileWriteValue("User", "Username", "", IniHelper.configpath);
-                IniHelper.ProfileWriteValue("User", "SiteTemp", "", IniHelper.configpath);
+                IniHelper.ProfileWriteValue("User", "SiteTempIp", "", IniHelper.configpath);
             }
         }
 
