@@ -70,8 +70,8 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public MainViewModel()
         {
-            // Each construction adds another handler, and ClearThis does not remove it, so an
-            // older instance keeps receiving status events.
+            // Each construction adds another handler; ClearThis removes it again, so a dropped
+            // instance stops receiving status events.
             WebScoketHelper.GetInstance().TradeServerServerStatus += new WebScoketHelper.EventStringHandler(TradeState);
             // Removes the ServerStatus handler so status text is driven by this view model
             // instead.
@@ -99,6 +99,8 @@ namespace StockPC.ViewModelsKLine
 
         public void ClearThis()
         {
+            WebScoketHelper.GetInstance().TradeServerServerStatus -= new WebScoketHelper.EventStringHandler(TradeState);
+            WebScoketHelper.GetInstance().QuotesServerStatus -= new WebScoketHelper.EventStringHandler(QuestState);
             _instance = null;
         }
 
@@ -401,12 +403,17 @@ namespace StockPC.ViewModelsKLine
 
         public void ChangeUserExecuteChanged()
         {
-            // If the selected name has no saved entry, Model is null and the next line throws.
+            // A selected name with no saved entry, such as the startup name after its removal,
+            // switches nothing.
             if (SelectItem == null)
             {
                 return;
             }
             LoginDataModel Model = UserListTemp.FirstOrDefault(x => x.userName == SelectItem);
+            if (Model == null)
+            {
+                return;
+            }
             UserInfoHelper.LoginName = Model.userName;
             UserInfoHelper.Password = Model.password;
 

@@ -39,7 +39,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
         /// <summary>
         /// Cleared by ClosedThis, so the next Instace() call runs the constructor again. That
-        /// rebuilds the site list and subscribes the WebScoketHelper events a second time.
+        /// rebuilds the site list and subscribes the WebScoketHelper events anew; ClosedThis has
+        /// removed the old instance's.
         /// </summary>
         private static LoginViewModel _instance;
         /// <summary>
@@ -193,8 +194,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// </summary>
         public void ClosedThis()
         {
-            // Drops the singleton and its reconnect handler, so a later account switch logs in
-            // once, through the new instance. The status handlers stay attached.
+            // Drops the singleton and the handlers the constructor added, so a later account
+            // switch logs in once, through the new instance, and each status is handled once.
+            WebScoketHelper.GetInstance().TradeServerServerStatus -= ServerStatus.GetInstance().TradeState;
+            WebScoketHelper.GetInstance().QuotesServerStatus -= ServerStatus.GetInstance().QuestState;
             WebScoketHelper.GetInstance().ReconnectionEvent -= ReconnectionEvent;
             _instance = null;
         }
@@ -503,10 +506,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                // This clears "SiteTemp", while the key that is written and later read is
-                // "SiteTempIp". So the remembered site IP survives unchecking the box.
+                // Clears the name and the site IP that GetTxtSiet reads, so the next start selects
+                // the first site.
                 IniHelper.ProfileWriteValue("User", "Username", "", IniHelper.configpath);
-                IniHelper.ProfileWriteValue("User", "SiteTemp", "", IniHelper.configpath);
+                IniHelper.ProfileWriteValue("User", "SiteTempIp", "", IniHelper.configpath);
             }
         }
 
