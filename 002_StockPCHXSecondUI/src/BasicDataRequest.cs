@@ -29,12 +29,13 @@ namespace StockPC.HXSecondUI
                 Req.Method = "GET";
                 Req.ContentType = "text/html;charset=" + charset;
 
-                HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse();
-                Stream steam = Resp.GetResponseStream();
-                StreamReader sr = new StreamReader(steam, Encoding.GetEncoding(charset));
-                strResult = sr.ReadToEnd();
-                sr.Close();
-                steam.Close();
+                // The response, its stream and the reader are closed even when reading fails.
+                using (HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse())
+                using (Stream steam = Resp.GetResponseStream())
+                using (StreamReader sr = new StreamReader(steam, Encoding.GetEncoding(charset)))
+                {
+                    strResult = sr.ReadToEnd();
+                }
             }
             catch (Exception)
             {

@@ -45,7 +45,8 @@ namespace StockPC.HXSecondUI
             // drawn.
             lvm.AuthCodeImg = validCode.ReturnCode.ToUpper();
             // Removing each handler before adding it keeps this window from being subscribed twice
-            // to the same view-model event.
+            // to the same view-model event; LoginSuccee removes them before the window closes, so a
+            // later Login window on the shared view model is the only one to handle them.
             lvm.LoginSucceeEvent -= LoginSuccee;
             lvm.LoginSucceeEvent += LoginSuccee;
             lvm.AuthCodeErrorEvent -= AuthCodeErrorEvent;
@@ -55,6 +56,8 @@ namespace StockPC.HXSecondUI
         //登录成功后执行操作
         private void LoginSuccee()
         {
+            lvm.LoginSucceeEvent -= LoginSuccee;
+            lvm.AuthCodeErrorEvent -= AuthCodeErrorEvent;
             // MainWindow is shown before this window closes, so a window stays open throughout.
             MainWindow m = new MainWindow();
             m.Show();

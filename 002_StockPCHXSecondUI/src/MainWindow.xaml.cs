@@ -46,9 +46,9 @@ namespace StockPC.HXSecondUI
         /// </summary>
         private int _offSetValue = 150;
         /// <summary>
-        /// Last size the window had in the Normal state, saved by SwitchMaxAndNomal before it
-        /// maximizes and used when a drag restores it; the initial value matches the Width and
-        /// Height in the XAML.
+        /// Last size the window had in the Normal state, saved by SwitchMaxAndNomal and
+        /// Huanyuan_Click before they maximize and used when a drag restores it; the initial value
+        /// matches the Width and Height in the XAML.
         /// </summary>
         private Size _size = new Size(1300, 900);
         //判断行情是否选中
@@ -64,11 +64,11 @@ namespace StockPC.HXSecondUI
             try
             {
 
-                // The window starts in the Normal state with StateChange shown and Huanyuan
-                // hidden; the click handlers and MainWindow_OnSizeChanged keep exactly one of the
-                // two visible.
-                StateChange.Visibility = Visibility.Visible;
-                Huanyuan.Visibility = Visibility.Collapsed;
+                // The window starts in the Normal state with Huanyuan, which maximizes it, shown
+                // and StateChange hidden; the click handlers and MainWindow_OnSizeChanged keep
+                // exactly one of the two visible.
+                StateChange.Visibility = Visibility.Collapsed;
+                Huanyuan.Visibility = Visibility.Visible;
                 DataContext = MainViewModel.GetInstance();
                 //双击某个票  进入k线图事件
                 QuotaTabControlViewModel.Instance().ChangeContractHandle += OnStockSelected;
@@ -193,10 +193,15 @@ namespace StockPC.HXSecondUI
         /// </summary>
         private void UpdatePwsSussEvent()
         {
-            // Unsubscribing first stops the singleton CommHelper from calling into this window
-            // after it has closed.
+            // Unsubscribing first stops the singletons and the static showKLine event from
+            // calling into this window after it has closed, and lets it be freed.
             CommHelper.Instance().UpdatePwsSussEvent -= UpdatePwsSussEvent;
             CommHelper.Instance().TradeHandelEvent -= TradeHandelEvent;
+            QuotaTabControlViewModel.Instance().ChangeContractHandle -= OnStockSelected;
+            QuotaTabControl.showKLine -= KLineMaxShow;
+            CommHelper.Instance().ShowSellEvent -= ShowSell;
+            CommEventHelper.Instance().KLineBackEvent -= KLineBackEvent;
+            CommHelper.Instance().SelectStockEventTab -= DoubleClick;
             // The login window is shown before Close so another window is already open when this
             // one goes away.
             Login lo = new Login();
@@ -386,6 +391,7 @@ namespace StockPC.HXSecondUI
         }
         private void Huanyuan_Click(object sender, RoutedEventArgs e)
         {
+            _size = this.RenderSize;
             this.WindowState = System.Windows.WindowState.Maximized;
             StateChange.Visibility = Visibility.Visible;
             Huanyuan.Visibility = Visibility.Collapsed;
@@ -528,9 +534,9 @@ namespace StockPC.HXSecondUI
             if (WindowState.Equals(WindowState.Maximized))
             {
                 // Since this runs on each size change, it sets the button visibility that remains
-                // while the window is maximized.
-                StateChange.Visibility = Visibility.Collapsed;
-                Huanyuan.Visibility = Visibility.Visible;
+                // while the window is maximized, as SwitchMaxAndNomal and Huanyuan_Click do.
+                StateChange.Visibility = Visibility.Visible;
+                Huanyuan.Visibility = Visibility.Collapsed;
                 SetMaxSize();
                 QuotaTabControl.showMin(false);
             }

@@ -85,6 +85,7 @@ namespace StockPC.HXSecondUI
             _quotaModel = QuotaTabControlViewModel.Instance();
             DataContext = _quotaModel;
             this.Loaded += AllStockQuota_Loaded;
+            this.Unloaded += AllStockQuota_Unloaded;
             this.AllStockQuota.SelectionChanged += new SelectionChangedEventHandler(Item_SelectionChanged);
             this.AllStockQuota.SelectionChanged += Item_SelectionChanged;
             // Both helpers' SelectStockEvent lead to SelectStock, so a stock picked in either
@@ -221,10 +222,25 @@ namespace StockPC.HXSecondUI
         }
 
         /// <summary>
+        /// Loaded builds a new timer, so the one of this load is released here and no longer sends
+        /// subscriptions.
+        /// </summary>
+        private void AllStockQuota_Unloaded(object sender, RoutedEventArgs e)
+        {
+            myTimer.Dispose();
+        }
+
+        /// <summary>
         /// False until the first tick has sent the index subscription through Handle. It is never
         /// reset, so after a reconnect the indices are resent only through the IsReattached branch.
         /// </summary>
         private bool issub;
+
+        /// <summary>
+        /// 1 while a tick runs. A tick that finds it set returns at once, so two ticks never touch
+        /// QuotesSubscribed together when the UI thread holds one up for more than 200 ms.
+        /// </summary>
+        private int ticking;
 
         /// <summary>
         /// 添加订阅股票
@@ -233,6 +249,8 @@ namespace StockPC.HXSecondUI
         /// <param name="e"></param>
         void myTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (System.Threading.Interlocked.CompareExchange(ref ticking, 1, 0) != 0)
+                return;
             // Any exception in a tick is logged in the catch below, and the timer keeps firing, so
             // the next tick starts again from the model's current state.
             try
@@ -547,6 +565,10 @@ namespace StockPC.HXSecondUI
                 // Only logged; the tick is abandoned without rollback, so codes already added to
                 // QuotesSubscribed before the failure stay recorded as subscribed.
                 LogHelper.Info(ex.ToString());
+            }
+            finally
+            {
+                ticking = 0;
             }
 
 

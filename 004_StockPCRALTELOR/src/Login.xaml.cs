@@ -36,9 +36,9 @@ namespace StockPC.RALTELOR
             // without regard to case.
             lvm.AuthCodeImg = validCode.ReturnCode.ToUpper();
 
-            // Detach before attaching: the view model comes from Instace(), so if it is one shared
-            // instance, a second Login window would otherwise add a second handler and LoginSuccee
-            // would run twice.
+            // Detach before attaching, so this window is never subscribed twice. The view model
+            // comes from Instace(), one shared instance, so an earlier Login window detaches its
+            // own handlers in LoginSuccee before it closes; else LoginSuccee would run twice.
             lvm.LoginSucceeEvent -= LoginSuccee;
             lvm.LoginSucceeEvent += LoginSuccee;
             lvm.AuthCodeErrorEvent -= AuthCodeErrorEvent;
@@ -48,6 +48,8 @@ namespace StockPC.RALTELOR
 
         private void LoginSuccee()
         {
+            lvm.LoginSucceeEvent -= LoginSuccee;
+            lvm.AuthCodeErrorEvent -= AuthCodeErrorEvent;
             MainWindow main = new MainWindow();
             main.Show();
             // The main window is shown before this one closes, so the application always has a
