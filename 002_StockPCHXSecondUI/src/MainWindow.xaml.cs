@@ -64,11 +64,11 @@ namespace StockPC.HXSecondUI
             try
             {
 
-                // The window starts in the Normal state with Huanyuan, which maximizes it, shown
-                // and StateChange hidden; the click handlers and MainWindow_OnSizeChanged keep
-                // exactly one of the two visible.
-                StateChange.Visibility = Visibility.Collapsed;
-                Huanyuan.Visibility = Visibility.Visible;
+                // The window starts maximized (WindowState in the XAML) with StateChange, which
+                // restores it, shown and Huanyuan hidden; the click handlers and
+                // MainWindow_OnSizeChanged keep exactly one of the two visible.
+                StateChange.Visibility = Visibility.Visible;
+                Huanyuan.Visibility = Visibility.Collapsed;
                 DataContext = MainViewModel.GetInstance();
                 //双击某个票  进入k线图事件
                 QuotaTabControlViewModel.Instance().ChangeContractHandle += OnStockSelected;

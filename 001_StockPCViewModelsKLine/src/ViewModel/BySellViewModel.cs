@@ -2775,8 +2775,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             else
                             {
                                 // Other boards at market price are sized against UpLimitPrice in
-                                // 100-share lots, and get 0 when no limit is published.
-                                if (qetemp.UpLimitPrice == 0) { 
+                                // 100-share lots, and get 0 when no quote or no limit is known.
+                                if (qetemp == null || qetemp.UpLimitPrice == 0) { 
                                     this.StockVolume = 0;
                                 }else
                                 this.StockVolume = (long)(Available / qetemp.UpLimitPrice) / 100 * 100;
@@ -2945,7 +2945,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             }
                             else
                             {
-                                if (qetemp.UpLimitPrice == 0)
+                                if (qetemp == null || qetemp.UpLimitPrice == 0)
                                 {
                                     this.StockVolume = 0;
                                 }
@@ -3055,7 +3055,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             }
                             else
                             {
-                                if (qetemp.UpLimitPrice == 0)
+                                if (qetemp == null || qetemp.UpLimitPrice == 0)
                                 {
                                     this.StockVolume = 0;
                                 }
@@ -3164,7 +3164,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             }
                             else
                             {
-                                if (qetemp.UpLimitPrice == 0)
+                                if (qetemp == null || qetemp.UpLimitPrice == 0)
                                 {
                                     this.StockVolume = 0;
                                 }
