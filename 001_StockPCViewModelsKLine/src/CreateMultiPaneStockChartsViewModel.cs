@@ -223,8 +223,8 @@ namespace StockPC.ViewModelsKLine
         }
         /// <summary>
         /// Every 30 seconds, refreshes the full series, but only while the newest bar starts inside
-        /// today's windows 9:30–11:30 or 13:00–15:00. With no series or an empty one loaded, or with the newest bar
-        /// outside these windows, it does nothing.
+        /// today's windows 9:30–11:30 or 13:00–15:00. With no series or an empty one loaded, or
+        /// with the newest bar outside these windows, it does nothing.
         /// </summary>
         private void dispatcherTimer_Tick(object sender,EventArgs e)
         {

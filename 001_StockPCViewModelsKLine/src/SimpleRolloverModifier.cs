@@ -139,9 +139,8 @@ namespace StockPC.ViewModelsKLine
                 pt.X = _dataPointDelta / 2 + (CurrDataIndex - (int)ParentSurface.XAxis.VisibleRange.Min) * _dataPointDelta;
                 //以下代码修正因切换属性显示没有对齐问题
                 bool found = false;
-                // Hit-tests the first renderable series. Each miss
-                // shifts X by one slot toward the wanted index. After 1001 tries without a match,
-                // nothing is drawn.
+                // Hit-tests the first renderable series. Each miss shifts X by one slot toward the
+                // wanted index. After 1001 tries without a match, nothing is drawn.
                 for (int i = 0; i <= 1000; i++)
                 {
                     var hit = seriesCollections[0].VerticalSliceHitTest(pt, false);
