@@ -116,7 +116,7 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         string StockCodeName = "";//判断是什么类型的
         /// <summary>
-        /// Ticks every 30 seconds from construction onward; see dispatcherTimer_Tick.
+        /// Ticks every 30 seconds from construction until StopUpdate; see dispatcherTimer_Tick.
         /// </summary>
         private DispatcherTimer dispatcherTimer = new DispatcherTimer();//定时器
         /// <summary>
@@ -495,6 +495,19 @@ namespace StockPC.ViewModelsKLine
             if (this._chartPaneViewModels.Count == 3)
             {
                 this._chartPaneViewModels.RemoveAt(2);
+            }
+        }
+        /// <summary>
+        /// Called when the view shows another stock: stops the refresh timers, so a chart no
+        /// longer shown stops fetching and can be freed.
+        /// </summary>
+        public void StopUpdate()
+        {
+            dispatcherTimer.Stop();
+            if (UpdateKLineTimer != null)
+            {
+                UpdateKLineTimer.Stop();
+                UpdateKLineTimer = null;
             }
         }
         /// <summary>

@@ -50,6 +50,7 @@ namespace StockPC.HXSecondUI
             QuotePanel.DataContext = stock;
             QuotePanel.SetImage(stock.IsOptionalStock);
 
+            if (_kLineModel != null) _kLineModel.StopUpdate();
             _kLineModel = new CreateMultiPaneStockChartsViewModel(stock, EnumBarType._1day);
             KLineChart.DataContext = _kLineModel;
 

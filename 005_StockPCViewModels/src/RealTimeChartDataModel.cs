@@ -171,7 +171,11 @@ namespace StockPC.ViewModels
         /// </summary>
         void myTimer_Elapsed(object sender, ElapsedEventArgs e)
         {            
-            SetRealTimeSource();
+            // A tick that starts while the previous one still loads waits for it.
+            lock (objLock)
+            {
+                SetRealTimeSource();
+            }
         }
 
        
@@ -596,6 +600,10 @@ namespace StockPC.ViewModels
         private ChartViewModel viewModel;
 
         volatile System.Timers.Timer myTimer;    //实例化Timer类，设置间隔时间为6000毫秒（6秒）；   
+        /// <summary>
+        /// Keeps two timer ticks from loading and applying records at once.
+        /// </summary>
+        object objLock = new object();
 
         /// <summary>
         /// Pushes each loaded bar through the model; when no bars come back, it only sets default Y
