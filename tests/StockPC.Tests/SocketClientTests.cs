@@ -14,7 +14,7 @@ namespace StockPC.Tests
 {
     /// <summary>
     /// The trade and quote sockets against the stand-in server, as the view models send: each reply
-    /// must reach its helper as the 003 model that the helper posts to the main loop.
+    /// must reach its helper as the StockPC.Models model that the helper posts to the main loop.
     /// </summary>
     [Collection("StockServer")]
     public class SocketClientTests

@@ -1,6 +1,6 @@
 /*
  * The trade connection: a WebSocket to ws://{IP}:{IPPort}/ws carrying one JSON object per text
- * frame. Each reply is deserialized into the 003 model for its code and handed to the reply
+ * frame. Each reply is deserialized into the StockPC.Models model for its code and handed to the reply
  * helper that posts it to the main loop; text that is no known reply goes to a message box.
  */
 using Newtonsoft.Json;
