@@ -1,16 +1,18 @@
 namespace StockPC.Models
 {
     /// <summary>
-    /// The same envelope as ReqComm, but with a data part that carries only a contract id.
+    /// Request envelope. ParaContent has no members, so it serializes as an empty object.
     /// </summary>
-    public class ReqComm2
+    public class ReqComm
     {
         public int code { get; set; }
-        public ParaContent2 data { get; set; }
+        public ParaContent data { get; set; }
         public string serialNum { get; set; }
     }
-    public class ParaContent2
+    /// <summary>
+    /// Stays empty, so it adds no keys to a request.
+    /// </summary>
+    public class ParaContent
     {
-        public string contractId { get; set; }
     }
 }

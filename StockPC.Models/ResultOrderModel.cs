@@ -1,27 +1,14 @@
 namespace StockPC.Models
 {
     /// <summary>
-    /// Paged order history. The list is in data.body, unlike ResultOrderInfoModel.
+    /// Reply holding a single order, for example the result of one placement.
     /// </summary>
-    public class ResultHisOrderInfoModel
+    public class ResultOrderModel
     {
         public int code { get; set; }
-
-        public HisOrderInfoModel data { get; set; }
-
+        public OrderInfoModel data { get; set; }
         public int errorCode { get; set; }
-
         public string message { get; set; }
-
         public string serialNum { get; set; }
-    }
-    public class HisOrderInfoModel
-    {
-        public System.Collections.Generic.List<OrderInfoModel> body { get; set; }
-
-        /// <summary>
-        /// The total across all pages, not the size of body.
-        /// </summary>
-        public int totalCount { get; set; }
     }
 }
