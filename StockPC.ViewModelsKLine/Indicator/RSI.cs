@@ -29,7 +29,7 @@ namespace StockPC.ViewModelsKLine.Indicator
         // 移动平均的天数
         private int _N = 14;
 
-        // MA线
+        // K线数据
         private BarSeries _bars = new BarSeries();
 
         // 相对强弱指数
@@ -38,17 +38,17 @@ namespace StockPC.ViewModelsKLine.Indicator
         /// <summary>
         /// The last computed average gain and average loss, kept by CalculateRSI.
         /// </summary>
-        private double _D;
-        private double _F;
+        private double _avgGain;
+        private double _avgLoss;
 
         // 收盘价
-        private DataSeries _B = new DataSeries();
+        private DataSeries _closes = new DataSeries();
 
         // 上涨点数
-        private DataSeries _C = new DataSeries();
+        private DataSeries _gains = new DataSeries();
 
         // 下跌点数
-        private DataSeries _E = new DataSeries();
+        private DataSeries _losses = new DataSeries();
 
         // 计算、更新到的位置
         private int _curIdx = -1;
@@ -128,38 +128,38 @@ namespace StockPC.ViewModelsKLine.Indicator
         {
             // Seeds the first N closes with neutral RSI 50; the first bar has no previous close,
             // so its gain and loss are 0.
-            for (int a = 0; a < N; a++)
+            for (int i = 0; i < N; i++)
             {
-                double b = ((List<Bar>)_bars)[a].Close;
+                double close = _bars[i].Close;
 
-                _B.Add(b);
+                _closes.Add(close);
                 _malist.Add(50);
 
-                if (a == 0)
+                if (i == 0)
                 {
-                    _C.Add(0);
-                    _E.Add(0);
+                    _gains.Add(0);
+                    _losses.Add(0);
                 }
                 else
                 {
-                    double i = _B[a - 1];
-                    double f = b - i;
-                    double c = Math.Abs(f);
+                    double prevClose = _closes[i - 1];
+                    double change = close - prevClose;
+                    double absChange = Math.Abs(change);
 
-                    if (f > 0)
+                    if (change > 0)
                     {
-                        _C.Add(c);
-                        _E.Add(0);
+                        _gains.Add(absChange);
+                        _losses.Add(0);
                     }
-                    else if (f < 0)
+                    else if (change < 0)
                     {
-                        _C.Add(0);
-                        _E.Add(c);
+                        _gains.Add(0);
+                        _losses.Add(absChange);
                     }
                     else
                     {
-                        _C.Add(0);
-                        _E.Add(0);
+                        _gains.Add(0);
+                        _losses.Add(0);
                     }
                 }
             }
@@ -209,25 +209,25 @@ namespace StockPC.ViewModelsKLine.Indicator
         {
             // The change is measured against the previous bar, not against the old value of the
             // last one.
-            double prevpoint = _B.Ago(1);
-            _B.Last = currV;
+            double prevpoint = _closes.Ago(1);
+            _closes.Last = currV;
 
-            double a = currV - prevpoint;
-            double f = Math.Abs(a);
-            if (a > 0)
+            double change = currV - prevpoint;
+            double absChange = Math.Abs(change);
+            if (change > 0)
             {
-                _C.Last = (f);
-                _E.Last = (0);
+                _gains.Last = (absChange);
+                _losses.Last = (0);
             }
-            else if (a < 0)
+            else if (change < 0)
             {
-                _C.Last = (0);
-                _E.Last = (f);
+                _gains.Last = (0);
+                _losses.Last = (absChange);
             }
             else
             {
-                _C.Last = (0);
-                _E.Last = (0);
+                _gains.Last = (0);
+                _losses.Last = (0);
             }
 
             double rsi = CalculateRSI();
@@ -239,25 +239,25 @@ namespace StockPC.ViewModelsKLine.Indicator
         public void AddClose(double currV)
         {
             // Capture the previous close before adding, since Add moves Last to the new value.
-            double prevpoint = _B.Last;
-            _B.Add(currV);
+            double prevpoint = _closes.Last;
+            _closes.Add(currV);
 
-            double a = currV - prevpoint;
-            double f = Math.Abs(a);
-            if (a > 0)
+            double change = currV - prevpoint;
+            double absChange = Math.Abs(change);
+            if (change > 0)
             {
-                _C.Add(f);
-                _E.Add(0);
+                _gains.Add(absChange);
+                _losses.Add(0);
             }
-            else if (a < 0)
+            else if (change < 0)
             {
-                _C.Add(0);
-                _E.Add(f);
+                _gains.Add(0);
+                _losses.Add(absChange);
             }
             else
             {
-                _C.Add(0);
-                _E.Add(0);
+                _gains.Add(0);
+                _losses.Add(0);
             }
 
             double rsi = CalculateRSI();
@@ -268,29 +268,29 @@ namespace StockPC.ViewModelsKLine.Indicator
         /// <returns>   返回RSI值  </returns>
         public double CalculateRSI()
         {
-            double a = 0;
+            double sum = 0;
             
             // A simple average over the last N gains, for example gains 1, 0, 2 with N = 3 give
             // 1.0.
             for (int i = 0; i < N; i++)
             {
-                int point = _C.Count - 1 - i;
-                a += _C[point];
+                int point = _gains.Count - 1 - i;
+                sum += _gains[point];
             }
-            a /= N;
-            _D = a;
+            sum /= N;
+            _avgGain = sum;
 
-            a = 0;
+            sum = 0;
             for (int i = 0; i < N; i++)
             {
-                int point = _E.Count - 1 - i;
-                a += _E[point];
+                int point = _losses.Count - 1 - i;
+                sum += _losses[point];
             }
 
-            a /= N;
-            _F = a;
+            sum /= N;
+            _avgLoss = sum;
 
-            return GetRSI_Formula(_D, _F);
+            return GetRSI_Formula(_avgGain, _avgLoss);
         }
 
         /// <summary>   得到RSF的公式  </summary>
