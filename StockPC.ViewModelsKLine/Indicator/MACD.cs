@@ -42,8 +42,8 @@ namespace StockPC.ViewModelsKLine.Indicator
         /// The two EMAs follow the bar series and are only recalculated at the start of Calculate;
         /// the difference between them at each index becomes DIF.
         /// </summary>
-        private EMA _ema12;
-        private EMA _ema26;
+        private EMA _emaShort;
+        private EMA _emaLong;
         #region 属性
 
         // 差离值
@@ -81,8 +81,8 @@ namespace StockPC.ViewModelsKLine.Indicator
             : base(barlist)
         {
             // The parameterless periods fall back to the field defaults of 12, 26 and 9.
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             // Init must run after the periods are set because DEA is built with _N.
             Init();
@@ -102,8 +102,8 @@ namespace StockPC.ViewModelsKLine.Indicator
             _short = Short;
             _long = Long;
             _N = N;
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             Init();
         }
@@ -116,8 +116,8 @@ namespace StockPC.ViewModelsKLine.Indicator
         {
             // The bardata argument is not read here, so this behaves like the barlist-only
             // constructor.
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             Init();
         }
@@ -135,8 +135,8 @@ namespace StockPC.ViewModelsKLine.Indicator
             _short = Short;
             _long = Long;
             _N = N;
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             Init();
         }
@@ -146,8 +146,8 @@ namespace StockPC.ViewModelsKLine.Indicator
         public MACD(ISeries barlist)
             : base(barlist)
         {
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             Init();
         }
@@ -164,8 +164,8 @@ namespace StockPC.ViewModelsKLine.Indicator
             _short = Short;
             _long = Long;
             _N = N;
-            _ema12 = new EMA(barlist, _short);
-            _ema26 = new EMA(barlist, _long);
+            _emaShort = new EMA(barlist, _short);
+            _emaLong = new EMA(barlist, _long);
 
             Init();
         }
@@ -195,8 +195,8 @@ namespace StockPC.ViewModelsKLine.Indicator
                 return;
 
             // The EMAs are brought up to date first, because DIF at every index reads from them.
-            _ema12.Calculate();
-            _ema26.Calculate();
+            _emaShort.Calculate();
+            _emaLong.Calculate();
             IsValid = true;
             // The last processed bar is recomputed only when its value changed since the previous
             // call; _latestValue starts at Double.MinValue so the first call always recomputes
@@ -205,7 +205,7 @@ namespace StockPC.ViewModelsKLine.Indicator
             {
                 // Rounding to 6 decimals keeps DIF stable against floating noise, for example
                 // 10.1234567 becomes 10.123457.
-                _dif[_curIdx] = Math.Round(_ema12[_curIdx] - _ema26[_curIdx], 6);
+                _dif[_curIdx] = Math.Round(_emaShort[_curIdx] - _emaLong[_curIdx], 6);
 
                 // DEA is recalculated before MACD reads it, so the histogram uses the DEA for the
                 // updated DIF.
@@ -219,7 +219,7 @@ namespace StockPC.ViewModelsKLine.Indicator
             {
                 // All new DIF values are appended before DEA runs again, so DEA can cover the
                 // whole new range in one pass.
-                _dif.Add(Math.Round(_ema12[i] - _ema26[i], 6));
+                _dif.Add(Math.Round(_emaShort[i] - _emaLong[i], 6));
             }
 
             _dea.Calculate();
@@ -302,10 +302,10 @@ namespace StockPC.ViewModelsKLine.Indicator
 
             if (_dea != null)
                 _dea.Dispose();
-            if (_ema12 != null)
-                _ema12.Dispose();
-            if (_ema26 != null)
-                _ema26.Dispose();
+            if (_emaShort != null)
+                _emaShort.Dispose();
+            if (_emaLong != null)
+                _emaLong.Dispose();
         }
         #endregion
 
