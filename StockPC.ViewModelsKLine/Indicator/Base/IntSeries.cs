@@ -60,13 +60,13 @@ namespace StockPC.ViewModelsKLine.Indicator.Base
             // if the newest value matches, otherwise the first match found.
             if (N < 0 || N > Count)
                 return -1;
-            int num = 0;
+            int nCount = 0;
             for (int i = Count - 1; i >= 0; i--)
             {
                 if (this[i] < x)
                 {
-                    num++;
-                    if (num >= N)
+                    nCount++;
+                    if (nCount >= N)
                         return Count - 1 - i;
                 }
             }
@@ -81,13 +81,13 @@ namespace StockPC.ViewModelsKLine.Indicator.Base
         {
             if (N < 0 || N > Count)
                 return -1;
-            int num = 0;
+            int nCount = 0;
             for (int i = Count - 1; i >= 0; i--)
             {
                 if (this[i] <= x)
                 {
-                    num++;
-                    if (num >= N)
+                    nCount++;
+                    if (nCount >= N)
                         return Count - 1 - i;
                 }
             }
@@ -102,13 +102,13 @@ namespace StockPC.ViewModelsKLine.Indicator.Base
         {
             if (N < 0 || N > Count)
                 return -1;
-            int num = 0;
+            int nCount = 0;
             for (int i = Count - 1; i >= 0; i--)
             {
                 if (this[i] > x)
                 {
-                    num++;
-                    if (num >= N)
+                    nCount++;
+                    if (nCount >= N)
                         return Count - 1 - i;
                 }
             }
@@ -123,13 +123,13 @@ namespace StockPC.ViewModelsKLine.Indicator.Base
         {
             if (N < 0 || N > Count)
                 return -1;
-            int num = 0;
+            int nCount = 0;
             for (int i = Count - 1; i >= 0; i--)
             {
                 if (this[i] >= x)
                 {
-                    num++;
-                    if (num >= N)
+                    nCount++;
+                    if (nCount >= N)
                         return Count - 1 - i;
                 }
             }
@@ -144,13 +144,13 @@ namespace StockPC.ViewModelsKLine.Indicator.Base
         {
             if (N < 0 || N > Count)
                 return -1;
-            int num = 0;
+            int nCount = 0;
             for (int i = Count - 1; i >= 0; i--)
             {
                 if (this[i] == x)
                 {
-                    num++;
-                    if (num >= N)
+                    nCount++;
+                    if (nCount >= N)
                         return Count - 1 - i;
                 }
             }
