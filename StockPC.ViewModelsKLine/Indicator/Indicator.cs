@@ -127,19 +127,19 @@ namespace StockPC.ViewModelsKLine.Indicator
         public AtsList<T> AgoSub(int N, int M)
         {
             AtsList<T> atsList = new AtsList<T>();
-            // min ends up holding the larger offset (the older end) and max the smaller, so
+            // older holds the larger offset and newer the smaller, so
             // argument order does not matter. With 10 elements, AgoSub(2, 5) and AgoSub(5, 2) both
             // give this[4] through this[7].
-            int min = Math.Max(N, M);
-            int max = Math.Min(N, M);
+            int older = Math.Max(N, M);
+            int newer = Math.Min(N, M);
 
-            min = Math.Max(0, min);
-            min = Math.Min(this.Count - 1, min);
+            older = Math.Max(0, older);
+            older = Math.Min(this.Count - 1, older);
 
-            max = Math.Max(0, max);
-            max = Math.Min(this.Count - 1, max);
+            newer = Math.Max(0, newer);
+            newer = Math.Min(this.Count - 1, newer);
 
-            for (int i = Count - 1 - min; i <= Count - 1 - max; i++)
+            for (int i = Count - 1 - older; i <= Count - 1 - newer; i++)
             {
                 atsList.Add(this[i]);
             }
@@ -257,16 +257,16 @@ namespace StockPC.ViewModelsKLine.Indicator
         public new DataSeries AgoSub(int N, int M)
         {
             DataSeries atsList = new DataSeries();
-            int min = Math.Max(N, M);
-            int max = Math.Min(N, M);
+            int older = Math.Max(N, M);
+            int newer = Math.Min(N, M);
 
-            min = Math.Max(0, min);
-            min = Math.Min(this.Count - 1, min);
+            older = Math.Max(0, older);
+            older = Math.Min(this.Count - 1, older);
 
-            max = Math.Max(0, max);
-            max = Math.Min(this.Count - 1, max);
+            newer = Math.Max(0, newer);
+            newer = Math.Min(this.Count - 1, newer);
 
-            for (int i = Count - 1 - min; i <= Count - 1 - max; i++)
+            for (int i = Count - 1 - older; i <= Count - 1 - newer; i++)
             {
                 atsList.Add(this[i]);
             }
