@@ -172,7 +172,7 @@ namespace StockPC.HXSecondUI
         /// <summary>
         /// 发送订阅给websoket
         /// </summary>
-        public void Handle()
+        public void SubscribeIndices()
         {
             //订阅指数行情
             if (_quotaModel.IndexListTemp.Count > 0)
@@ -180,12 +180,12 @@ namespace StockPC.HXSecondUI
                 // The index codes are copied into a new list, and that list, not the model's
                 // collection, is what gets sent.
                 List<string> indexList = new List<string>();
-                foreach (string obj in _quotaModel.IndexListTemp)
+                foreach (string code in _quotaModel.IndexListTemp)
                 {
-                    indexList.Add(obj);
+                    indexList.Add(code);
                 }
-                // Type 3 is used only for index codes. Handle runs once, on the first tick,
-                // because of the issub flag.
+                // Type 3 is used only for index codes. SubscribeIndices runs once, on the first
+                // tick, because of the indexSubscribed flag.
                 manager.SendSubscribeInfo(3, indexList);
             }
         }
@@ -199,7 +199,7 @@ namespace StockPC.HXSecondUI
         /// A System.Timers.Timer raises Elapsed on a thread-pool thread, not the UI thread, which
         /// is why the handler wraps every grid access in Dispatcher.Invoke.
         /// </summary>
-        private System.Timers.Timer myTimer;
+        private System.Timers.Timer subscribeTimer;
 
         /// <summary>
         /// 数据加载完毕，处理行情订阅
@@ -209,14 +209,14 @@ namespace StockPC.HXSecondUI
         private void AllStockQuota_Loaded(object sender, RoutedEventArgs e)
         {
             //Timer每隔一段时间，Elapsed事件会发生
-            myTimer = new System.Timers.Timer(200); // 200毫秒
+            subscribeTimer = new System.Timers.Timer(200); // 200毫秒
             //Elapsed表示当间隔时间已到时发生的事件
-            myTimer.Enabled = true;
+            subscribeTimer.Enabled = true;
             // With a 200 ms interval the handler rescans the visible rows about five times a
             // second, so scrolling is followed closely.
-            myTimer.Elapsed += myTimer_Elapsed;
+            subscribeTimer.Elapsed += subscribeTimer_Elapsed;
 
-            myTimer.Start();
+            subscribeTimer.Start();
 
 
         }
@@ -227,14 +227,15 @@ namespace StockPC.HXSecondUI
         /// </summary>
         private void AllStockQuota_Unloaded(object sender, RoutedEventArgs e)
         {
-            myTimer.Dispose();
+            subscribeTimer.Dispose();
         }
 
         /// <summary>
-        /// False until the first tick has sent the index subscription through Handle. It is never
-        /// reset, so after a reconnect the indices are resent only through the IsReattached branch.
+        /// False until the first tick has sent the index subscription through SubscribeIndices. It
+        /// is never reset, so after a reconnect the indices are resent only through the
+        /// IsReattached branch.
         /// </summary>
-        private bool issub;
+        private bool indexSubscribed;
 
         /// <summary>
         /// 1 while a tick runs. A tick that finds it set returns at once, so two ticks never touch
@@ -247,7 +248,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void myTimer_Elapsed(object sender, ElapsedEventArgs e)
+        void subscribeTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (System.Threading.Interlocked.CompareExchange(ref ticking, 1, 0) != 0)
                 return;
@@ -255,10 +256,10 @@ namespace StockPC.HXSecondUI
             // the next tick starts again from the model's current state.
             try
             {
-                if (!issub)
+                if (!indexSubscribed)
                 {
-                    Handle();
-                    issub = true;
+                    SubscribeIndices();
+                    indexSubscribed = true;
                 }
                 //重连订阅
                 if (manager.IsReattached)
@@ -345,11 +346,11 @@ namespace StockPC.HXSecondUI
                                 DataGridRow row = (DataGridRow)AllStockData.ItemContainerGenerator.ContainerFromIndex(rowIndex);
                                 if (row != null)
                                 {
-                                    StockViewModel dicItem = row.DataContext as StockViewModel;
-                                    if (dicItem != null)
+                                    StockViewModel rowStock = row.DataContext as StockViewModel;
+                                    if (rowStock != null)
                                     {
                                         // 将变化的行搞成订阅列表
-                                        var skStr = "" + dicItem.ExchangeCD + dicItem.StockCode;
+                                        var skStr = "" + rowStock.ExchangeCD + rowStock.StockCode;
                                         // The selected stock is left out here because it is added
                                         // to the sent list separately and never recorded in
                                         // QuotesSubscribed. Codes already in the set are skipped,
@@ -403,11 +404,11 @@ namespace StockPC.HXSecondUI
 
                                 if (row != null)
                                 {
-                                    StockViewModel dicItem = row.DataContext as StockViewModel;
-                                    if (dicItem != null)
+                                    StockViewModel rowStock = row.DataContext as StockViewModel;
+                                    if (rowStock != null)
                                     {
                                         // 将变化的行搞成订阅列表
-                                        var skStr = "" + dicItem.ExchangeCD + dicItem.StockCode;
+                                        var skStr = "" + rowStock.ExchangeCD + rowStock.StockCode;
                                         if (!string.Equals(skStr, _stockCode)
                                             && !_quotaModel.QuotesSubscribed.Contains(skStr)
                                         )
@@ -449,11 +450,11 @@ namespace StockPC.HXSecondUI
                                 DataGridRow row = (DataGridRow)GMEData.ItemContainerGenerator.ContainerFromIndex(rowIndex);
                                 if (row != null)
                                 {
-                                    StockViewModel dicItem = row.DataContext as StockViewModel;
-                                    if (dicItem != null)
+                                    StockViewModel rowStock = row.DataContext as StockViewModel;
+                                    if (rowStock != null)
                                     {
                                         // 将变化的行搞成订阅列表
-                                        var skStr = "" + dicItem.ExchangeCD + dicItem.StockCode;
+                                        var skStr = "" + rowStock.ExchangeCD + rowStock.StockCode;
                                         if (!string.Equals(skStr, _stockCode)
                                             && !_quotaModel.QuotesSubscribed.Contains(skStr)
                                         )
@@ -461,7 +462,7 @@ namespace StockPC.HXSecondUI
                                             subList.Add(skStr);//subscribeString
                                             _quotaModel.QuotesSubscribed.Add(skStr);
                                         }
-                                        viewList.Add(dicItem.ExchangeCD + dicItem.StockCode);
+                                        viewList.Add(rowStock.ExchangeCD + rowStock.StockCode);
                                     }
                                 }
                                 rowIndex--;
@@ -495,11 +496,11 @@ namespace StockPC.HXSecondUI
                                 DataGridRow row = (DataGridRow)OptStockData.ItemContainerGenerator.ContainerFromIndex(rowIndex);
                                 if (row != null)
                                 {
-                                    StockViewModel dicItem = row.DataContext as StockViewModel;
-                                    if (dicItem != null)
+                                    StockViewModel rowStock = row.DataContext as StockViewModel;
+                                    if (rowStock != null)
                                     {
                                         // 将变化的行搞成订阅列表
-                                        var skStr = "" + dicItem.ExchangeCD + dicItem.StockCode;
+                                        var skStr = "" + rowStock.ExchangeCD + rowStock.StockCode;
                                         if (!string.Equals(skStr, _stockCode)
                                             && !_quotaModel.QuotesSubscribed.Contains(skStr)
                                         )
@@ -507,7 +508,7 @@ namespace StockPC.HXSecondUI
                                             subList.Add(skStr);//subscribeString
                                             _quotaModel.QuotesSubscribed.Add(skStr);
                                         }
-                                        viewList.Add(dicItem.ExchangeCD + dicItem.StockCode);
+                                        viewList.Add(rowStock.ExchangeCD + rowStock.StockCode);
                                     }
                                 }
                                 rowIndex--;
@@ -528,11 +529,11 @@ namespace StockPC.HXSecondUI
                 List<string> unsubList = new List<string>();
                 // A snapshot, so codes can be removed from QuotesSubscribed inside the loop below
                 // without breaking the foreach enumeration.
-                List<string> tempList = _quotaModel.QuotesSubscribed.ToList();
+                List<string> subscribedList = _quotaModel.QuotesSubscribed.ToList();
                 List<string> posList = _quotaModel.PositionQuotesSubscribed.ToList();
-                if (tempList.Count > 0)
+                if (subscribedList.Count > 0)
                 {
-                    foreach (string skStr in tempList)
+                    foreach (string skStr in subscribedList)
                     {
                         if (string.IsNullOrEmpty(skStr)) continue;
                         // A code is dropped only when it is not the selected stock, was not on
@@ -629,11 +630,11 @@ namespace StockPC.HXSecondUI
             CreateScrollIntoView(gridname);
         }
 
-        private void CreateScrollIntoView(string data)
+        private void CreateScrollIntoView(string dataGridName)
         {
             // "IndexData" has no case, so sorting on the index tab never scrolls. The item-count
             // checks keep Items[0] from being read on an empty grid.
-            switch (data)
+            switch (dataGridName)
             {
                 case "AllStockData":
                     if (AllStockData.Items.Count > 0)
