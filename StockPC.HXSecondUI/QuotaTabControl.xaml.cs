@@ -619,7 +619,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColCode_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // StockCode and StockName sort through Sorting; every other column goes through
             // SortingHttp with a short column key.
@@ -663,7 +663,7 @@ namespace StockPC.HXSecondUI
             }
         }
 
-        private void Border1_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColName_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().Sorting("StockName", isStockName, gridname);
             isStockName = !isStockName;
@@ -675,7 +675,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border2_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColChangePct_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // Key "cgp"; the pattern is the same for every SortingHttp column below: pass the
             // flag, flip it, scroll to the top.
@@ -689,7 +689,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border3_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColPrice_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("cp", isCps, gridname);
             isCps = !isCps;
@@ -701,7 +701,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border4_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColChange_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("cg", isChange, gridname);
             isChange = !isChange;
@@ -713,7 +713,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border5_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColDsn_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("dsn", isDsn, gridname);
             isDsn = !isDsn;
@@ -725,7 +725,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border6_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColYtp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("ytp", isZs, gridname);
             isZs = !isZs;
@@ -737,7 +737,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border7_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColTp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("tp", isJK, gridname);
             isJK = !isJK;
@@ -749,7 +749,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border8_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColTmp_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("tmp", isZg, gridname);
             isZg = !isZg;
@@ -761,7 +761,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border9_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColTip_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("tip", isZd, gridname);
             isZd = !isZd;
@@ -773,35 +773,35 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border10_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColDsm_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("dsm", isDsm, gridname);
             isDsm = !isDsm;
             CreateScrollIntoView(gridname);
         }
 
-        private void Border11_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColB1p_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("b1p", isb1p, gridname);
             isb1p = !isb1p;
             CreateScrollIntoView(gridname);
         }
 
-        private void Border12_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColS1p_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("s1p", isS1p, gridname);
             isS1p = !isS1p;
             CreateScrollIntoView(gridname);
         }
 
-        private void Border13_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColB1_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("b1", isb1, gridname);
             isb1 = !isb1;
             CreateScrollIntoView(gridname);
         }
 
-        private void Border14_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColS1_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("s1", iss1, gridname);
             iss1 = !iss1;
@@ -813,7 +813,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border16_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColCjl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             // This column passes the same "dsn" key as the single-count column but keeps its own
             // direction flag, isCjlVolume.
@@ -827,7 +827,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border17_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColAmplitude_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("ap", isAmplitude, gridname);
             isAmplitude = !isAmplitude;
@@ -839,7 +839,7 @@ namespace StockPC.HXSecondUI
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Border20_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void ColTmc_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             QuotaTabControlViewModel.Instance().SortingHttp("tmc", isTotalMarketValue, gridname);
             isTotalMarketValue = !isTotalMarketValue;
