@@ -51,7 +51,7 @@ namespace StockPC.HXSecondUI
         /// matches the Width and Height in the XAML.
         /// </summary>
         private Size _size = new Size(1300, 900);
-        //判断行情是否选中
+        // Indexes of the trade tabs whose content has already been built.
         public List<int> Indexs = new List<int>();
         /// <summary>
         /// Any exception thrown during setup is only logged, so the window still opens with
@@ -122,8 +122,8 @@ namespace StockPC.HXSecondUI
             {
                 // A stock missing from the quote list gets sector code 0, so it is treated like
                 // any code other than 2 or 4 and moves the view to the buy tab (index 0).
-                var list1 = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x=>x.StockCode== stock.StockCode);
-                int subsectorcode = list1 == null ? 0 : list1.Lissectorcd;
+                var quoteStock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x=>x.StockCode== stock.StockCode);
+                int subsectorcode = quoteStock == null ? 0 : quoteStock.Lissectorcd;
                 if (subsectorcode != 4 && subsectorcode != 2)
                 {
                     tabChange.SelectedIndex = 0;
@@ -204,8 +204,8 @@ namespace StockPC.HXSecondUI
             CommHelper.Instance().SelectStockEventTab -= DoubleClick;
             // The login window is shown before Close so another window is already open when this
             // one goes away.
-            Login lo = new Login();
-            lo.Show();
+            Login login = new Login();
+            login.Show();
             this.Close();
         }
 
@@ -279,9 +279,9 @@ namespace StockPC.HXSecondUI
             {
                 var mousePoint = e.GetPosition(this);
               
-                var isTrue = (Math.Abs(mousePoint.X - _previousMousePoint.X) >= 10 ||
+                var movedEnough = (Math.Abs(mousePoint.X - _previousMousePoint.X) >= 10 ||
                               Math.Abs(mousePoint.Y - _previousMousePoint.Y) >= 10);
-                if (WindowState == WindowState.Maximized & isTrue)
+                if (WindowState == WindowState.Maximized & movedEnough)
                 {
                     // The restored window's top goes to the cursor's Y so the title bar stays
                     // under the cursor, and its left edge is chosen from the cursor's X; with
@@ -449,15 +449,15 @@ namespace StockPC.HXSecondUI
                 case 0:
                     // The buy, sell and STAR-market tabs each get their own UCBuySellControl; the
                     // mode set on the shared BySellViewModel decides how the controls behave.
-                    UCBuySellControl uCBuySellControl = new UCBuySellControl();
-                    uCBuySellControl.Margin = new Thickness(0, -2, 0, 0);
-                    buy.Children.Add(uCBuySellControl);
+                    UCBuySellControl buyControl = new UCBuySellControl();
+                    buyControl.Margin = new Thickness(0, -2, 0, 0);
+                    buy.Children.Add(buyControl);
                     BySellViewModel.Instance().SetBuySell(true);
                     break;
                 case 1:
-                    UCBuySellControl uCBuySellControl1 = new UCBuySellControl();
-                    uCBuySellControl1.Margin = new Thickness(0, -2, 0, 0);
-                    Sell.Children.Add(uCBuySellControl1);
+                    UCBuySellControl sellControl = new UCBuySellControl();
+                    sellControl.Margin = new Thickness(0, -2, 0, 0);
+                    Sell.Children.Add(sellControl);
                     BySellViewModel.Instance().SetBuySell(false);
                     break;
                 case 2:
@@ -686,7 +686,7 @@ namespace StockPC.HXSecondUI
         /// <summary>
         /// Handles the × button in each account list item, whose Tag holds that item's user name.
         /// </summary>
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void RemoveUser_Click(object sender, RoutedEventArgs e)
         {
             Button button = sender as Button;
             if (button == null)
