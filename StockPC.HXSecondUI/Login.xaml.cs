@@ -59,8 +59,8 @@ namespace StockPC.HXSecondUI
             lvm.LoginSucceeEvent -= LoginSuccee;
             lvm.AuthCodeErrorEvent -= AuthCodeErrorEvent;
             // MainWindow is shown before this window closes, so a window stays open throughout.
-            MainWindow m = new MainWindow();
-            m.Show();
+            MainWindow mainWindow = new MainWindow();
+            mainWindow.Show();
             base.Close();
        
         }
@@ -74,9 +74,9 @@ namespace StockPC.HXSecondUI
                 // logged.
                 if (File.Exists(path))
                 {
-                    ImageBrush ib = new ImageBrush();
-                    ib.ImageSource = new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute));
-                    leftBack.Background = ib;
+                    ImageBrush background = new ImageBrush();
+                    background.ImageSource = new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute));
+                    leftBack.Background = background;
                 }
             }
             catch (Exception err)
@@ -146,7 +146,7 @@ namespace StockPC.HXSecondUI
             }
         }
 
-        private void HypeLink1_OnClick(object sender, RoutedEventArgs e)
+        private void RegisterLink_OnClick(object sender, RoutedEventArgs e)
         {
             // Opens the value of the InMoneyWeb app setting with the system's default handler.
             Process.Start(ConfigurationManager.AppSettings["InMoneyWeb"]);
@@ -164,9 +164,9 @@ namespace StockPC.HXSecondUI
 
         private void btnServer_Click(object sender, RoutedEventArgs e)
         {
-            ManualServerWindow m = new ManualServerWindow();
+            ManualServerWindow serverWindow = new ManualServerWindow();
             // ShowDialog blocks here until the server window closes.
-            m.ShowDialog();
+            serverWindow.ShowDialog();
         }
     }
 }
