@@ -31,8 +31,8 @@ namespace StockPC.HXSecondUI
 
                 // The response, its stream and the reader are closed even when reading fails.
                 using (HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse())
-                using (Stream steam = Resp.GetResponseStream())
-                using (StreamReader sr = new StreamReader(steam, Encoding.GetEncoding(charset)))
+                using (Stream stream = Resp.GetResponseStream())
+                using (StreamReader sr = new StreamReader(stream, Encoding.GetEncoding(charset)))
                 {
                     strResult = sr.ReadToEnd();
                 }

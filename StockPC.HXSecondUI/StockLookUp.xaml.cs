@@ -71,13 +71,13 @@ namespace StockPC.HXSecondUI
         /// </summary>
         private void TextBox_OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            string code = (sender as TextBox)?.Text.ToUpper();
-            if (string.IsNullOrEmpty(code) || _stockList == null) return;
+            string input = (sender as TextBox)?.Text.ToUpper();
+            if (string.IsNullOrEmpty(input) || _stockList == null) return;
 
             _SelectList.Clear();
             foreach (var item in _stockList)
             {
-                if (item.StockCode.Contains(code) || item.PY.ToLower().Contains(code.ToLower()))
+                if (item.StockCode.Contains(input) || item.PY.ToLower().Contains(input.ToLower()))
                     _SelectList.Add(item);
             }
 
@@ -85,7 +85,7 @@ namespace StockPC.HXSecondUI
             {
                 foreach (var item in _stockList)
                 {
-                    if (item.StockName.Contains(code))
+                    if (item.StockName.Contains(input))
                         _SelectList.Add(item);
                 }
             }
@@ -101,10 +101,10 @@ namespace StockPC.HXSecondUI
         private void ListView_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
 
-            StockViewModel temp = (sender as ListView)?.SelectedItem as StockViewModel;
-            if (temp == null) return;
-            ScoketManager.GetInstance().SendSubscribeInfo(1,temp.ExchangeCD+temp.StockCode);
-            QuotaTabControlViewModel.Instance().ChangeHandle(temp);
+            StockViewModel stock = (sender as ListView)?.SelectedItem as StockViewModel;
+            if (stock == null) return;
+            ScoketManager.GetInstance().SendSubscribeInfo(1,stock.ExchangeCD+stock.StockCode);
+            QuotaTabControlViewModel.Instance().ChangeHandle(stock);
             StockLookUpWindow.WindowClose();
         }
 
@@ -119,10 +119,10 @@ namespace StockPC.HXSecondUI
             if (ListView.Items.Count <= 0) return;
             if (e.Key == Key.Return)
             {
-                var temp = ListView.SelectedItem as StockViewModel;
-                if (temp != null)
+                var stock = ListView.SelectedItem as StockViewModel;
+                if (stock != null)
                 {
-                    QuotaTabControlViewModel.Instance().ChangeHandle(temp);
+                    QuotaTabControlViewModel.Instance().ChangeHandle(stock);
                     StockLookUpWindow.WindowClose();
                     return;
                 }

@@ -28,9 +28,9 @@ namespace StockPC.HXSecondUI
         /// <summary>
         /// Exactly one image is visible at a time: true shows imgopt and false shows imgUNopt.
         /// </summary>
-        public void SetImage(bool isXZ)
+        public void SetImage(bool isOptional)
         {
-            if (isXZ)
+            if (isOptional)
             {
                 imgopt.Visibility = Visibility.Visible;
                 imgUNopt.Visibility = Visibility.Collapsed;

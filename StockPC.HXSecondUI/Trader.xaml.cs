@@ -49,9 +49,9 @@ namespace StockPC.HXSecondUI
             var trade=btn.DataContext as TradeModelViewModel;
             if (trade == null)
                 return;
-            Windows.TradeDetial td = new Windows.TradeDetial(trade.Children);
+            Windows.TradeDetial detail = new Windows.TradeDetial(trade.Children);
             // ShowDialog blocks this handler until the detail dialog is closed.
-            td.ShowDialog();
+            detail.ShowDialog();
         }
 
         private void Grid_SelectionChanged(object sender, SelectionChangedEventArgs e)

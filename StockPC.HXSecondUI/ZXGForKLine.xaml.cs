@@ -23,9 +23,9 @@ namespace StockPC.HXSecondUI
         private void Grid_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // A selection that is null or not a StockViewModel raises nothing.
-            StockViewModel jg = Grid.SelectedItem as StockViewModel;
-            if (jg == null) return;
-            CommEventHelper.Instance().DoMouseDoubleClick(jg);
+            StockViewModel stock = Grid.SelectedItem as StockViewModel;
+            if (stock == null) return;
+            CommEventHelper.Instance().DoMouseDoubleClick(stock);
         }
 
         /// <summary>
