@@ -103,7 +103,7 @@ namespace StockPC.HXSecondUI
             }
             catch (Exception ex)
             {
-                LogHelper.Info(ex.Message.ToString());
+                LogHelper.Info(ex.Message);
             }
         }
         /// <summary>

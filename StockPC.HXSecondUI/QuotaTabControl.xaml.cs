@@ -971,19 +971,19 @@ namespace StockPC.HXSecondUI
         {
             MenuItem item = sender as MenuItem;
             if (item == null) return;
-            var viewmodel = item.DataContext as StockViewModel;
-            if (viewmodel == null) return;
+            var stock = item.DataContext as StockViewModel;
+            if (stock == null) return;
             // The action is chosen by a substring of the menu item's Name. A name containing
             // neither "AddOpt" nor "DelOpt" leaves the click with no effect.
             if (item.Name.Contains("AddOpt"))
             {
                 // Code 4001 is sent for AddOpt items and 4002 for DelOpt items, each with the bare
                 // StockCode, without the exchange prefix.
-                ServerHelper.SendCommCode1(4001, viewmodel.StockCode);
+                ServerHelper.SendCommCode1(4001, stock.StockCode);
             }
             else if (item.Name.Contains("DelOpt"))
             {
-                ServerHelper.SendCommCode1(4002, viewmodel.StockCode);
+                ServerHelper.SendCommCode1(4002, stock.StockCode);
             }
         }
     }
