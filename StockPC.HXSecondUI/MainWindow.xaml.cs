@@ -50,7 +50,7 @@ namespace StockPC.HXSecondUI
         /// Huanyuan_Click before they maximize and used when a drag restores it; the initial value
         /// matches the Width and Height in the XAML.
         /// </summary>
-        private Size _size = new Size(1300, 900);
+        private Size _normalSize = new Size(1300, 900);
         // Indexes of the trade tabs whose content has already been built.
         public List<int> Indexs = new List<int>();
         /// <summary>
@@ -300,18 +300,18 @@ namespace StockPC.HXSecondUI
                     }
                     else if (mousePoint.X > this.MaxWidth / 2 && mousePoint.X < this.MaxWidth - _divideValue)
                     {
-                        if (this.MaxWidth - _size.Width >= _offSetValue)
+                        if (this.MaxWidth - _normalSize.Width >= _offSetValue)
                         {
-                            Left = this.MaxWidth - _size.Width - _offSetValue;
+                            Left = this.MaxWidth - _normalSize.Width - _offSetValue;
                         }
                         else
                         {
-                            Left = this.MaxWidth - this._size.Width;
+                            Left = this.MaxWidth - this._normalSize.Width;
                         }
                     }
                     else
                     {
-                        Left = this.MaxWidth - this._size.Width;
+                        Left = this.MaxWidth - this._normalSize.Width;
                     }
                     // Switching to Normal before DragMove lets the restored window follow the
                     // cursor within the same drag.
@@ -349,7 +349,7 @@ namespace StockPC.HXSecondUI
             {
                 // The normal size is recorded before maximizing so a later drag restore can place
                 // the window using its real width.
-                _size = this.RenderSize;
+                _normalSize = this.RenderSize;
                 WindowState = WindowState.Maximized;
                 StateChange.Visibility = Visibility.Visible;
                 Huanyuan.Visibility = Visibility.Collapsed;
@@ -391,7 +391,7 @@ namespace StockPC.HXSecondUI
         }
         private void Huanyuan_Click(object sender, RoutedEventArgs e)
         {
-            _size = this.RenderSize;
+            _normalSize = this.RenderSize;
             this.WindowState = System.Windows.WindowState.Maximized;
             StateChange.Visibility = Visibility.Visible;
             Huanyuan.Visibility = Visibility.Collapsed;
