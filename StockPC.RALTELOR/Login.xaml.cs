@@ -135,7 +135,7 @@ namespace StockPC.RALTELOR
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void HypeLink1_OnClick(object sender, RoutedEventArgs e)
+        private void RegisterLink_OnClick(object sender, RoutedEventArgs e)
         {
             System.Diagnostics.Process.Start(System.Configuration.ConfigurationManager.AppSettings["InMoneyWeb"]);
         }
