@@ -1,8 +1,3 @@
-#region
-
-
-#endregion
-
 namespace StockPC.ViewModelsKLine
 {
     /// <summary>

@@ -372,10 +372,10 @@ namespace StockPC.ViewModelsKLine
 
         /// <summary>
         /// Reorders one of the five lists in place by the column key in name. data picks the list:
-        /// "IndexData", "AllStockData", "SMEData", "GMEData" or "OptStockData". When isDesc is true
+        /// "IndexData", "AllStockData", "SMEData", "GMEData" or "OptStockData". When ascending is true
         /// the items come out in ascending order, and when it is false in descending order.
         /// </summary>
-        public void Sorting(string name, bool isDesc, string data)
+        public void Sorting(string name, bool ascending, string data)
         {
             List<StockViewModel> models = null;
             ObservableCollection<StockViewModel> temps = null;
@@ -407,7 +407,7 @@ namespace StockPC.ViewModelsKLine
             switch (name)
             {
                 case "StockCode":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.StockCode).ToList();
                     }
@@ -430,7 +430,7 @@ namespace StockPC.ViewModelsKLine
                         }
                          
                     }
-                    if (isDesc)
+                    if (ascending)
                     {
                         // The spell code is taken again on Pin, which already holds a spell code,
                         // and the result is the sort key.
@@ -442,7 +442,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case "ChangePct":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.ChangePct).ToList();
                     }
@@ -453,7 +453,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Cps":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.cp).ToList();
                     }
@@ -464,7 +464,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Change":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Change).ToList();
                     }
@@ -474,7 +474,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case "Dsn":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.dsn).ToList();
                     }
@@ -485,7 +485,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Zs":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Ytp).ToList();
                     }
@@ -496,7 +496,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "JK":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Tp).ToList();
                     }
@@ -507,7 +507,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Zg":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Tmp).ToList();
                     }
@@ -518,7 +518,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Zd":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Tip).ToList();
                     }
@@ -529,7 +529,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Dsm":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Dsm).ToList();
                     }
@@ -540,7 +540,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "b1p":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.b1p).ToList();
                     }
@@ -551,7 +551,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "s1p":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.s1p).ToList();
                     }
@@ -562,7 +562,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "b1":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.b1).ToList();
                     }
@@ -573,7 +573,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "s1":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.s1).ToList();
                     }
@@ -584,7 +584,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "LastVolume":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.LastVolume).ToList();
                     }
@@ -595,7 +595,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "CjlVolume":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.CjlVolume).ToList();
                     }
@@ -606,7 +606,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "Amplitude":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.Amplitude).ToList();
                     }
@@ -617,7 +617,7 @@ namespace StockPC.ViewModelsKLine
 
                     break;
                 case "TotalMarketValue":
-                    if (isDesc)
+                    if (ascending)
                     {
                         models = temps.OrderBy(x => x.TotalMarketValue).ToList();
                     }
@@ -679,7 +679,7 @@ namespace StockPC.ViewModelsKLine
         /// <summary>
         /// HTTP排序
         /// </summary>
-        public void SortingHttp(string name, bool isDesc, string data)
+        public void SortingHttp(string name, bool ascending, string data)
         {
             List<StockViewModel> models = null;
             ObservableCollection<StockViewModel> temps = null;
@@ -706,7 +706,7 @@ namespace StockPC.ViewModelsKLine
             // The request URL is the stock site root plus "/stock/sort/codeList" with the field
             // and sortType query values, e.g. field=ChangePct&sortType=asc.
             string path = ServerHelper.SitePath.StockeUrl;
-            if (isDesc)
+            if (ascending)
             {
                 path = path + "/stock/sort/codeList?field=" + name + "&sortType=asc";
             }
