@@ -16,7 +16,7 @@ namespace StockPC.ViewModelsKLine
     public class StockViewModel : ObservableObject 
     {
         //数据实体类对象
-        private QuotationEntity _StockViewModel;
+        private QuotationEntity _entity;
         /// <summary>
         /// 1 when built from a quote record, 0 when built from an index record; bindings can read
         /// it through Type to tell the two kinds of row apart.
@@ -36,7 +36,7 @@ namespace StockPC.ViewModelsKLine
         public StockViewModel(QuotationEntity item)
         {
             Type = 1;
-            _StockViewModel = item;
+            _entity = item;
         }
         /// <summary>
         /// Index rows are translated into a new quote entity: jk goes to tp, zs to ytp, cps to cp,
@@ -64,7 +64,7 @@ namespace StockPC.ViewModelsKLine
                 pinyin=item.pinyin
             };
                 
-            _StockViewModel = qe;
+            _entity = qe;
             qe.lissectorcd = item.lissectorcd;
         }
 
@@ -105,15 +105,15 @@ namespace StockPC.ViewModelsKLine
         public string InstrumentNameAndCode
         {
             // Name and code joined by one space, e.g. sn "Foo" and sd "123" give "Foo 123".
-            get { return _StockViewModel.sn + " " + _StockViewModel.sd; }
+            get { return _entity.sn + " " + _entity.sd; }
         }
 
         public string StockCode
         {
-            get { return _StockViewModel.sd; }
+            get { return _entity.sd; }
             set
             {
-                _StockViewModel.sd = value;
+                _entity.sd = value;
                 RaisePropertyChanged("StockCode");
                 // InstrumentNameAndCode is built from sd, so it must be raised here too or bound
                 // labels would keep the old code.
@@ -123,20 +123,20 @@ namespace StockPC.ViewModelsKLine
 
         public string StockName
         {
-            get { return _StockViewModel.sn; }
+            get { return _entity.sn; }
             set
             {
-                _StockViewModel.sn = value;
+                _entity.sn = value;
                 RaisePropertyChanged("StockName");
             }
         }
 
         public string ExchangeCD
         {
-            get { return _StockViewModel.ed; }
+            get { return _entity.ed; }
             set
             {
-                _StockViewModel.ed = value;
+                _entity.ed = value;
                 RaisePropertyChanged("ExchangeCD");
             }
         }
@@ -146,12 +146,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double cp
         {
-            get { return _StockViewModel.cp; }
+            get { return _entity.cp; }
             // This setter has no equality check, so every assignment raises cp. It also raises
             // TotalMarketValue, which multiplies the volume by this price, and the price colour.
             set
             {
-                _StockViewModel.cp = value;
+                _entity.cp = value;
                 RaisePropertyChanged("cp");
                 RaisePropertyChanged("TotalMarketValue");
                 RaisePropertyChanged("LastPriceColor");
@@ -163,12 +163,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double Tp
         {
-            get { return _StockViewModel.tp; }
+            get { return _entity.tp; }
             set
             {
-                if (value != _StockViewModel.tp)
+                if (value != _entity.tp)
                 {
-                    _StockViewModel.tp = value;
+                    _entity.tp = value;
                     RaisePropertyChanged("Tp");
                     // The open-price cell's colour depends on Tp, so it is refreshed together with
                     // it.
@@ -182,14 +182,14 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double Ytp
         {
-            get { return _StockViewModel.ytp; }
+            get { return _entity.ytp; }
             set
             {
                 // Every price colour is measured against this value, so an empty name is raised as
                 // well, which makes bound cells re-read every property, the colours included.
-                if (value != _StockViewModel.ytp)
+                if (value != _entity.ytp)
                 {
-                    _StockViewModel.ytp = value;
+                    _entity.ytp = value;
                     RaisePropertyChanged("Ytp");
                     RaisePropertyChanged(string.Empty);
                 }
@@ -201,12 +201,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double Tmp
         {
-            get { return _StockViewModel.tmp; }
+            get { return _entity.tmp; }
             set
             {
-                if (value != _StockViewModel.tmp)
+                if (value != _entity.tmp)
                 {
-                    _StockViewModel.tmp = value;
+                    _entity.tmp = value;
                     RaisePropertyChanged("Tmp");
                     RaisePropertyChanged("HighPriceColor");
                 }
@@ -218,12 +218,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double Tip
         {
-            get { return _StockViewModel.tip; }
+            get { return _entity.tip; }
             set
             {
-                if (value != _StockViewModel.tip)
+                if (value != _entity.tip)
                 {
-                    _StockViewModel.tip = value;
+                    _entity.tip = value;
                     RaisePropertyChanged("Tip");
                     RaisePropertyChanged("LowPriceColor");
                 }
@@ -235,12 +235,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double Dsm
         {
-            get { return _StockViewModel.dsm; }
+            get { return _entity.dsm; }
             set
             {
-                if (value != _StockViewModel.dsm)
+                if (value != _entity.dsm)
                 {
-                    _StockViewModel.dsm = value;
+                    _entity.dsm = value;
                     RaisePropertyChanged("Dsm");
                 }
             }
@@ -254,12 +254,12 @@ namespace StockPC.ViewModelsKLine
             // Quantities are floored on read, e.g. a stored 300.7 is shown as 300. The setter
             // compares the raw stored value, so changing 300.7 to 300.2 still notifies even though
             // the shown number stays at 300.
-            get { return Math.Floor(_StockViewModel.b1); }
+            get { return Math.Floor(_entity.b1); }
             set
             {
-                if (value != _StockViewModel.b1)
+                if (value != _entity.b1)
                 {
-                    _StockViewModel.b1 = value;
+                    _entity.b1 = value;
                     RaisePropertyChanged("b1");
                 }
             }
@@ -270,12 +270,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b1p
         {
-            get { return _StockViewModel.b1p; }
+            get { return _entity.b1p; }
             set
             {
-                if (value != _StockViewModel.b1p)
+                if (value != _entity.b1p)
                 {
-                    _StockViewModel.b1p = value;
+                    _entity.b1p = value;
                     RaisePropertyChanged("b1p");
                     // Each bid and ask price setter raises the matching colour property in the
                     // same way, so the level's colour follows its new price.
@@ -289,12 +289,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b2
         {
-            get { return Math.Floor(_StockViewModel.b2); }
+            get { return Math.Floor(_entity.b2); }
             set
             {
-                if (value != _StockViewModel.b2)
+                if (value != _entity.b2)
                 {
-                    _StockViewModel.b2 = value;
+                    _entity.b2 = value;
                     RaisePropertyChanged("b2");
                 }
             }
@@ -305,12 +305,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b2p
         {
-            get { return _StockViewModel.b2p; }
+            get { return _entity.b2p; }
             set
             {
-                if (value != _StockViewModel.b2p)
+                if (value != _entity.b2p)
                 {
-                    _StockViewModel.b2p = value;
+                    _entity.b2p = value;
                     RaisePropertyChanged("b2p");
                     RaisePropertyChanged("BidP2Color");
                 }
@@ -322,12 +322,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b3
         {
-            get { return Math.Floor(_StockViewModel.b3); }
+            get { return Math.Floor(_entity.b3); }
             set
             {
-                if (value != _StockViewModel.b3)
+                if (value != _entity.b3)
                 {
-                    _StockViewModel.b3 = value;
+                    _entity.b3 = value;
                     RaisePropertyChanged("b3");
                 }
             }
@@ -338,12 +338,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b3p
         {
-            get { return _StockViewModel.b3p; }
+            get { return _entity.b3p; }
             set
             {
-                if (value != _StockViewModel.b3p)
+                if (value != _entity.b3p)
                 {
-                    _StockViewModel.b3p = value;
+                    _entity.b3p = value;
                     RaisePropertyChanged("b3p");
                     RaisePropertyChanged("BidP3Color");
                 }
@@ -355,12 +355,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b4
         {
-            get { return Math.Floor(_StockViewModel.b4); }
+            get { return Math.Floor(_entity.b4); }
             set
             {
-                if (value != _StockViewModel.b4)
+                if (value != _entity.b4)
                 {
-                    _StockViewModel.b4 = value;
+                    _entity.b4 = value;
                     RaisePropertyChanged("b4");
                 }
             }
@@ -371,12 +371,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b4p
         {
-            get { return _StockViewModel.b4p; }
+            get { return _entity.b4p; }
             set
             {
-                if (value != _StockViewModel.b4p)
+                if (value != _entity.b4p)
                 {
-                    _StockViewModel.b4p = value;
+                    _entity.b4p = value;
                     RaisePropertyChanged("b4p");
                     RaisePropertyChanged("BidP4Color");
                 }
@@ -388,12 +388,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b5
         {
-            get { return  Math.Floor(_StockViewModel.b5); }
+            get { return  Math.Floor(_entity.b5); }
             set
             {
-                if (value != _StockViewModel.b5)
+                if (value != _entity.b5)
                 {
-                    _StockViewModel.b5 = value;
+                    _entity.b5 = value;
                     RaisePropertyChanged("b5");
                 }
             }
@@ -404,12 +404,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double b5p
         {
-            get { return _StockViewModel.b5p; }
+            get { return _entity.b5p; }
             set
             {
-                if (value != _StockViewModel.b5p)
+                if (value != _entity.b5p)
                 {
-                    _StockViewModel.b5p = value;
+                    _entity.b5p = value;
                     RaisePropertyChanged("b5p");
                     RaisePropertyChanged("BidP5Color");
                 }
@@ -421,12 +421,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s1
         {
-            get { return Math.Floor(_StockViewModel.s1); }
+            get { return Math.Floor(_entity.s1); }
             set
             {
-                if (value != _StockViewModel.s1)
+                if (value != _entity.s1)
                 {
-                    _StockViewModel.s1 = value;
+                    _entity.s1 = value;
                     RaisePropertyChanged("s1");
                 }
             }
@@ -437,12 +437,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s1p
         {
-            get { return _StockViewModel.s1p; }
+            get { return _entity.s1p; }
             set
             {
-                if (value != _StockViewModel.s1p)
+                if (value != _entity.s1p)
                 {
-                    _StockViewModel.s1p = value;
+                    _entity.s1p = value;
                     RaisePropertyChanged("s1p");
                     RaisePropertyChanged("AskP1Color");
                 }
@@ -454,12 +454,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s2
         {
-            get { return   Math.Floor(_StockViewModel.s2);; }
+            get { return   Math.Floor(_entity.s2);; }
             set
             {
-                if (value != _StockViewModel.s2)
+                if (value != _entity.s2)
                 {
-                    _StockViewModel.s2 = value;
+                    _entity.s2 = value;
                     RaisePropertyChanged("s2");
                 }
             }
@@ -470,12 +470,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s2p
         {
-            get { return _StockViewModel.s2p; }
+            get { return _entity.s2p; }
             set
             {
-                if (value != _StockViewModel.s2p)
+                if (value != _entity.s2p)
                 {
-                    _StockViewModel.s2p = value;
+                    _entity.s2p = value;
                     RaisePropertyChanged("s2p");
                     RaisePropertyChanged("AskP2Color");
                 }
@@ -487,12 +487,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s3
         {
-            get { return   Math.Floor(_StockViewModel.s3);; }
+            get { return   Math.Floor(_entity.s3);; }
             set
             {
-                if (value != _StockViewModel.s3)
+                if (value != _entity.s3)
                 {
-                    _StockViewModel.s3 = value;
+                    _entity.s3 = value;
                     RaisePropertyChanged("s3");
                 }
             }
@@ -503,12 +503,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s3p
         {
-            get { return _StockViewModel.s3p; }
+            get { return _entity.s3p; }
             set
             {
-                if (value != _StockViewModel.s3p)
+                if (value != _entity.s3p)
                 {
-                    _StockViewModel.s3p = value;
+                    _entity.s3p = value;
                     RaisePropertyChanged("s3p");
                     RaisePropertyChanged("AskP3Color");
                 }
@@ -520,12 +520,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s4
         {
-            get { return Math.Floor(_StockViewModel.s4); }
+            get { return Math.Floor(_entity.s4); }
             set
             {
-                if (value != _StockViewModel.s4)
+                if (value != _entity.s4)
                 {
-                    _StockViewModel.s4 = value;
+                    _entity.s4 = value;
                     RaisePropertyChanged("s4");
                 }
             }
@@ -536,12 +536,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s4p
         {
-            get { return _StockViewModel.s4p; }
+            get { return _entity.s4p; }
             set
             {
-                if (value != _StockViewModel.s4p)
+                if (value != _entity.s4p)
                 {
-                    _StockViewModel.s4p = value;
+                    _entity.s4p = value;
                     RaisePropertyChanged("s4p");
                     RaisePropertyChanged("AskP4Color");
                 }
@@ -553,12 +553,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s5
         {
-            get { return  Math.Floor(_StockViewModel.s5);; }
+            get { return  Math.Floor(_entity.s5);; }
             set
             {
-                if (value != _StockViewModel.s5)
+                if (value != _entity.s5)
                 {
-                    _StockViewModel.s5 = value;
+                    _entity.s5 = value;
                     RaisePropertyChanged("s5");
                 }
             }
@@ -569,12 +569,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double s5p
         {
-            get { return _StockViewModel.s5p; }
+            get { return _entity.s5p; }
             set
             {
-                if (value != _StockViewModel.s5p)
+                if (value != _entity.s5p)
                 {
-                    _StockViewModel.s5p = value;
+                    _entity.s5p = value;
                     RaisePropertyChanged("s5p");
                     RaisePropertyChanged("AskP5Color");
                 }
@@ -586,12 +586,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public String Date
         {
-            get { return _StockViewModel.Date; }
+            get { return _entity.Date; }
             set
             {
-                if (value != _StockViewModel.Date)
+                if (value != _entity.Date)
                 {
-                    _StockViewModel.Date = value;
+                    _entity.Date = value;
                     RaisePropertyChanged("Date");
                 }
             }
@@ -602,12 +602,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public String Time
         {
-            get { return _StockViewModel.Time; }
+            get { return _entity.Time; }
             set
             {
-                if (value != _StockViewModel.Time)
+                if (value != _entity.Time)
                 {
-                    _StockViewModel.Time = value;
+                    _entity.Time = value;
                     RaisePropertyChanged("Time");
                 }
             }
@@ -618,12 +618,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public String ST
         {
-            get { return _StockViewModel.st; }
+            get { return _entity.st; }
             set
             {
-                if (value != _StockViewModel.st)
+                if (value != _entity.st)
                 {
-                    _StockViewModel.st = value;
+                    _entity.st = value;
                     RaisePropertyChanged("ST");
                 }
             }
@@ -634,12 +634,12 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double dsn
         {
-            get { return _StockViewModel.dsn; }
+            get { return _entity.dsn; }
             set
             {
-                if (value != _StockViewModel.dsn)
+                if (value != _entity.dsn)
                 {
-                    _StockViewModel.dsn = value;
+                    _entity.dsn = value;
                     RaisePropertyChanged("dsn");
                 }
             }
@@ -779,20 +779,20 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double UpLimitPrice
         {
-            get { return _StockViewModel.pul; }
+            get { return _entity.pul; }
             set
             {
                 // Negative limits are stored as 0, e.g. -1 becomes 0. The equality check runs
                 // before the clamp, so a repeated -1 is compared with the stored 0, is stored
                 // again and notifies again.
-                if (_StockViewModel.pul.Equals(value)) return;
+                if (_entity.pul.Equals(value)) return;
                 if (value < 0)
                 {
-                    _StockViewModel.pul = 0;
+                    _entity.pul = 0;
                 }
                 else
                 {
-                    _StockViewModel.pul = value;
+                    _entity.pul = value;
                 }
                 RaisePropertyChanged("UpLimitPrice");
             }
@@ -803,17 +803,17 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         public double DropLimitPrice
         {
-            get { return _StockViewModel.pdl; }
+            get { return _entity.pdl; }
             set
             {
-                if (_StockViewModel.pdl.Equals(value)) return;
+                if (_entity.pdl.Equals(value)) return;
                 if (value < 0)
                 {
-                    _StockViewModel.pdl = 0;
+                    _entity.pdl = 0;
                 }
                 else
                 {
-                    _StockViewModel.pdl = value;
+                    _entity.pdl = value;
                 }
                 RaisePropertyChanged("DropLimitPrice");
             }
@@ -926,13 +926,13 @@ namespace StockPC.ViewModelsKLine
 
         public String PY
         {
-            get { return _StockViewModel.pinyin; }
+            get { return _entity.pinyin; }
             set
             {
                 // Calls Equals on the stored pinyin, so that value must already be non-null before
                 // this setter runs.
-                if (_StockViewModel.pinyin.Equals(value))return;
-                _StockViewModel.pinyin = value;
+                if (_entity.pinyin.Equals(value))return;
+                _entity.pinyin = value;
                 RaisePropertyChanged("PY");
 
             }
@@ -940,12 +940,12 @@ namespace StockPC.ViewModelsKLine
 
         public int Lissectorcd
         {
-            get { return _StockViewModel.lissectorcd; }
+            get { return _entity.lissectorcd; }
             set
             {
                 // Notifies only when the sector code actually changes.
-                if (_StockViewModel.lissectorcd.Equals(value)) return;
-                _StockViewModel.lissectorcd = value;
+                if (_entity.lissectorcd.Equals(value)) return;
+                _entity.lissectorcd = value;
                 RaisePropertyChanged("Lissectorcd");
             }
         }
