@@ -71,11 +71,11 @@ namespace StockPC.ViewModelsKLine
                             {
                                 // The same wrapper object goes into both lists, so a later field
                                 // update made through Tempall also shows in CannelOrders.
-                                OrderModelViewModel tt = new OrderModelViewModel(item);
-                                OrderViewModel.Instance().Tempall.Add(tt);
+                                OrderModelViewModel order = new OrderModelViewModel(item);
+                                OrderViewModel.Instance().Tempall.Add(order);
                                 if (item.state == ((int)EnumData.DealState.UnDeal) || item.state == ((int)EnumData.DealState.PartDeal) || item.state == ((int)EnumData.DealState.Commit))
                                 {
-                                    OrderViewModel.Instance().CannelOrders.Add(tt);
+                                    OrderViewModel.Instance().CannelOrders.Add(order);
                                 }
                             }
                         }
@@ -135,11 +135,11 @@ namespace StockPC.ViewModelsKLine
                             return;
                         }
                         #region 没毛病的代码
-                        OrderModelViewModel tt = new OrderModelViewModel(pm.data);
-                        OrderViewModel.Instance().Tempall.Add(tt);
+                        OrderModelViewModel order = new OrderModelViewModel(pm.data);
+                        OrderViewModel.Instance().Tempall.Add(order);
                         if (pm.data.state == ((int)EnumData.DealState.UnDeal) || pm.data.state == ((int)EnumData.DealState.PartDeal) || pm.data.state == ((int)EnumData.DealState.Commit))
                         {
-                            OrderViewModel.Instance().CannelOrders.Add(tt);
+                            OrderViewModel.Instance().CannelOrders.Add(order);
                         }
                         OrderViewModel.Instance().RecDoMethod();
                         // ServerHelper.GuidString acts as a one-shot flag: when it holds a value,

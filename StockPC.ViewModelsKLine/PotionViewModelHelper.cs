@@ -57,15 +57,15 @@ namespace StockPC.ViewModelsKLine
                             // listed, adds a single entry.
                             if (PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == item.contractId) == null)
                             {
-                                PostionModelViewModel tt = new PostionModelViewModel(item);
-                                PotionViewModel.Instance().Tempall.Add(tt);
+                                PostionModelViewModel position = new PostionModelViewModel(item);
+                                PotionViewModel.Instance().Tempall.Add(position);
                                 // The price comes from the quote list entry whose StockCode equals
                                 // contractId; if no quote is loaded yet, CurrentPrice keeps the
                                 // value the constructor gave it.
                                 var sv = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.contractId);
                                 if (sv != null)
                                 {
-                                    tt.CurrentPrice = sv.cp;
+                                    position.CurrentPrice = sv.cp;
                                 }
                                 // The key is exchangeId and contractId joined with no separator,
                                 // and the same string is what PositionQuotesSubscribed stores and
@@ -137,13 +137,13 @@ namespace StockPC.ViewModelsKLine
                             // an empty position is never added.
                             if (pm.data.volume != 0)
                             {
-                                PostionModelViewModel tt = new PostionModelViewModel(pm.data);
+                                PostionModelViewModel position = new PostionModelViewModel(pm.data);
                                 var sv = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == pm.data.contractId);
                                 if (sv != null)
                                 {
-                                    tt.CurrentPrice = sv.cp;
+                                    position.CurrentPrice = sv.cp;
                                 }
-                                PotionViewModel.Instance().Tempall.Add(tt);
+                                PotionViewModel.Instance().Tempall.Add(position);
                                 //股票行情
                                 ScoketManager.GetInstance().SendSubscribeInfo(1, pm.data.exchangeId + pm.data.contractId);
                                 if (!QuotaTabControlViewModel.Instance().PositionQuotesSubscribed.Contains(pm.data.exchangeId + pm.data.contractId))

@@ -46,8 +46,8 @@ namespace StockPC.ViewModelsKLine
                         // RecDoMethod runs once after the batch.
                         foreach (var item in pm.data.OrderBy(x => x.dealTime))
                         {
-                            ViewModel.TradeModelViewModel tt = new ViewModel.TradeModelViewModel(item);
-                            ViewModel.TradeViewModel.Instance().Tempall.Add(tt);
+                            ViewModel.TradeModelViewModel trade = new ViewModel.TradeModelViewModel(item);
+                            ViewModel.TradeViewModel.Instance().Tempall.Add(trade);
                         }
                         ViewModel.TradeViewModel.Instance().RecDoMethod();
                     }
