@@ -306,15 +306,15 @@ namespace StockPC.ViewModelsKLine
                             item.StateName = pm.data.stateName;
                         }
                         #endregion
-                        // cm records whether the order was already in CannelOrders before the new
+                        // listed is the order's entry in CannelOrders, if any, before the new
                         // state adjusts its membership.
-                        OrderModelViewModel cm = OrderViewModel.Instance().CannelOrders.FirstOrDefault(x => x.DelegateId == pm.data.delegateId);
+                        OrderModelViewModel listed = OrderViewModel.Instance().CannelOrders.FirstOrDefault(x => x.DelegateId == pm.data.delegateId);
                         // An order now in UnDeal, PartDeal or Commit is added to CannelOrders
                         // once, and only if it was found in Tempall; for example, a Commit push
                         // for an order already listed leaves the list unchanged.
                         if (pm.data.state == ((int)EnumData.DealState.UnDeal) || pm.data.state == ((int)EnumData.DealState.PartDeal) || pm.data.state == ((int)EnumData.DealState.Commit))
                         {
-                            if (cm == null && item != null)
+                            if (listed == null && item != null)
                             {
                                 OrderViewModel.Instance().CannelOrders.Add(item);
                             }
@@ -323,7 +323,7 @@ namespace StockPC.ViewModelsKLine
                         {
                             // Any other state takes the order out of CannelOrders if it was there,
                             // which keeps that list limited to the three states above.
-                            if (cm != null)
+                            if (listed != null)
                             {
                                 OrderViewModel.Instance().CannelOrders.Remove(item);
                             }

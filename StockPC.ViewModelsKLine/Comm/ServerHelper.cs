@@ -75,9 +75,9 @@ namespace StockPC.ViewModelsKLine.Comm
 
             reqComm.code = code;
             reqComm.data = new ParaContent();
-            String ss = JsonConvert.SerializeObject(reqComm);
+            String json = JsonConvert.SerializeObject(reqComm);
 
-            tSClient.sendMessage(ss);
+            tSClient.sendMessage(json);
 
         }
 
@@ -90,8 +90,8 @@ namespace StockPC.ViewModelsKLine.Comm
             reqComm.data = new ParaContent2();
             reqComm.data.contractId = contractId;
 
-            String ss = JsonConvert.SerializeObject(reqComm);
-            tSClient.sendMessage(ss);
+            String json = JsonConvert.SerializeObject(reqComm);
+            tSClient.sendMessage(json);
         }
     }
 }
