@@ -13,7 +13,7 @@ namespace StockPC.ViewModelsKLine
         None = 0, 
 
         /// <summary>
-        /// ModifyExistingContent includes Read, because 6 is Read plus ModifyExistingContent.
+        /// UpdatedContent includes ModifyExistingContent, because 6 is ModifyExistingContent plus 4.
         /// </summary>
         Read = 1,	// Method does something with the collection itself, like read 'Count' property or pass the collection to another method
         ModifyExistingContent = 2,	// Method modifies the existing collection content
