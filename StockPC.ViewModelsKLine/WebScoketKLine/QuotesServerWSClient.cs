@@ -119,11 +119,11 @@ namespace StockPC.WebScoketKLine.TCPCommunication
             {
                 while (true)
                 {
-                    WebSocketReceiveResult r = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-                    if (r.MessageType == WebSocketMessageType.Close)
+                    WebSocketReceiveResult result = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
+                    if (result.MessageType == WebSocketMessageType.Close)
                         break;
-                    message.Write(buffer, 0, r.Count);
-                    if (!r.EndOfMessage)
+                    message.Write(buffer, 0, result.Count);
+                    if (!result.EndOfMessage)
                         continue;
                     string text = Encoding.UTF8.GetString(message.ToArray());
                     message.SetLength(0);
