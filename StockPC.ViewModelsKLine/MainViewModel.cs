@@ -53,7 +53,7 @@ namespace StockPC.ViewModelsKLine
         private double _AllowGetFunds;
         private double _Balance;
         private ObservableCollection<string> _UserList = new ObservableCollection<string>();
-        private List<LoginDataModel> UserListTemp = new List<LoginDataModel>();
+        private List<LoginDataModel> SavedLogins = new List<LoginDataModel>();
         private string _LoginName;
         private string _AddName;
         private string _AddPassWorad;
@@ -92,7 +92,7 @@ namespace StockPC.ViewModelsKLine
 
             SelectItem = model.userName;
 
-            UserListTemp.Add(model);
+            SavedLogins.Add(model);
 
             showName = SelectItem;
         }
@@ -346,19 +346,19 @@ namespace StockPC.ViewModelsKLine
                 return;
             }
 
-            LoginDataModel UserTemp = UserListTemp.FirstOrDefault(x=>x.userName==AddName);
-            if (UserTemp == null)
+            LoginDataModel login = SavedLogins.FirstOrDefault(x=>x.userName==AddName);
+            if (login == null)
             {
-                UserTemp = new LoginDataModel();
-                UserTemp.password = AddPassWorad;
-                UserTemp.userName = AddName;
+                login = new LoginDataModel();
+                login.password = AddPassWorad;
+                login.userName = AddName;
 
-                UserListTemp.Add(UserTemp);
+                SavedLogins.Add(login);
                 UserList.Add(AddName);
             }
             else
             {
-                UserTemp.password = AddPassWorad;
+                login.password = AddPassWorad;
             }      
 
             AddName = "";
@@ -409,13 +409,13 @@ namespace StockPC.ViewModelsKLine
             {
                 return;
             }
-            LoginDataModel Model = UserListTemp.FirstOrDefault(x => x.userName == SelectItem);
-            if (Model == null)
+            LoginDataModel login = SavedLogins.FirstOrDefault(x => x.userName == SelectItem);
+            if (login == null)
             {
                 return;
             }
-            UserInfoHelper.LoginName = Model.userName;
-            UserInfoHelper.Password = Model.password;
+            UserInfoHelper.LoginName = login.userName;
+            UserInfoHelper.Password = login.password;
 
             // Credentials are written first so the reconnect logs in as the selected user.
             WebScoketHelper.GetInstance().Reconnection();
@@ -435,19 +435,19 @@ namespace StockPC.ViewModelsKLine
             {
                 UserList.Remove(name);
             }
-            LoginDataModel Model = UserListTemp.FirstOrDefault(x => x.userName == name);
-            if (Model != null)
+            LoginDataModel login = SavedLogins.FirstOrDefault(x => x.userName == name);
+            if (login != null)
             {
-                UserListTemp.Remove(Model);
+                SavedLogins.Remove(login);
             }
         }
 
         internal void RemoveUser()
         {
-            LoginDataModel Model = UserListTemp.FirstOrDefault(x => x.userName == SelectItem);
-            if (Model != null)
+            LoginDataModel login = SavedLogins.FirstOrDefault(x => x.userName == SelectItem);
+            if (login != null)
             {
-                UserListTemp.Remove(Model);
+                SavedLogins.Remove(login);
             }
             if(UserList.Contains(SelectItem))
                 UserList.Remove(SelectItem);
