@@ -721,28 +721,28 @@ namespace StockPC.ViewModelsKLine
             {
                 // The HTTP call is made on the calling thread and blocks it until the server
                 // answers.
-                var http = JsonConvert.DeserializeObject<ResultHttpSortModel>(HttpHelper.GetInfo(path));
+                var reply = JsonConvert.DeserializeObject<ResultHttpSortModel>(HttpHelper.GetInfo(path));
                 // A retCode of 0 counts as success; any other value shows the server's message and
                 // leaves the list as it was.
-                if (http.retCode ==0 )
+                if (reply.retCode ==0 )
                 {
                     // If the server returns a null or empty code list, the local list is kept as
                     // it is rather than being emptied.
-                    if (http.data != null && http.data.Count > 0)
+                    if (reply.data != null && reply.data.Count > 0)
                     {
                         models = new List<StockViewModel>();
 
                         // The result follows the server's code order. Codes the server returns
                         // that are not in the local list are skipped. Local rows whose codes the
                         // server does not return drop out of the list.
-                        foreach (var code in http.data)
+                        foreach (var code in reply.data)
                         {
                             // The match is on StockCode alone, without the market prefix. If two
                             // rows share a code, only the first one is kept.
-                            var tempModel =temps.FirstOrDefault(x => x.StockCode == code);
-                            if (tempModel != null)
+                            var stock =temps.FirstOrDefault(x => x.StockCode == code);
+                            if (stock != null)
                             {
-                                models.Add(tempModel);
+                                models.Add(stock);
                             }
                         }
 
@@ -793,7 +793,7 @@ namespace StockPC.ViewModelsKLine
                 }
                 else
                 {
-                    StockMessageBox.Show(http.message);
+                    StockMessageBox.Show(reply.message);
                 }
             }
             catch (Exception ex)
