@@ -15,6 +15,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using StockPC.ViewModelsKLine.Comm ;
+using StockPC.ViewModelsKLine.Enum;
 using Newtonsoft.Json;
 using  Utilities;
 
@@ -161,9 +162,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
             // Only states 1, 2 and 4 can be cancelled; any other state shows a message and nothing
             // is sent.
-            if (CannelSelectItem.State != 2
-                && CannelSelectItem.State != 4
-                && CannelSelectItem.State != 1)
+            if (CannelSelectItem.State != (int)EnumData.DealState.UnDeal
+                && CannelSelectItem.State != (int)EnumData.DealState.PartDeal
+                && CannelSelectItem.State != (int)EnumData.DealState.Commit)
             {
                 StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ");
                 return;
