@@ -3,7 +3,7 @@
  * JSON over ServerHelper.tSClient. The single-cancel command acts on CannelSelectItem after a
  * state check and one confirmation. Cancel-all sends one request per item in CannelOrders after a
  * single confirmation. Orders is the list the views show and is always rebuilt from Tempall. The
- * isTrue flag records whether that rebuild keeps only stocks whose quote entry has sector code 4
+ * isKCOnly flag records whether that rebuild keeps only stocks whose quote entry has sector code 4
  * or 2. SelectOrderAll and SelectOrderKC switch the mode, and RecDoMethod reapplies the current
  * mode after Tempall has changed.
  */
@@ -240,14 +240,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// False means Orders shows all of Tempall, true means only sector 4 or 2 stocks; it starts
         /// false.
         /// </summary>
-        public bool isTrue;
+        public bool isKCOnly;
         public void SelectOrderAll()
         {
             // When the view already shows everything this returns without rebuilding, so repeated
             // calls cost nothing.
-            if (!isTrue)
+            if (!isKCOnly)
                 return;
-            isTrue = false;
+            isKCOnly = false;
             Orders.Clear();
             foreach (OrderModelViewModel item in Tempall)
             {
@@ -259,9 +259,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public void SelectOrderKC()
         {
             // Already filtered, so a repeat call returns without rebuilding the list.
-            if (isTrue)
+            if (isKCOnly)
                 return;
-            isTrue = true;
+            isKCOnly = true;
             Orders.Clear();
             foreach (OrderModelViewModel item in Tempall)
             {
@@ -282,7 +282,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public void RecDoMethod()
         {
             List<OrderModelViewModel> datas = new List<OrderModelViewModel>();
-            if (isTrue)
+            if (isKCOnly)
             {
                 foreach (OrderModelViewModel item in Tempall)
                 {

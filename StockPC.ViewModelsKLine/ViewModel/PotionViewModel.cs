@@ -3,7 +3,7 @@
  * positions and switches the selected stock for the trade panel. SetQuotationEntity copies a
  * quote's price into the matching position in Potions, which makes that position's derived values
  * refresh. The double-click commands hand the selection on to QuotaTabControlViewModel,
- * BySellViewModel and CommHelper. The filter methods, with their isTrue flag, rebuild Potions from
+ * BySellViewModel and CommHelper. The filter methods, with their isKCOnly flag, rebuild Potions from
  * Tempall in the same way as the order list.
  */
 using System.Collections.ObjectModel;
@@ -162,12 +162,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// <summary>
         /// False shows all of Tempall, true keeps only sector 4 or 2 stocks; it starts false.
         /// </summary>
-        public bool isTrue;
+        public bool isKCOnly;
         public void SelectOrderAll()
         {
-            if (!isTrue)
+            if (!isKCOnly)
                 return;
-            isTrue = false;
+            isKCOnly = false;
             Potions.Clear();
 
             foreach (PostionModelViewModel item in Tempall)
@@ -180,9 +180,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public void SelectOrderKC()
         {
             // Repeat calls in the same mode return without rebuilding Potions.
-            if (isTrue)
+            if (isKCOnly)
                 return;
-            isTrue = true;
+            isKCOnly = true;
             Potions.Clear();
             foreach (PostionModelViewModel item in Tempall)
             {
@@ -200,7 +200,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public void RecDoMethod()
         {
             List<PostionModelViewModel> datas = new List<PostionModelViewModel>();
-            if (isTrue)
+            if (isKCOnly)
             {
                 foreach (PostionModelViewModel item in Tempall)
                 {

@@ -263,7 +263,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             return _instance;
         }
         TradeModelViewModel _SelectItem;
-        public bool isTrue = false;
+        public bool isKCOnly = false;
         ObservableCollection<TradeModelViewModel> _Trades = new ObservableCollection<TradeModelViewModel>();
         ObservableCollection<TradeModelViewModel> _HistoryTrades = new ObservableCollection<TradeModelViewModel>();
         private TradeViewModel()
@@ -318,9 +318,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
         public void SelectOrderAll()
         {
-            if (!isTrue)
+            if (!isKCOnly)
                 return;
-            isTrue = false;
+            isKCOnly = false;
             Trades.Clear();
             foreach (var item in Tempall)
             {
@@ -329,9 +329,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
         }
         public void SelectOrderKC()
         {
-            if (isTrue)
+            if (isKCOnly)
                 return;
-            isTrue = true;
+            isKCOnly = true;
             Trades.Clear();
             foreach (var item in Tempall)
             {
@@ -346,7 +346,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         public void RecDoMethod()
         {
             var td = Tempall;
-            if (isTrue)
+            if (isKCOnly)
             {
                   td = new List<TradeModelViewModel>();
                 foreach (var item in Tempall)
