@@ -171,15 +171,15 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             // The request is built before the confirmation dialog, but it is serialized and sent
             // only when the user answers OK.
-            RequestCannelOrdelModel obj = new RequestCannelOrdelModel();
-            obj.code = 4091;
+            RequestCannelOrdelModel request = new RequestCannelOrdelModel();
+            request.code = 4091;
             CannelOrderInfo info = new CannelOrderInfo();
             info.delegateId = CannelSelectItem.DelegateId;
             info.userId = UserInfoHelper.UserId;
-            obj.data = info;
+            request.data = info;
             if (StockMessageBox.Show("是否确认撤销此笔委托？", "撤单确认", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(obj));
+                ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(request));
             }
         }
 
@@ -206,8 +206,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 foreach (OrderModelViewModel item in CannelOrders)
                 {
-                    RequestCannelOrdelModel obj = new RequestCannelOrdelModel();
-                    obj.code = 4091;
+                    RequestCannelOrdelModel request = new RequestCannelOrdelModel();
+                    request.code = 4091;
                     CannelOrderInfo info = new CannelOrderInfo();
                     info.delegateId = item.DelegateId;
                     info.userId = UserInfoHelper.UserId;
@@ -218,9 +218,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     {
                         ServerHelper.GuidString = Guid.NewGuid().ToString();
                     }
-                    obj.serialNum = ServerHelper.GuidString;
-                    obj.data = info;
-                    ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(obj));
+                    request.serialNum = ServerHelper.GuidString;
+                    request.data = info;
+                    ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(request));
                 }
             }
         }
@@ -267,8 +267,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                // The stock is found by matching StockCode to ContractId; an order whose contract
                // has no quote entry gives null and is left out.
-               StockViewModel model = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-               if (model != null && (model.Lissectorcd == 4 || model.Lissectorcd == 2))
+               StockViewModel stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+               if (stock != null && (stock.Lissectorcd == 4 || stock.Lissectorcd == 2))
                 {
                     Orders.Add(item);
                 } 
@@ -286,8 +286,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 foreach (OrderModelViewModel item in Tempall)
                 {
-                    StockViewModel model = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-                    if (model != null && (model.Lissectorcd == 4 || model.Lissectorcd == 2))
+                    StockViewModel stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+                    if (stock != null && (stock.Lissectorcd == 4 || stock.Lissectorcd == 2))
                     {
                         datas.Add(item);
                     }

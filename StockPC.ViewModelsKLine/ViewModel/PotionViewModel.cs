@@ -109,11 +109,11 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             if (SelectItem != null)
             {
-                QuotaTabControlViewModel Model = QuotaTabControlViewModel.Instance();
+                QuotaTabControlViewModel quota = QuotaTabControlViewModel.Instance();
                 // qiEntity is null when no stock matches, and that null is then passed to every
                 // step below.
-                StockViewModel qiEntity = Model.Stocks.FirstOrDefault(x => x.StockCode == SelectItem.ContractId);
-                Model.StockSelectItem = qiEntity;                
+                StockViewModel qiEntity = quota.Stocks.FirstOrDefault(x => x.StockCode == SelectItem.ContractId);
+                quota.StockSelectItem = qiEntity;                
 
                 // The quote tab selection is set first, then the trade panel, then the selection
                 // event is raised.
@@ -186,8 +186,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             Potions.Clear();
             foreach (PostionModelViewModel item in Tempall)
             {
-                StockViewModel model = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-                if (model != null && (model.Lissectorcd == 4 || model.Lissectorcd == 2))
+                StockViewModel stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+                if (stock != null && (stock.Lissectorcd == 4 || stock.Lissectorcd == 2))
                 {
                     Potions.Add(item);
                 }
@@ -204,8 +204,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 foreach (PostionModelViewModel item in Tempall)
                 {
-                    StockViewModel model = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-                    if (model != null && (model.Lissectorcd == 4 || model.Lissectorcd == 2))
+                    StockViewModel stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+                    if (stock != null && (stock.Lissectorcd == 4 || stock.Lissectorcd == 2))
                     {
                         datas.Add(item);
                     }

@@ -335,8 +335,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             Trades.Clear();
             foreach (var item in Tempall)
             {
-                var stockTemp = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-                if (stockTemp != null && (stockTemp.Lissectorcd == 4||stockTemp.Lissectorcd==2))
+                var stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+                if (stock != null && (stock.Lissectorcd == 4||stock.Lissectorcd==2))
                 {
                     Trades.Add(item);
                 }
@@ -345,22 +345,22 @@ namespace StockPC.ViewModelsKLine.ViewModel
         }
         public void RecDoMethod()
         {
-            var td = Tempall;
+            var trades = Tempall;
             if (isKCOnly)
             {
-                  td = new List<TradeModelViewModel>();
+                  trades = new List<TradeModelViewModel>();
                 foreach (var item in Tempall)
                 {
-                    var stockTemp = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
-                    if (stockTemp != null && (stockTemp.Lissectorcd == 4 || stockTemp.Lissectorcd == 2))
+                    var stock = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == item.ContractId);
+                    if (stock != null && (stock.Lissectorcd == 4 || stock.Lissectorcd == 2))
                     {
-                        td.Add(item);
+                        trades.Add(item);
                     }
 
                 }
             }
             Trades.Clear();
-            foreach (var item in td)
+            foreach (var item in trades)
             {
                 Trades.Add(item);
             }
