@@ -132,7 +132,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
            if(SelectIndex==2)
             {
                 Func<HttpRequestModel, string> func = HttpReqOrderHisData;
-                func.BeginInvoke(hrm, RestOrder, null);
+                func.BeginInvoke(hrm, ResultOrder, null);
 
             }
             else if (SelectIndex == 3)
@@ -175,19 +175,19 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             try
             {
-                AsyncResult tmp = (AsyncResult)ar;
-                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
+                AsyncResult asyncResult = (AsyncResult)ar;
+                Func<HttpRequestModel, string> query = asyncResult.AsyncDelegate as Func<HttpRequestModel, string>;
                
-                string res = tmp2.EndInvoke(tmp);
+                string res = query.EndInvoke(asyncResult);
                 if (string.IsNullOrEmpty(res))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
 
-                ResultDeliveryModel rcm = JsonConvert.DeserializeObject<ResultDeliveryModel>(res);
+                ResultDeliveryModel result = JsonConvert.DeserializeObject<ResultDeliveryModel>(res);
                 var handle = AppUtils.GetInstance().getMainLoopHandle();
-                handle.Post(ResultMainDelivery, rcm);
+                handle.Post(ResultMainDelivery, result);
 
             }
             catch (Exception ex)
@@ -206,15 +206,15 @@ namespace StockPC.ViewModelsKLine.ViewModel
             try
             {
                 DeliveryViewModel.Instance().Deliveries.Clear();
-                var m = state as ResultDeliveryModel;
-                if (m != null)
+                var result = state as ResultDeliveryModel;
+                if (result != null)
                 {
-                    if (m.errorCode == 0)
+                    if (result.errorCode == 0)
                     {
 
-                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        if (result.data != null && result.data.body != null && result.data.body.Count > 0)
                         {
-                            foreach (var item in m.data.body)
+                            foreach (var item in result.data.body)
                             {
                                 DeliveryViewModel.Instance().Deliveries.Add(new DeliveryModelViewModel(item));
                             }
@@ -227,7 +227,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                        StockMessageBox.Show(result.message, "系统提示", MessageBoxButton.OK);
                     }
                 }
                 else
@@ -265,17 +265,17 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             try
             {
-                AsyncResult tmp = (AsyncResult)ar;
-                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
-                string res = tmp2.EndInvoke(tmp);
+                AsyncResult asyncResult = (AsyncResult)ar;
+                Func<HttpRequestModel, string> query = asyncResult.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = query.EndInvoke(asyncResult);
                 if (string.IsNullOrEmpty(res))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
-                ResultFundsRecordRes rcm = JsonConvert.DeserializeObject<ResultFundsRecordRes>(res);
+                ResultFundsRecordRes result = JsonConvert.DeserializeObject<ResultFundsRecordRes>(res);
                 var handle = AppUtils.GetInstance().getMainLoopHandle();
-                handle.Post(ResultMainFund, rcm);
+                handle.Post(ResultMainFund, result);
 
             }
             catch (Exception ex)
@@ -289,19 +289,19 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
 
         }
-        private void ResultMainFund(object obj)
+        private void ResultMainFund(object state)
         {
             try
             {
                 JournalAccountViewModel.Instance().Founds.Clear();
-                var m = obj as ResultFundsRecordRes;
-                if (m != null)
+                var result = state as ResultFundsRecordRes;
+                if (result != null)
                 {
-                    if (m.errorCode == 0)
+                    if (result.errorCode == 0)
                     {
-                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        if (result.data != null && result.data.body != null && result.data.body.Count > 0)
                         {
-                            foreach (var item in m.data.body)
+                            foreach (var item in result.data.body)
                             {
                                 JournalAccountViewModel.Instance().Founds.Add(new FundsRecordViewMode(item));
                             }
@@ -314,7 +314,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                        StockMessageBox.Show(result.message, "系统提示", MessageBoxButton.OK);
                     }
                 }
                 else
@@ -353,17 +353,17 @@ namespace StockPC.ViewModelsKLine.ViewModel
             try
             {
 
-                AsyncResult tmp = (AsyncResult)ar;
-                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
-                string res = tmp2.EndInvoke(tmp);
+                AsyncResult asyncResult = (AsyncResult)ar;
+                Func<HttpRequestModel, string> query = asyncResult.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = query.EndInvoke(asyncResult);
                 if(string.IsNullOrEmpty(res))
                 {
                     Application.Current.Dispatcher.Invoke(new Action(() => LoadVisibility = Visibility.Collapsed));
                     return;
                 }
-                ResultHisTradeModel rcm = JsonConvert.DeserializeObject<ResultHisTradeModel>(res);
+                ResultHisTradeModel result = JsonConvert.DeserializeObject<ResultHisTradeModel>(res);
                 var handle = AppUtils.GetInstance().getMainLoopHandle();
-                handle.Post(ResultMainTrader, rcm);
+                handle.Post(ResultMainTrader, result);
 
             }
             catch (Exception ex)
@@ -377,19 +377,19 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
 
         }
-        private void ResultMainTrader(object obj)
+        private void ResultMainTrader(object state)
         {
             try
             {
                 TradeViewModel.Instance().HistoryTrades.Clear();
-                var m = obj as ResultHisTradeModel;
-                if (m != null)
+                var result = state as ResultHisTradeModel;
+                if (result != null)
                 {
-                    if (m.errorCode == 0)
+                    if (result.errorCode == 0)
                     {
-                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        if (result.data != null && result.data.body != null && result.data.body.Count > 0)
                         {
-                            foreach (var item in m.data.body)
+                            foreach (var item in result.data.body)
                             {
                                 TradeViewModel.Instance().HistoryTrades.Add(new TradeModelViewModel(item));
                             }
@@ -402,7 +402,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                        StockMessageBox.Show(result.message, "系统提示", MessageBoxButton.OK);
                     }
                 }
                 else
@@ -423,16 +423,16 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
                 return res;
         }
-        private void RestOrder(IAsyncResult ar)
+        private void ResultOrder(IAsyncResult ar)
         {
             try
             {
-                AsyncResult tmp = (AsyncResult)ar;
-                Func<HttpRequestModel, string> tmp2 = tmp.AsyncDelegate as Func<HttpRequestModel, string>;
-                string res = tmp2.EndInvoke(tmp);
-                ResultHisOrderInfoModel rcm = JsonConvert.DeserializeObject<ResultHisOrderInfoModel>(res);
+                AsyncResult asyncResult = (AsyncResult)ar;
+                Func<HttpRequestModel, string> query = asyncResult.AsyncDelegate as Func<HttpRequestModel, string>;
+                string res = query.EndInvoke(asyncResult);
+                ResultHisOrderInfoModel result = JsonConvert.DeserializeObject<ResultHisOrderInfoModel>(res);
                 var handle = AppUtils.GetInstance().getMainLoopHandle();
-                handle.Post(RestMainOrder, rcm);
+                handle.Post(ResultMainOrder, result);
 
             }
             catch (Exception ex)
@@ -446,19 +446,19 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
 
         }
-        private void RestMainOrder(object obj)
+        private void ResultMainOrder(object state)
         {
             try
             {
                 OrderViewModel.Instance().Historyorders.Clear();
-                var m = obj as ResultHisOrderInfoModel;
-                if (m != null)
+                var result = state as ResultHisOrderInfoModel;
+                if (result != null)
                 {
-                    if (m.errorCode == 0)
+                    if (result.errorCode == 0)
                     {
-                        if (m.data != null && m.data.body != null && m.data.body.Count > 0)
+                        if (result.data != null && result.data.body != null && result.data.body.Count > 0)
                         {
-                            foreach (var item in m.data.body.OrderBy(x=>x.createTime))
+                            foreach (var item in result.data.body.OrderBy(x=>x.createTime))
                             {
                                 OrderViewModel.Instance().Historyorders.Add(new OrderModelViewModel(item));
                             }
@@ -471,7 +471,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockMessageBox.Show(m.message, "系统提示", MessageBoxButton.OK);
+                        StockMessageBox.Show(result.message, "系统提示", MessageBoxButton.OK);
                     }
                 }
                 else
@@ -517,14 +517,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             if (JournalAccountViewModel.Instance().Founds.Count == 0)
                 return;
-            System.Collections.ObjectModel.ObservableCollection<FundsRecord> Foundrecord = new System.Collections.ObjectModel.ObservableCollection<FundsRecord>();
+            System.Collections.ObjectModel.ObservableCollection<FundsRecord> records = new System.Collections.ObjectModel.ObservableCollection<FundsRecord>();
             foreach (var item in JournalAccountViewModel.Instance().Founds)
             {
-                Foundrecord.Add(item.found);
+                records.Add(item.found);
             }
-            if (Foundrecord == null)
+            if (records == null)
                 return;
-            Utilities.ExprotHelper.ExportToExcelTemp(Foundrecord, "资金流水", 4);
+            Utilities.ExprotHelper.ExportToExcelTemp(records, "资金流水", 4);
         }
         public bool ExportCanExecuteChanged()
         {
