@@ -158,8 +158,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             try
             {
 
-                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
-                return res;
+                return Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
             }
             catch (Exception ex)
             {
@@ -248,8 +247,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             try
             {
 
-                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
-                return res;
+                return Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
             }
             catch (Exception ex)
             {
@@ -334,8 +332,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryTradeDealRecordHistory";
             try
             {
-                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
-                return res;
+                return Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
             }
             catch (Exception ex)
             {
@@ -420,8 +417,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             string url = "http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/http/report/queryTradeDelegateRecordHistory";
            
-                string res = Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
-                return res;
+                return Utilities.HttpHelper.HttpPost(url, JsonConvert.SerializeObject(hrm));
         }
         private void ResultOrder(IAsyncResult ar)
         {
