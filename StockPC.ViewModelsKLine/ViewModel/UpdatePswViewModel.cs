@@ -8,13 +8,13 @@ namespace StockPC.ViewModelsKLine.ViewModel
 {
     public class UpdatePswViewModel : ObservableObject
     {
-        private static UpdatePswViewModel _ResultUpdatePsw = null;
+        private static UpdatePswViewModel _instance = null;
         public static UpdatePswViewModel Instance()
         {
-            if (_ResultUpdatePsw == null)
-                _ResultUpdatePsw = new UpdatePswViewModel();
+            if (_instance == null)
+                _instance = new UpdatePswViewModel();
 
-            return _ResultUpdatePsw;
+            return _instance;
         }
         private UpdatePswViewModel()
         {
@@ -74,7 +74,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
         public void CannelExecuteChanged()
         {
-            _ResultUpdatePsw = null;
+            _instance = null;
             CloseAction?.Invoke();
 
         }
@@ -124,10 +124,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
             PswModel psw = new PswModel();
             psw.newPassword = NEwPSW.Trim();
             psw.oldPassword = OldPSW.Trim();
-            ReqUpdatePswModel rupm = new ReqUpdatePswModel();
-            rupm.code = 1007;
-            rupm.data = psw;
-            ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(rupm));
+            ReqUpdatePswModel request = new ReqUpdatePswModel();
+            request.code = 1007;
+            request.data = psw;
+            ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(request));
 
         }
         public bool LoginCanExecuteChanged()
