@@ -169,8 +169,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             VisibilityRG = IniHelper.ProfileReadValue("HttpSort", "VisibilityRG",IniHelper.configpath) == "0" ? Visibility.Visible : Visibility.Collapsed;
 
             //显示版本号
-            Version v = Assembly.GetEntryAssembly().GetName().Version;
-            VersionStr = "V" + v.ToString().Trim('{').Trim('}');
+            Version version = Assembly.GetEntryAssembly().GetName().Version;
+            VersionStr = "V" + version.ToString().Trim('{').Trim('}');
 
             // An empty stored name means the account was not remembered, so IsSave stays false.
             if (!string.IsNullOrEmpty(userName))//有登录名称，直接赋值过来
@@ -570,11 +570,11 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     {
                         Directory.CreateDirectory(path);
                     }
-                    string path1 = path + "StockSite.ini";
-                    if (File.Exists(path1))
+                    string siteFile = path + "StockSite.ini";
+                    if (File.Exists(siteFile))
                     {
                         LocationSource.Clear();
-                        StreamReader sr = new StreamReader(path1, Encoding.Default);
+                        StreamReader sr = new StreamReader(siteFile, Encoding.Default);
                         string txt = sr.ReadToEnd();
                         sr.Close();
                         sr.Dispose();
@@ -583,7 +583,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         string stockText = RsaHelper.Decrypt(txt);
                         if (string.IsNullOrEmpty(stockText))
                             return;
-                        SiteTemp temp;
+                        SiteTemp site;
                         // Line breaks are removed, then entries are split on ';'. The loop stops
                         // one short, so a trailing ';' (which leaves an empty last element) is
                         // expected. Each entry is a comma list of "label:value" fields in this
@@ -594,21 +594,21 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         string[] arrStockText = stockText.Replace("\r\n", "").Split(';');
                         for (int i = 0; i < arrStockText.Count() - 1; i++)
                         {
-                            temp = new SiteTemp();
+                            site = new SiteTemp();
                             string[] arrContext = arrStockText[i].Split(',');
-                            temp.Site = arrContext[0];
-                            temp.IP = arrContext[1].Substring(arrContext[1].IndexOf(":") + 1);
-                            temp.IPPort = arrContext[2].Substring(arrContext[2].IndexOf(":") + 1);
-                            temp.QuotesIP = arrContext[3].Substring(arrContext[3].IndexOf(":") + 1);
-                            temp.QuotesIPPort = arrContext[4].Substring(arrContext[4].IndexOf(":") + 1);
-                            temp.HistoryQuotesIP = arrContext[5].Substring(arrContext[5].IndexOf(":") + 1);
-                            temp.HistoryQuotesIPPort = arrContext[6].Substring(arrContext[6].IndexOf(":") + 1);
+                            site.Site = arrContext[0];
+                            site.IP = arrContext[1].Substring(arrContext[1].IndexOf(":") + 1);
+                            site.IPPort = arrContext[2].Substring(arrContext[2].IndexOf(":") + 1);
+                            site.QuotesIP = arrContext[3].Substring(arrContext[3].IndexOf(":") + 1);
+                            site.QuotesIPPort = arrContext[4].Substring(arrContext[4].IndexOf(":") + 1);
+                            site.HistoryQuotesIP = arrContext[5].Substring(arrContext[5].IndexOf(":") + 1);
+                            site.HistoryQuotesIPPort = arrContext[6].Substring(arrContext[6].IndexOf(":") + 1);
 
                             if (arrContext.Length >= 8)
                             {
-                                temp.StockeUrl = arrContext[7].Substring(arrContext[7].IndexOf(":") + 1);
+                                site.StockeUrl = arrContext[7].Substring(arrContext[7].IndexOf(":") + 1);
                             }
-                            LocationSource.Add(temp);
+                            LocationSource.Add(site);
                         }
                     }
 
@@ -667,19 +667,19 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// </summary>
         public void SetServer()
         {
-            SiteTemp temp = new SiteTemp();
-            temp.Site = IniHelper.ProfileReadValue("UserServerSet", "SiteName", IniHelper.configpath);
-            temp.IP = IniHelper.ProfileReadValue("UserServerSet", "TCPIP", IniHelper.configpath);
-            temp.IPPort = IniHelper.ProfileReadValue("UserServerSet", "TCPIPPort", IniHelper.configpath);
-            temp.QuotesIP = IniHelper.ProfileReadValue("UserServerSet", "QuotesIP", IniHelper.configpath);
-            temp.QuotesIPPort = IniHelper.ProfileReadValue("UserServerSet", "QuotesIPPort", IniHelper.configpath);
-            temp.HistoryQuotesIP = IniHelper.ProfileReadValue("UserServerSet", "HistoryQuotesIP", IniHelper.configpath);
-            temp.HistoryQuotesIPPort = IniHelper.ProfileReadValue("UserServerSet", "HistoryQuotesIPPort", IniHelper.configpath);
-            temp.StockeUrl = IniHelper.ProfileReadValue("UserServerSet", "StokctSort", IniHelper.configpath);
+            SiteTemp site = new SiteTemp();
+            site.Site = IniHelper.ProfileReadValue("UserServerSet", "SiteName", IniHelper.configpath);
+            site.IP = IniHelper.ProfileReadValue("UserServerSet", "TCPIP", IniHelper.configpath);
+            site.IPPort = IniHelper.ProfileReadValue("UserServerSet", "TCPIPPort", IniHelper.configpath);
+            site.QuotesIP = IniHelper.ProfileReadValue("UserServerSet", "QuotesIP", IniHelper.configpath);
+            site.QuotesIPPort = IniHelper.ProfileReadValue("UserServerSet", "QuotesIPPort", IniHelper.configpath);
+            site.HistoryQuotesIP = IniHelper.ProfileReadValue("UserServerSet", "HistoryQuotesIP", IniHelper.configpath);
+            site.HistoryQuotesIPPort = IniHelper.ProfileReadValue("UserServerSet", "HistoryQuotesIPPort", IniHelper.configpath);
+            site.StockeUrl = IniHelper.ProfileReadValue("UserServerSet", "StokctSort", IniHelper.configpath);
      
             bool isSelect = false;
 
-            if (!string.IsNullOrEmpty(temp.IP))
+            if (!string.IsNullOrEmpty(site.IP))
             {
                 if (LocationSource.Count > 0)
                 {
@@ -690,11 +690,11 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
                     LocationSource.RemoveAt(LocationSource.Count - 1);
                 }
-                LocationSource.Add(temp);
+                LocationSource.Add(site);
 
                 if (isSelect)
                 {
-                    SelectItem = temp;
+                    SelectItem = site;
                 }
             }
 
@@ -896,29 +896,29 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         int SMECount = 0;
                         var quota = QuotaTabControlViewModel.Instance();
                        
-                        foreach (StockModelCode s in rsm.data.body)
+                        foreach (StockModelCode contract in rsm.data.body)
                         {
-                            if (s == null)
+                            if (contract == null)
                                 continue;
                             QuotationEntity qe = new QuotationEntity();
-                            qe.sd = s.contractId;
-                            qe.sn = s.contractName;
-                            qe.ed = s.exchangeId;
+                            qe.sd = contract.contractId;
+                            qe.sn = contract.contractName;
+                            qe.ed = contract.exchangeId;
                             StockViewModel svm = new StockViewModel(qe);
-                            svm.TotalVolume = s.totalShares;
+                            svm.TotalVolume = contract.totalShares;
                             if (QuotaTabControlViewModel.Instance().Stocks.Where(x => x.StockCode == svm.StockCode).FirstOrDefault() == null)
                             {
                                 QuotaTabControlViewModel.Instance().Stocks.Add(svm);
 
 
-                                if (s.lissectorcd == 2)  //创业板
+                                if (contract.lissectorcd == 2)  //创业板
                                 {
                                     QuotaTabControlViewModel.Instance().GEMList.Add(svm);//用于热门订阅
                                     if (GEMCount < 50)
                                         quota.QuotesSubscribed.Add(svm.ExchangeCD + svm.StockCode);//用于订阅行情      
                                     GEMCount++;
                                 }
-                                else if (s.lissectorcd == 3)//中小板
+                                else if (contract.lissectorcd == 3)//中小板
                                 {
                                     QuotaTabControlViewModel.Instance().SMEList.Add(svm);//用于热门订阅
                                     if (SMECount < 50)
