@@ -16,7 +16,7 @@ namespace StockPC.ViewModelsKLine
 {
     public class ChartViewModel
     {
-        public List<RealTimeDataViewModel> loadBarSeries(string exchangeCD, string stockCode, int liss)
+        public List<RealTimeDataViewModel> loadBarSeries(string exchangeCD, string stockCode, int boardCode)
         {
             List<RealTimeDataViewModel> realData = new List<RealTimeDataViewModel>();
             try
@@ -24,12 +24,12 @@ namespace StockPC.ViewModelsKLine
                 string code = exchangeCD + stockCode;
 
                 string url = string.Format("http://{2}:{3}/appstock/app/minute/query?_var=min_data_{0}&code={1}&r=0.4298343683547474", code, code, Comm.ServerHelper.SitePath.HistoryQuotesIP, Comm.ServerHelper.SitePath.HistoryQuotesIPPort);
-                string rd = HttpHelper.getData(url, "utf-8");
+                string reply = HttpHelper.getData(url, "utf-8");
                 // The reply is a script assignment beginning min_data_<code>=, so removing that
                 // prefix leaves JSON that JObject can parse.
-                string TODAY = "min_data_" + code + "=";
-                rd = Newtonsoft.Json.Linq.JObject.Parse(rd.Replace(TODAY, ""))["data"][code]["data"].ToString();
-                RealTimeViewModel rtviewmodel = JsonConvert.DeserializeObject<RealTimeViewModel>(rd);
+                string varPrefix = "min_data_" + code + "=";
+                reply = Newtonsoft.Json.Linq.JObject.Parse(reply.Replace(varPrefix, ""))["data"][code]["data"].ToString();
+                RealTimeViewModel rtviewmodel = JsonConvert.DeserializeObject<RealTimeViewModel>(reply);
                 if (rtviewmodel != null && rtviewmodel.data != null && rtviewmodel.data.Count > 0)
                 {
                     // The feed gives cumulative volume, so each minute's volume is its total minus
@@ -38,33 +38,33 @@ namespace StockPC.ViewModelsKLine
                     double totalTurnoverdata = 0.0;
                     foreach (string line in rtviewmodel.data)
                     {
-                        List<string> templist = line.Split(new string[] { " " }, StringSplitOptions.None).ToList<string>();
-                        RealTimeDataViewModel vb = new RealTimeDataViewModel();
+                        List<string> fields = line.Split(new string[] { " " }, StringSplitOptions.None).ToList<string>();
+                        RealTimeDataViewModel record = new RealTimeDataViewModel();
                         // The fields are time as HHmm, price and cumulative volume. Appending "00"
                         // seconds turns a field such as 0931 into a full yyyyMMddHHmmss stamp on
                         // the record's date.
-                        vb.RealTime = DateTime.ParseExact(rtviewmodel.date + templist[0] + "00", "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
-                        vb.Price = Convert.ToDouble(templist[1], System.Globalization.CultureInfo.InvariantCulture);
-                        vb.TotalVolume = Convert.ToDouble(templist[2], System.Globalization.CultureInfo.InvariantCulture);
-                        // When liss is 4, the cumulative figure is divided by 100 and rounded
+                        record.RealTime = DateTime.ParseExact(rtviewmodel.date + fields[0] + "00", "yyyyMMddHHmmss", System.Globalization.CultureInfo.CurrentCulture);
+                        record.Price = Convert.ToDouble(fields[1], System.Globalization.CultureInfo.InvariantCulture);
+                        record.TotalVolume = Convert.ToDouble(fields[2], System.Globalization.CultureInfo.InvariantCulture);
+                        // When boardCode is 4, the cumulative figure is divided by 100 and rounded
                         // before differencing, and TotalVolume is stored in that unit. For
                         // example, totals of 1000 then 1500 give volumes of 10 and 5, and would
                         // otherwise give 1000 and 500.
-                        if (liss == 4)
+                        if (boardCode == 4)
                         {
-                            vb.Volume = (Math.Round(vb.TotalVolume / 100.00, 0) - totalvol);
-                            totalvol = Math.Round(vb.TotalVolume / 100.00, 0);
-                            vb.TotalVolume = Math.Round(vb.TotalVolume / 100.00, 0);
+                            record.Volume = (Math.Round(record.TotalVolume / 100.00, 0) - totalvol);
+                            totalvol = Math.Round(record.TotalVolume / 100.00, 0);
+                            record.TotalVolume = Math.Round(record.TotalVolume / 100.00, 0);
                         }
                         else
                         {
-                            vb.Volume = (vb.TotalVolume - totalvol);
-                            totalvol = vb.TotalVolume;
+                            record.Volume = (record.TotalVolume - totalvol);
+                            totalvol = record.TotalVolume;
                         }
-                        vb.TurnOver = vb.Price * vb.Volume;
-                        vb.TotalTurnOver = totalTurnoverdata + vb.TurnOver;
-                        totalTurnoverdata = vb.TotalTurnOver;
-                        realData.Add(vb);
+                        record.TurnOver = record.Price * record.Volume;
+                        record.TotalTurnOver = totalTurnoverdata + record.TurnOver;
+                        totalTurnoverdata = record.TotalTurnOver;
+                        realData.Add(record);
                     }
                 }
             }

@@ -87,7 +87,7 @@ namespace StockPC.ViewModelsKLine
         /// Starts 100 days back so that the first DrowPannel call sees a different day and builds
         /// the series.
         /// </summary>
-        DateTime _dt = DateTime.Today.AddDays(-100);
+        DateTime _shownDate = DateTime.Today.AddDays(-100);
         ChartViewModel viewModel;
         /// <summary>
         /// Order matters here: DrowPannel must build the series and session start times before
@@ -109,8 +109,8 @@ namespace StockPC.ViewModelsKLine
                 }
                 stockName = _stock.StockName;
                 this.InstrumentID = stock.StockCode;
-                // liss decides the afternoon slot layout that InitDataPoint builds.
-                liss = stock.Lissectorcd;                             
+                // boardCode decides the afternoon slot layout that InitDataPoint builds.
+                boardCode = stock.Lissectorcd;                             
                 this.Type = stock.Type;
                 ChartName = stockName + " 分时";
                 List<RealTimeDataViewModel> dataModelList = DrowPannel();
@@ -122,7 +122,7 @@ namespace StockPC.ViewModelsKLine
                 PreClose = stock.Ytp;
 
                 // Ticks are point indexes on the X axis: 0 is 9:30, 120 is 11:30, 240 is 15:00,
-                // and 265 is the last slot (15:30) of the 266-point layout built when liss is 2 or
+                // and 265 is the last slot (15:30) of the 266-point layout built for boardCode 2 or
                 // 4.
                 BottomTickProvider.MajorTicks = new List<double>() { 0, 60, 120, 180, 240, 265 };
                 BottomTickProvider.MinorTicks = new List<double>() { 30, 90, 150, 210 };
@@ -151,7 +151,7 @@ namespace StockPC.ViewModelsKLine
         /// <summary>
         /// Loads the day's records and rebuilds the three empty series only when the last record
         /// falls on a new day; it returns the records either way so the caller can apply them.
-        /// Example: _dt holds yesterday and the last record is today at 10:15, so _dt takes that
+        /// Example: _shownDate is yesterday and the last record is today at 10:15, so it takes that
         /// time, both start times move to today and fresh NaN series replace the bound ones; a
         /// later call on the same day finds equal dates and returns at once.
         /// </summary>
@@ -160,33 +160,33 @@ namespace StockPC.ViewModelsKLine
             var dataModelList = viewModel.loadBarSeries(_stock.ExchangeCD, _stock.StockCode, _stock.Lissectorcd);
             if (dataModelList != null && dataModelList.Count > 0)
             {
-                DateTime dt;
-                dt= dataModelList[dataModelList.Count - 1].RealTime;
-                string maxT = dt.ToString("yyyy-MM-dd");
-                string minT = DateTime.Now.AddYears(-20).ToString("yyyy-MM-dd");
+                DateTime lastRecordTime;
+                lastRecordTime= dataModelList[dataModelList.Count - 1].RealTime;
+                string lastDay = lastRecordTime.ToString("yyyy-MM-dd");
+                string twentyYearsBack = DateTime.Now.AddYears(-20).ToString("yyyy-MM-dd");
                 // A last record dated exactly twenty years back leaves the series untouched.
-                if (!maxT.Equals(minT))
+                if (!lastDay.Equals(twentyYearsBack))
                 {
-                    if (_dt.ToString("yyyy-MM-dd").Equals(dt.ToString("yyyy-MM-dd")))
+                    if (_shownDate.ToString("yyyy-MM-dd").Equals(lastRecordTime.ToString("yyyy-MM-dd")))
                     {
                         return dataModelList;
                     }
                     else
                     {
-                        _dt = dt;
+                        _shownDate = lastRecordTime;
                         // A default DateTime (year 1) is replaced by a date twenty years back
                         // before the start times are derived from it.
-                        if (_dt.ToString("yyyy-MM-dd").Equals("0001-01-01"))
+                        if (_shownDate.ToString("yyyy-MM-dd").Equals("0001-01-01"))
                         {
-                            _dt = DateTime.Now.AddYears(-20);
+                            _shownDate = DateTime.Now.AddYears(-20);
                         }
                         // A new day starts its extremes afresh from that day's previous close.
                         yLeftPrice_min = double.MaxValue;
                         yLeftPrice_max = double.MinValue;
                         yLeftVolume_max = 0;
                         PreClose = _stock.Ytp;
-                        _startQuoteTime1 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 9, 30, 0);
-                        _startQuoteTime2 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 13, 0, 0);
+                        _startQuoteTime1 = new DateTime(_shownDate.Year, _shownDate.Month, _shownDate.Day, 9, 30, 0);
+                        _startQuoteTime2 = new DateTime(_shownDate.Year, _shownDate.Month, _shownDate.Day, 13, 0, 0);
                         this.PriceDataSeries = InitDataPoint();
                         this.PriceDataSeries.SeriesName = "最新";
                         this.AverPriveDataSeries = InitDataPoint();
@@ -601,7 +601,7 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         object objLock = new object();
 
-        int liss;
+        int boardCode;
         /// <summary>
         /// Builds one NaN slot per trading minute: 121 morning slots from 9:30 to 11:30 inclusive,
         /// then afternoon slots starting at 13:01. Real values later overwrite these slots through
@@ -615,10 +615,10 @@ namespace StockPC.ViewModelsKLine
                 xyDataSeries.Append(_startQuoteTime1.AddMinutes(i), double.NaN);
 
             }
-            // For liss 2 or 4, the minutes 15:01 to 15:05 are skipped and 15:06 to 15:30 are kept,
+            // For boardCode 2 or 4, minutes 15:01 to 15:05 are skipped and 15:06 to 15:30 are kept,
             // giving 121 + 145 = 266 slots; any other value gives 13:01 to 15:00 and 241 slots in
             // all.
-            if (liss == 4|| liss == 2)
+            if (boardCode == 4|| boardCode == 2)
             {
                 for (int i = 1; i <= 150; i++)
                 {
@@ -640,7 +640,7 @@ namespace StockPC.ViewModelsKLine
         }
         /// <summary>
         /// Builds an OHLC series with the same 241 slots as the default layout and all four values
-        /// NaN, whatever liss holds.
+        /// NaN, whatever boardCode holds.
         /// </summary>
         private OhlcDataSeries<DateTime, double> InitDataPointBars()
         {
@@ -736,11 +736,11 @@ namespace StockPC.ViewModelsKLine
                 yLeftPrice_min = bar.Price;
                 Lowest = bar.Price;
             }
-            double y1 = yLeftPrice_min - preClose;
-            double y2 = yLeftPrice_max - preClose;
-            double p1 = Math.Max(Math.Abs(y1), Math.Abs(y2));
-            double yD_min = preClose - p1;
-            double yD_max = preClose + p1;
+            double lowOffset = yLeftPrice_min - preClose;
+            double highOffset = yLeftPrice_max - preClose;
+            double maxOffset = Math.Max(Math.Abs(lowOffset), Math.Abs(highOffset));
+            double yD_min = preClose - maxOffset;
+            double yD_max = preClose + maxOffset;
             // The floor enforces the minimum span: with 12 ticks, anything narrower than ±0.06 is
             // widened to ±0.06.
             if (yD_max < preClose + _leftTicks1 / 2 * 0.01)
