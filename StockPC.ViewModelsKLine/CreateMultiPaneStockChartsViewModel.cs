@@ -4,7 +4,7 @@
  * indicator pane view models. The constructor does the first fetch and starts a 30-second timer
  * that refetches the whole series while the newest bar lies in today's trading session. Each
  * in-session fetch also starts a 3-second timer that patches the newest bar in place, and pushed
- * quotes can patch it too. getHttpUrl records the stock and period it last requested, and the
+ * quotes can patch it too. FetchBarArray records the stock and period it last requested, and the
  * timers reuse those fields, so a fetch must come first.
  */
 using System;
@@ -101,26 +101,26 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         int first = 0;//增量刷新时记得重置
         /// <summary>
-        /// Stock from the latest getHttpUrl call, reused by UpdateKLineTimer_Tick; null until the
+        /// Stock from the latest FetchBarArray call, reused by UpdateKLineTimer_Tick; null until the
         /// first request.
         /// </summary>
-        StockViewModel tempStockViewModel = null;//当前插针的线
+        StockViewModel lastRequestedStock = null;//当前插针的线
         /// <summary>
-        /// Period from the latest getHttpUrl call, reused by UpdateKLineTimer_Tick for its one-bar
+        /// Period of the latest FetchBarArray call, reused by UpdateKLineTimer_Tick for its one-bar
         /// request.
         /// </summary>
-        EnumBarType tempType;//当前变化的插针图
+        EnumBarType lastRequestedType;//当前变化的插针图
         public string StockCode = "";
         /// <summary>
         /// Stock name taken in the constructor and appended to the price pane title.
         /// </summary>
-        string StockCodeName = "";//判断是什么类型的
+        string stockName = "";
         /// <summary>
         /// Ticks every 30 seconds from construction until StopUpdate; see dispatcherTimer_Tick.
         /// </summary>
         private DispatcherTimer dispatcherTimer = new DispatcherTimer();//定时器
         /// <summary>
-        /// The constructor gives this timer a 100 ms interval and the dispatcherTimer11_Tick
+        /// The constructor gives this timer a 100 ms interval and the dispatcherTimer1_Tick
         /// handler, but does not start it.
         /// </summary>
         public DispatcherTimer dispatcherTimer1 = new DispatcherTimer();//定时器
@@ -135,10 +135,10 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         BarSeries ps;
         /// <summary>
-        /// Period of the latest request, recorded by getHttpUrl and used by both refresh timers;
+        /// Period of the latest request, recorded by FetchBarArray and used by both refresh timers;
         /// _nope until the first fetch.
         /// </summary>
-        EnumBarType AllType = EnumBarType._nope;
+        EnumBarType refreshBarType = EnumBarType._nope;
 
         System.Timers.Timer myTimer;
         /// <summary>
@@ -180,7 +180,7 @@ namespace StockPC.ViewModelsKLine
                 BaseChartPaneViewModel._stock = stock;
                 _stock = stock;
                 InstrumentID = stock.StockCode;
-                StockCodeName = stock.StockName;
+                stockName = stock.StockName;
                 BarSeries bs = new BarSeries();
                 // On failure GetBarDataKChar returns null. SetPricessValue then leaves no panes
                 // and _barSeries null, which makes the 30-second tick return early.
@@ -192,7 +192,7 @@ namespace StockPC.ViewModelsKLine
                 dispatcherTimer.Interval = new TimeSpan(0, 0, 30);
                 dispatcherTimer.Start();
 
-                dispatcherTimer1.Tick += new EventHandler(dispatcherTimer11_Tick);
+                dispatcherTimer1.Tick += new EventHandler(dispatcherTimer1_Tick);
                 dispatcherTimer1.Interval = new TimeSpan(0, 0, 0, 0, 100);
             }
             catch (Exception e)
@@ -203,13 +203,13 @@ namespace StockPC.ViewModelsKLine
      
 
         /// <summary>
-        /// Refetches the whole series for AllType. When the new count is exactly one less than the
+        /// Refetches the series for refreshBarType. When the new count is exactly one less than the
         /// shown count, it returns and keeps ticking every 100 ms. Otherwise it rebuilds the panes
         /// and stops itself, so after a rebuild it acts as a one-shot.
         /// </summary>
-        private void dispatcherTimer11_Tick(object sender, EventArgs e)
+        private void dispatcherTimer1_Tick(object sender, EventArgs e)
         {
-            BarSeries ps = GetBarDataKChar(AllType, _stock);
+            BarSeries ps = GetBarDataKChar(refreshBarType, _stock);
             if (ps.Count == _barSeries.Count-1)
             {
                 return;
@@ -246,7 +246,7 @@ namespace StockPC.ViewModelsKLine
                 // Setting first to 1 stops GetBarDataKChar from resetting XVisibleRange on this
                 // and later fetches, so the refresh keeps the user's current zoom.
                 first = 1;//刷新时重置
-                BarSeries ps = GetBarDataKChar(AllType, _stock);
+                BarSeries ps = GetBarDataKChar(refreshBarType, _stock);
                 // A null result (failed fetch) or a series exactly one bar shorter than the shown
                 // one leaves the chart as it is; for example, 300 shown and 299 fetched returns
                 // here.
@@ -269,22 +269,22 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         /// <param name="_stock"></param>
         /// <param name="type"></param>
-        /// <param name="mum"></param>
+        /// <param name="barCount"></param>
         /// <returns></returns>
-        private JArray getHttpUrl(StockViewModel _stock, EnumBarType type, int mum=500)
+        private JArray FetchBarArray(StockViewModel _stock, EnumBarType type, int barCount=500)
         {
-            // Requests up to mum bars of the given period. It removes the variable-assignment text
+            // Requests up to barCount bars for the period. It removes the variable-assignment text
             // named by the request's _var parameter (such as kline_dayqfq=) so the reply parses as
             // JSON, and returns the bar array found under data and the prefix-plus-code key. It
-            // also records the stock and period in tempStockViewModel, tempType and AllType for
-            // the timers. Periods without a case, such as _1month, return null. Network and parse
-            // failures are not caught here.
+            // also records the stock and period in lastRequestedStock, lastRequestedType and
+            // refreshBarType for the timers. Periods without a case, such as _1month, return null.
+            // Network and parse failures are not caught here.
             string url = "";
             JArray total = null;
             JObject jObj = null;
-            tempStockViewModel = _stock;
-            tempType = type;
-            AllType = type;
+            lastRequestedStock = _stock;
+            lastRequestedType = type;
+            refreshBarType = type;
             string exchancode = "";
             // The three index names listed here always use the sz prefix. Every other stock uses
             // its ExchangeCD, and the data key is that prefix followed by StockCode.
@@ -303,11 +303,11 @@ namespace StockPC.ViewModelsKLine
                     // sh prefix regardless of ExchangeCD.
                     if (_stock.StockName == "上证指数")
                     {
-                        url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=sh" + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
+                        url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=sh" + _stock.StockCode + @",day,,,"+barCount+",qfq&r=0.5855119274929166";
                     }
                     else
                     {
-                       url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=" + exchancode + _stock.StockCode + @",day,,,"+mum+",qfq&r=0.5855119274929166";
+                       url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_dayqfq&param=" + exchancode + _stock.StockCode + @",day,,,"+barCount+",qfq&r=0.5855119274929166";
                     }
                     // The daily reply is read from the qfqday array when present and from the day
                     // array otherwise.
@@ -335,7 +335,7 @@ namespace StockPC.ViewModelsKLine
                 case EnumBarType._5mins:
                     // Minute periods read a single key named after the period (m5, m30 or m60) and
                     // return null when it is missing.
-                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param="+exchancode + _stock.StockCode + @",m5,,"+mum+ @"&_var=m5_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param="+exchancode + _stock.StockCode + @",m5,,"+barCount+ @"&_var=m5_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m5_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m5"] != null)
                     {
@@ -347,7 +347,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case EnumBarType._30mins:
-                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m30,,"+mum+ @"&_var=m30_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m30,,"+barCount+ @"&_var=m30_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m30_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m30"] != null)
                     {
@@ -359,7 +359,7 @@ namespace StockPC.ViewModelsKLine
                     }
                     break;
                 case EnumBarType._60mins:
-                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m60,,"+mum+ @"&_var=m60_today&r=0.14058365104207815";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/kline/mkline?param=" + exchancode + _stock.StockCode + @",m60,,"+barCount+ @"&_var=m60_today&r=0.14058365104207815";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("m60_today=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["m60"] != null)
                     {
@@ -373,7 +373,7 @@ namespace StockPC.ViewModelsKLine
                 case EnumBarType._1week:
                     // Weekly data tries qfqweek, then week, and returns null when neither key
                     // exists.
-                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_weekqfq&param=" + exchancode + _stock.StockCode + @",week,,,"+mum+",qfq&r=0.5855119274929166";
+                    url = @" http://" + ServerHelper.SitePath.HistoryQuotesIP + ":" + ServerHelper.SitePath.HistoryQuotesIPPort + @"/appstock/app/fqkline/get?_var=kline_weekqfq&param=" + exchancode + _stock.StockCode + @",week,,,"+barCount+",qfq&r=0.5855119274929166";
                     jObj = JObject.Parse(HttpHelper.GetInfo(url).Replace("kline_weekqfq=", ""));
                     if (jObj["data"][exchancode + _stock.StockCode]["qfqweek"] != null)
                     {
@@ -422,7 +422,7 @@ namespace StockPC.ViewModelsKLine
                     {
                         return;
                     }
-                    ChartPaneViewModels.Add(new PricePaneViewModel(this, ps) { ChartName = barTypeName + " " + StockCodeName + " " });
+                    ChartPaneViewModels.Add(new PricePaneViewModel(this, ps) { ChartName = barTypeName + " " + stockName + " " });
                     ChartPaneViewModels.Add(new VolumePaneViewModel(this, ps) { ChartName = "成交量 " });
                 }
               
@@ -531,7 +531,7 @@ namespace StockPC.ViewModelsKLine
                     _xAxisLableProvider.SetFormatString(minuteFormatString);
                 }
                 BarSeries _barseries = new BarSeries();
-                JArray total = getHttpUrl(_stock, type);
+                JArray total = FetchBarArray(_stock, type);
                 if (total != null)
                 {
                     for (int k = 0; k < total.Count; k++)
@@ -652,13 +652,13 @@ namespace StockPC.ViewModelsKLine
             TimeSpan amclose = TimeSpan.Parse("11:30:00");
             TimeSpan pmstart = TimeSpan.Parse("13:00");
             TimeSpan pmclose = TimeSpan.Parse("15:00");
-            if (tempStockViewModel == null)
+            if (lastRequestedStock == null)
             {
                 return;
             }
             try
             {
-            JArray total = getHttpUrl(tempStockViewModel, tempType,1);
+            JArray total = FetchBarArray(lastRequestedStock, lastRequestedType,1);
             if (total != null)
                 {
                     Bar bar = new Bar();
@@ -669,9 +669,9 @@ namespace StockPC.ViewModelsKLine
                     bar.Close = double.Parse(oneBar[2].ToString(), CultureInfo.InvariantCulture);
                     bar.Volume = double.Parse(oneBar[5].ToString(), CultureInfo.InvariantCulture);
 
-                    // _1month appears only here; getHttpUrl has no case for it and returns null,
+                    // _1month appears only here; FetchBarArray has no case for it and returns null,
                     // so nothing is read.
-                    if (tempType == EnumBarType._1day || tempType == EnumBarType._1week|| EnumBarType._1month == tempType)
+                    if (lastRequestedType == EnumBarType._1day || lastRequestedType == EnumBarType._1week|| EnumBarType._1month == lastRequestedType)
                     {
                         bar.BeginTime = DateTime.Parse(oneBar[0].ToString());
                     }
