@@ -99,7 +99,7 @@ namespace StockPC.ViewModelsKLine
         /// resets XVisibleRange to the newest bars; once it is 1, fetches leave the current range
         /// alone.
         /// </summary>
-        int first = 0;//增量刷新时记得重置
+        int keepXRange = 0;//增量刷新时记得重置
         /// <summary>
         /// Stock from the latest FetchBarArray call, reused by UpdateKLineTimer_Tick; null until the
         /// first request.
@@ -133,7 +133,7 @@ namespace StockPC.ViewModelsKLine
         /// Holds the same reference as _barSeries after SetPricessValue; AddThrid rebuilds the
         /// panes from it.
         /// </summary>
-        BarSeries ps;
+        BarSeries _paneSeries;
         /// <summary>
         /// Period of the latest request, recorded by FetchBarArray and used by both refresh timers;
         /// _nope until the first fetch.
@@ -181,11 +181,9 @@ namespace StockPC.ViewModelsKLine
                 _stock = stock;
                 InstrumentID = stock.StockCode;
                 stockName = stock.StockName;
-                BarSeries bs = new BarSeries();
                 // On failure GetBarDataKChar returns null. SetPricessValue then leaves no panes
                 // and _barSeries null, which makes the 30-second tick return early.
-                bs = GetBarDataKChar(type, stock);
-                SetPricessValue(bs);
+                SetPricessValue(GetBarDataKChar(type, stock));
                 SetZoomMode();
               
                 dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
@@ -243,9 +241,9 @@ namespace StockPC.ViewModelsKLine
             if ((_barSeries[_barSeries.Count - 1].BeginTime >= DateTime.Today + amstart && _barSeries[_barSeries.Count - 1].BeginTime < DateTime.Today + amclose) ||
                 (_barSeries[_barSeries.Count - 1].BeginTime >= DateTime.Today + pmstart && _barSeries[_barSeries.Count - 1].BeginTime < DateTime.Today + pmclose))
             {
-                // Setting first to 1 stops GetBarDataKChar from resetting XVisibleRange on this
+                // Setting keepXRange to 1 stops GetBarDataKChar from resetting XVisibleRange on this
                 // and later fetches, so the refresh keeps the user's current zoom.
-                first = 1;//刷新时重置
+                keepXRange = 1;//刷新时重置
                 BarSeries ps = GetBarDataKChar(refreshBarType, _stock);
                 // A null result (failed fetch) or a series exactly one bar shorter than the shown
                 // one leaves the chart as it is; for example, 300 shown and 299 fetched returns
@@ -394,17 +392,17 @@ namespace StockPC.ViewModelsKLine
         /// <summary>
         /// 实施订阅数据
         /// </summary>
-        /// <param name="state"></param>
-        public void SetPricessValue(BarSeries state)
+        /// <param name="bars"></param>
+        public void SetPricessValue(BarSeries bars)
         {
-            // Replaces the displayed series with state and rebuilds the panes. Price and volume
+            // Replaces the displayed series with bars and rebuilds the panes. Price and volume
             // are always added, and MACD is added as a third pane when ServerHelper.IsShowTh is
-            // set. It then marks the first and last panes. A null state clears all panes and
+            // set. It then marks the first and last panes. A null series clears all panes and
             // stops. Exceptions are logged, not rethrown.
             try
             {
-                _barSeries = state; 
-                ps = state;
+                _barSeries = bars; 
+                _paneSeries = bars;
                 // A fresh group id is made on each rebuild. It is written to the field, so no
                 // VerticalChartGroupId change notification fires here.
                 _verticalChartGroupId = Guid.NewGuid().ToString();
@@ -418,17 +416,17 @@ namespace StockPC.ViewModelsKLine
                     }
                     // This check comes after clearing, so a null series leaves an empty chart
                     // rather than the old panes.
-                    if (ChartPaneViewModels == null || ps == null)
+                    if (ChartPaneViewModels == null || _paneSeries == null)
                     {
                         return;
                     }
-                    ChartPaneViewModels.Add(new PricePaneViewModel(this, ps) { ChartName = barTypeName + " " + stockName + " " });
-                    ChartPaneViewModels.Add(new VolumePaneViewModel(this, ps) { ChartName = "成交量 " });
+                    ChartPaneViewModels.Add(new PricePaneViewModel(this, _paneSeries) { ChartName = barTypeName + " " + stockName + " " });
+                    ChartPaneViewModels.Add(new VolumePaneViewModel(this, _paneSeries) { ChartName = "成交量 " });
                 }
               
                 if (ServerHelper.IsShowTh)
                 {
-                    ChartPaneViewModels.Add(new MacdPaneViewModel(this, ps) { ChartName = "MACD(12,26,9)" });
+                    ChartPaneViewModels.Add(new MacdPaneViewModel(this, _paneSeries) { ChartName = "MACD(12,26,9)" });
                 }
 
                 // With price, volume and MACD, index 0 is first, index 1 is neither and index 2 is
@@ -458,7 +456,7 @@ namespace StockPC.ViewModelsKLine
                             ChartPaneViewModels[i].IsLastChartPane = false;
                         }
                     }
-                    // Since price and volume are always added, this branch runs whenever state is
+                    // Since price and volume are always added, this branch runs whenever bars is
                     // non-null.
                     _IsVisibility = Visibility.Visible;
                     OnPropertyChanged("IsVisibility");
@@ -479,7 +477,7 @@ namespace StockPC.ViewModelsKLine
             // pane if ServerHelper.IsShowTh is now set. Any exception is swallowed.
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)(() =>
             {
-                SetPricessValue(ps);
+                SetPricessValue(_paneSeries);
             })
           );
             }
@@ -513,7 +511,7 @@ namespace StockPC.ViewModelsKLine
         /// <summary>
         /// 获取K线数据
         /// </summary>
-        public BarSeries GetBarDataKChar( EnumBarType type, StockViewModel _stock)
+        public BarSeries GetBarDataKChar( EnumBarType type, StockViewModel stock)
         {
             // Sets the axis label format for the period, fetches up to 500 bars and converts each
             // JSON row into a Bar. Each row is read by position: 0 time, 1 open, 2 close, 3 high,
@@ -530,15 +528,14 @@ namespace StockPC.ViewModelsKLine
                 {
                     _xAxisLableProvider.SetFormatString(minuteFormatString);
                 }
-                BarSeries _barseries = new BarSeries();
-                JArray total = FetchBarArray(_stock, type);
+                BarSeries bars = new BarSeries();
+                JArray total = FetchBarArray(stock, type);
                 if (total != null)
                 {
                     for (int k = 0; k < total.Count; k++)
                     {
                         Bar bar = new Bar();
                         List<JToken> oneBar = total[k].ToList();
-                        List<JToken> otherBar = total[k].ToList();
                         bar.Open = double.Parse(oneBar[1].ToString(), CultureInfo.InvariantCulture);
                         bar.High = double.Parse(oneBar[3].ToString(), CultureInfo.InvariantCulture);
                         bar.Low = double.Parse(oneBar[4].ToString(), CultureInfo.InvariantCulture);
@@ -547,7 +544,7 @@ namespace StockPC.ViewModelsKLine
                         // For Lissectorcd 4, volume is divided by 100 and rounded. For example,
                         // 12345 becomes 123, and 40 becomes 0, which the zero filter below then
                         // drops.
-                        if (_stock.Lissectorcd == 4)
+                        if (stock.Lissectorcd == 4)
                         {
                             bar.Volume = Math.Round(bar.Volume / 100, 0);
                         }
@@ -567,7 +564,7 @@ namespace StockPC.ViewModelsKLine
                         // count can be lower than the number of rows received.
                         if (bar.Open != 0 && bar.High != 0 && bar.Low != 0 && bar.Close != 0 && bar.Volume != 0)
                         {
-                            _barseries.Add(bar);
+                            bars.Add(bar);
                         }
 
                     }
@@ -580,15 +577,15 @@ namespace StockPC.ViewModelsKLine
                     TimeSpan pmstart = TimeSpan.Parse("13:00");
                     TimeSpan pmclose = TimeSpan.Parse("15:00");
                     //同步历史数据与更新历史数据最后一天数据
-                    if ((_barseries[_barseries.Count - 1].BeginTime >= DateTime.Today + amstart && _barseries[_barseries.Count - 1].BeginTime < DateTime.Today + amclose) ||
-                        (_barseries[_barseries.Count - 1].BeginTime >= DateTime.Today + pmstart && _barseries[_barseries.Count - 1].BeginTime < DateTime.Today + pmclose))
+                    if ((bars[bars.Count - 1].BeginTime >= DateTime.Today + amstart && bars[bars.Count - 1].BeginTime < DateTime.Today + amclose) ||
+                        (bars[bars.Count - 1].BeginTime >= DateTime.Today + pmstart && bars[bars.Count - 1].BeginTime < DateTime.Today + pmclose))
                     {
                         Bar bar = new Bar();
-                        bar.Open = _barseries[_barseries.Count - 1].Open;
-                        bar.High = _barseries[_barseries.Count - 1].High;
-                        bar.Low = _barseries[_barseries.Count - 1].Low;
-                        bar.Close = _barseries[_barseries.Count - 1].Close;
-                        bar.Volume = _barseries[_barseries.Count - 1].Volume;
+                        bar.Open = bars[bars.Count - 1].Open;
+                        bar.High = bars[bars.Count - 1].High;
+                        bar.Low = bars[bars.Count - 1].Low;
+                        bar.Close = bars[bars.Count - 1].Close;
+                        bar.Volume = bars[bars.Count - 1].Volume;
                         // Any earlier 3-second timer is stopped and dropped first, so only one
                         // runs, whichever period started it.
                         if (UpdateKLineTimer != null)
@@ -605,16 +602,16 @@ namespace StockPC.ViewModelsKLine
                         switch (type)
                         {
                             case EnumBarType._1day:
-                                bar.BeginTime = _barseries[_barseries.Count - 1].BeginTime.AddDays(1);
+                                bar.BeginTime = bars[bars.Count - 1].BeginTime.AddDays(1);
                                 break;
                             case EnumBarType._5mins:
-                                bar.BeginTime = _barseries[_barseries.Count - 1].BeginTime.AddMinutes(5);
+                                bar.BeginTime = bars[bars.Count - 1].BeginTime.AddMinutes(5);
                                 break;
                             case EnumBarType._30mins:
-                                bar.BeginTime = _barseries[_barseries.Count - 1].BeginTime.AddMinutes(30);
+                                bar.BeginTime = bars[bars.Count - 1].BeginTime.AddMinutes(30);
                                 break;
                             case EnumBarType._60mins:
-                                bar.BeginTime = _barseries[_barseries.Count - 1].BeginTime.AddMinutes(60);
+                                bar.BeginTime = bars[bars.Count - 1].BeginTime.AddMinutes(60);
                                 break;
                             case EnumBarType._1week:
                                 break;
@@ -624,18 +621,18 @@ namespace StockPC.ViewModelsKLine
                     // This only applies before the first in-session 30-second refresh. With fewer
                     // than 100 bars, the range is 0 to 100. With 250 bars, it is 150 to 252: the
                     // newest 100 bars plus two empty slots on the right.
-                    if (first == 0)
+                    if (keepXRange == 0)
                     {
-                        if (_barseries.Count < 100)
+                        if (bars.Count < 100)
                         {
                             XVisibleRange = new IndexRange(0, 100);
                         }
                         else
                         {
-                            XVisibleRange = new IndexRange(_barseries.Count - 100, _barseries.Count + 2);
+                            XVisibleRange = new IndexRange(bars.Count - 100, bars.Count + 2);
                         }
                     }
-                return _barseries;
+                return bars;
             }
             catch (Exception e)
             {
@@ -679,12 +676,11 @@ namespace StockPC.ViewModelsKLine
                     {
                         bar.BeginTime = DateTime.ParseExact((oneBar[0].ToString()), "yyyyMMddHHmm", CultureInfo.CurrentCulture);
                     }
-                    // Convert.ToDateTime on a DateTime returns the same value. The session test
-                    // below uses the fetched bar's start, not the clock.
-                    DateTime ss = Convert.ToDateTime(bar.BeginTime);
+                    // The session test below uses the fetched bar's start, not the clock.
+                    DateTime barStart = bar.BeginTime;
                     //同步历史数据与更新历史数据
-                    if ((ss >= DateTime.Today + amstart && ss < DateTime.Today + amclose) ||
-                        (ss >= DateTime.Today + pmstart && ss < DateTime.Today + pmclose))
+                    if ((barStart >= DateTime.Today + amstart && barStart < DateTime.Today + amclose) ||
+                        (barStart >= DateTime.Today + pmstart && barStart < DateTime.Today + pmclose))
                     {
                         // Patches only when the fetched start matches the shown last bar's start
                         // to the second. Open, high, low and close are copied; volume is not. A
@@ -720,8 +716,8 @@ namespace StockPC.ViewModelsKLine
         /// <summary>
         /// 分钟K线图
         /// </summary>
-        /// <param name="stockTemp"></param>
-        public void SxKChar(StockViewModel stockTemp)
+        /// <param name="quote"></param>
+        public void SxKChar(StockViewModel quote)
         {
             // Applies a pushed quote to the newest bar. This only happens from 9:31, one minute
             // later than the bar checks elsewhere, to 11:30 and from 13:00 to 15:00 by the clock,
@@ -734,18 +730,18 @@ namespace StockPC.ViewModelsKLine
             TimeSpan pmclose = TimeSpan.Parse("15:00");
             if ((now >= DateTime.Today + amstart && now < DateTime.Today + amclose) || (now >= DateTime.Today + pmstart && now < DateTime.Today + pmclose))
             {
-                if (stockTemp.StockCode != _stock.StockCode || stockTemp.Type != _stock.Type || _barSeries == null || _barSeries.Count == 0)
+                if (quote.StockCode != _stock.StockCode || quote.Type != _stock.Type || _barSeries == null || _barSeries.Count == 0)
                 {
                     return;
                 }
                 // A NaN cp is ignored. With Tmp 10.2, Tip 9.8 and cp 10.0, the bar gets high 10.2,
                 // low 9.8 and close 10.0, and open becomes Tp.
-                if (!double.IsNaN(stockTemp.cp))
+                if (!double.IsNaN(quote.cp))
                 {
-                    _barSeries[_barSeries.Count - 1].Open = stockTemp.Tp;
-                    _barSeries[_barSeries.Count - 1].High = Math.Max(Math.Max(stockTemp.Tmp, stockTemp.Tip), stockTemp.cp);
-                    _barSeries[_barSeries.Count - 1].Low = Math.Min(Math.Min(stockTemp.Tmp, stockTemp.Tip), stockTemp.cp);
-                    _barSeries[_barSeries.Count - 1].Close = stockTemp.cp;
+                    _barSeries[_barSeries.Count - 1].Open = quote.Tp;
+                    _barSeries[_barSeries.Count - 1].High = Math.Max(Math.Max(quote.Tmp, quote.Tip), quote.cp);
+                    _barSeries[_barSeries.Count - 1].Low = Math.Min(Math.Min(quote.Tmp, quote.Tip), quote.cp);
+                    _barSeries[_barSeries.Count - 1].Close = quote.cp;
                     UpdataLastPoint(_barSeries);
                 }
             }
@@ -1026,7 +1022,7 @@ namespace StockPC.ViewModelsKLine
                 _isOneDaySelected = false;
                 _isOneWeekSelected = false;
                 BarSeries ps = GetBarDataKChar(EnumBarType._5mins, _stock);
-                // Same range rule as in GetBarDataKChar, applied even after first has become 1, so
+                // Same range rule as in GetBarDataKChar, applied even after keepXRange is 1, so
                 // a period switch always jumps to the newest bars. A failed fetch (null) leaves
                 // an empty chart, as in the constructor.
                 if (ps == null || ps.Count < 100)
