@@ -169,9 +169,9 @@ namespace StockPC.ViewModelsKLine
                 }
 
                 //模拟鼠标移动状态
-                var me = new ModifierMouseArgs();
-                me.MousePoint = pt;
-                OnModifierMouseMove(me);
+                var mouseArgs = new ModifierMouseArgs();
+                mouseArgs.MousePoint = pt;
+                OnModifierMouseMove(mouseArgs);
             }
             else
             {
@@ -385,27 +385,27 @@ namespace StockPC.ViewModelsKLine
                 return;
             }
 
-            var temNew = CurrDataIndex + addIndex;
+            var newIndex = CurrDataIndex + addIndex;
 
             // Only the bounds of the data are checked here. Stepping past the visible edge scrolls
             // the range instead.
-            if (temNew < 0 || ParentSurface.RenderableSeries.Count == 0 || temNew >= ParentSurface.RenderableSeries[0].DataSeries.Count)
+            if (newIndex < 0 || ParentSurface.RenderableSeries.Count == 0 || newIndex >= ParentSurface.RenderableSeries[0].DataSeries.Count)
             {
                 return;
             }
 
-            if (temNew > (int)ParentSurface.XAxis.VisibleRange.Max)
+            if (newIndex > (int)ParentSurface.XAxis.VisibleRange.Max)
             {
                 // Shifts the visible range by one while keeping its width. Example: with a range
                 // of 100..149 and an index of 149, Right gives a range of 101..150 and an index of
                 // 150.
                 ParentSurface.XAxis.VisibleRange = new IndexRange((int)ParentSurface.XAxis.VisibleRange.Min + 1, (int)ParentSurface.XAxis.VisibleRange.Max + 1);
             }
-            else if (temNew < (int)ParentSurface.XAxis.VisibleRange.Min)
+            else if (newIndex < (int)ParentSurface.XAxis.VisibleRange.Min)
             {
                 ParentSurface.XAxis.VisibleRange = new IndexRange((int)ParentSurface.XAxis.VisibleRange.Min - 1, (int)ParentSurface.XAxis.VisibleRange.Max - 1);
             }
-            CurrDataIndex = temNew;
+            CurrDataIndex = newIndex;
         }
 
         /// <summary>
