@@ -66,7 +66,7 @@ namespace StockPC.ViewModelsKLine
             deaSeries = new XyDataSeries<DateTime, double>();
             deaSeries.SeriesName = "DEA";
 
-            // Default position Visible shows the list for every pane.
+            // Shows this pane's list; the base class hides it by default.
             this.IsShowList = System.Windows.Visibility.Visible;
 
             // If the indicator is invalid the series stay empty but are still added to the chart.
