@@ -28,17 +28,17 @@ namespace StockPC.ViewModelsKLine
         /// </summary>
         OhlcDataSeries<DateTime, double> stockPrices = null;
         MA ma5;
-        XyDataSeries<DateTime, double> ma_5;
+        XyDataSeries<DateTime, double> ma5Series;
         MA ma10;
-        XyDataSeries<DateTime, double> ma_10;
+        XyDataSeries<DateTime, double> ma10Series;
         MA ma20;
-        XyDataSeries<DateTime, double> ma_20;
+        XyDataSeries<DateTime, double> ma20Series;
         MA ma30;
-        XyDataSeries<DateTime, double> ma_30;
+        XyDataSeries<DateTime, double> ma30Series;
         MA ma60;
-        XyDataSeries<DateTime, double> ma_60;
+        XyDataSeries<DateTime, double> ma60Series;
         MA ma120;
-        XyDataSeries<DateTime, double> ma_120;
+        XyDataSeries<DateTime, double> ma120Series;
         BarSeries _barSeries;
         #endregion
         public PricePaneViewModel(CreateMultiPaneStockChartsViewModel parentViewModel, BarSeries prices)
@@ -76,80 +76,80 @@ namespace StockPC.ViewModelsKLine
             // is false, the line series is still added to the chart but stays empty.
             ma5 = new MA(prices, 5);
             ma5.Calculate();
-            ma_5 = new XyDataSeries<DateTime, double>() { SeriesName = "MA5" };
+            ma5Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA5" };
             if (ma5.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_5.Append(prices[count].BeginTime, ma5[count]);
+                    ma5Series.Append(prices[count].BeginTime, ma5[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_5, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#DD8D21"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma5Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#DD8D21"), StrokeThickness = 1 }));
             #endregion
             #region MA10
             ma10 = new MA(prices, 10);
             ma10.Calculate();
-            ma_10 = new XyDataSeries<DateTime, double>() { SeriesName = "MA10" };
+            ma10Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA10" };
             if (ma10.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_10.Append(prices[count].BeginTime, ma10[count]);
+                    ma10Series.Append(prices[count].BeginTime, ma10[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_10, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#10AEC9"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma10Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#10AEC9"), StrokeThickness = 1 }));
             #endregion
             #region MA20
             ma20 = new MA(prices, 20);
             ma20.Calculate();
-            ma_20 = new XyDataSeries<DateTime, double>() { SeriesName = "MA20" };
+            ma20Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA20" };
             if (ma20.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_20.Append(prices[count].BeginTime, ma20[count]);
+                    ma20Series.Append(prices[count].BeginTime, ma20[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_20, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#E970DC"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma20Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#E970DC"), StrokeThickness = 1 }));
             #endregion
             #region MA30
             ma30 = new MA(prices, 30);
             ma30.Calculate();
-            ma_30 = new XyDataSeries<DateTime, double>() { SeriesName = "MA30" };
+            ma30Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA30" };
             if (ma30.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_30.Append(prices[count].BeginTime, ma30[count]);
+                    ma30Series.Append(prices[count].BeginTime, ma30[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_30, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#0080FF"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma30Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#0080FF"), StrokeThickness = 1 }));
             #endregion
             #region MA60
             ma60 = new MA(prices, 60);
             ma60.Calculate();
-            ma_60 = new XyDataSeries<DateTime, double>() { SeriesName = "MA60" };
+            ma60Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA60" };
             if (ma60.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_60.Append(prices[count].BeginTime, ma60[count]);
+                    ma60Series.Append(prices[count].BeginTime, ma60[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_60, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#00FF60"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma60Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#00FF60"), StrokeThickness = 1 }));
             #endregion
             #region MA120
             ma120 = new MA(prices, 120);
             ma120.Calculate();
-            ma_120 = new XyDataSeries<DateTime, double>() { SeriesName = "MA120" };
+            ma120Series = new XyDataSeries<DateTime, double>() { SeriesName = "MA120" };
             if (ma120.IsValid)
             {
                 for (int count = 0; count < prices.Count; count++)
                 {
-                    ma_120.Append(prices[count].BeginTime, ma120[count]);
+                    ma120Series.Append(prices[count].BeginTime, ma120[count]);
                 }
             }
-            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma_120, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#FFF3A9"), StrokeThickness = 1 }));
+            ChartSeriesViewModels.Add(new ChartSeriesViewModel(ma120Series, new FastLineRenderableSeries { SeriesColor = (Color)ColorConverter.ConvertFromString("#FFF3A9"), StrokeThickness = 1 }));
             #endregion
             // Prices show two decimals, and the time axis shows dates only.
             this.YAxisTextFormatting = "0.00";
@@ -197,45 +197,45 @@ namespace StockPC.ViewModelsKLine
                     // Each line resumes from its own Count rather than the candle count. A line
                     // that stayed empty while IsValid was false is therefore filled from index 0
                     // the first time it becomes valid.
-                    for (int count = ma_5.Count; count < _barSeries.Count; count++)
+                    for (int count = ma5Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_5.Append(_barSeries[count].BeginTime, ma5[count]);
+                        ma5Series.Append(_barSeries[count].BeginTime, ma5[count]);
                     }
                 }
                 
                 if (ma10.IsValid)
                 {
-                    for (int count = ma_10.Count; count < _barSeries.Count; count++)
+                    for (int count = ma10Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_10.Append(_barSeries[count].BeginTime, ma10[count]);
+                        ma10Series.Append(_barSeries[count].BeginTime, ma10[count]);
                     }
                 }
                 if (ma20.IsValid)
                 {
-                    for (int count = ma_20.Count; count < _barSeries.Count; count++)
+                    for (int count = ma20Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_20.Append(_barSeries[count].BeginTime, ma20[count]);
+                        ma20Series.Append(_barSeries[count].BeginTime, ma20[count]);
                     }
                 }
                 if (ma30.IsValid)
                 {
-                    for (int count = ma_30.Count; count < _barSeries.Count; count++)
+                    for (int count = ma30Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_30.Append(_barSeries[count].BeginTime, ma30[count]);
+                        ma30Series.Append(_barSeries[count].BeginTime, ma30[count]);
                     }
                 }
                 if (ma60.IsValid)
                 {
-                    for (int count = ma_60.Count; count < _barSeries.Count; count++)
+                    for (int count = ma60Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_60.Append(_barSeries[count].BeginTime, ma60[count]);
+                        ma60Series.Append(_barSeries[count].BeginTime, ma60[count]);
                     }
                 }
                 if (ma120.IsValid)
                 {
-                    for (int count = ma_120.Count; count < _barSeries.Count; count++)
+                    for (int count = ma120Series.Count; count < _barSeries.Count; count++)
                     {
-                        ma_120.Append(_barSeries[count].BeginTime, ma120[count]);
+                        ma120Series.Append(_barSeries[count].BeginTime, ma120[count]);
                     }
                 }
                 #endregion
@@ -273,27 +273,27 @@ namespace StockPC.ViewModelsKLine
             // A line whose MA is not valid is left unchanged.
             if (ma5.IsValid)
             {
-                ma_5.Update(_barSeries[Index].BeginTime, ma5[Index]);
+                ma5Series.Update(_barSeries[Index].BeginTime, ma5[Index]);
             }
             if (ma10.IsValid)
             {
-                ma_10.Update(_barSeries[Index].BeginTime, ma10[Index]);
+                ma10Series.Update(_barSeries[Index].BeginTime, ma10[Index]);
             }
             if (ma20.IsValid)
             {
-                ma_20.Update(_barSeries[Index].BeginTime, ma20[Index]);
+                ma20Series.Update(_barSeries[Index].BeginTime, ma20[Index]);
             }
             if (ma30.IsValid)
             {
-                ma_30.Update(_barSeries[Index].BeginTime, ma30[Index]);
+                ma30Series.Update(_barSeries[Index].BeginTime, ma30[Index]);
             }
             if (ma60.IsValid)
             {
-                ma_60.Update(_barSeries[Index].BeginTime, ma60[Index]);
+                ma60Series.Update(_barSeries[Index].BeginTime, ma60[Index]);
             }
             if (ma120.IsValid)
             {
-                ma_120.Update(_barSeries[Index].BeginTime, ma120[Index]);
+                ma120Series.Update(_barSeries[Index].BeginTime, ma120[Index]);
             }
 
             #endregion
