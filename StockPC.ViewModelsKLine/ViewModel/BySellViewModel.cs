@@ -2075,14 +2075,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 {
                     // The sell quantity is the CanSellVolume of the position whose ContractId
                     // equals the stock code, or 0 when there is no such position.
-                    var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
-                    if (temp == null)
+                    var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
+                    if (position == null)
                     {
                         this.TradeVolume = 0;
                     }
                     else
                     {
-                        TradeVolume = temp.CanSellVolume;
+                        TradeVolume = position.CanSellVolume;
                     }
                 }
             }
@@ -2302,14 +2302,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 }
                 else
                 {
-                    var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
-                    if (temp == null)
+                    var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
+                    if (position == null)
                     {
                         this.TradeVolume = 0;
                     }
                     else
                     {
-                        TradeVolume = temp.CanSellVolume;
+                        TradeVolume = position.CanSellVolume;
                     }
                 }
             }
@@ -2591,14 +2591,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 // Selling offers the CanSellVolume of the position with the same ContractId, or 0
                 // without one.
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == qe.StockCode);
+                if (position == null)
                 {
                     this.TradeVolume = 0;
                 }
                 else
                 {
-                    TradeVolume = temp.CanSellVolume;
+                    TradeVolume = position.CanSellVolume;
                 }
             }
             // The ladder is copied unconditionally here, even in KC mode.
@@ -2802,13 +2802,13 @@ namespace StockPC.ViewModelsKLine.ViewModel
             {
                 // Selling offers the full CanSellVolume of the matching position, with no lot
                 // rounding.
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
+                if (position == null)
                 {
                     StockVolume = 0;
                 }
                 else
-                    StockVolume = temp.CanSellVolume;
+                    StockVolume = position.CanSellVolume;
             }
         }
 
@@ -2871,13 +2871,13 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
+                if (position == null)
                 {
                     TradeVolume = 0;
                 }
                 else
-                    TradeVolume = temp.CanSellVolume;
+                    TradeVolume = position.CanSellVolume;
             }
         }
         /// <summary>
@@ -2970,8 +2970,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
+                if (position == null)
                 {
                     StockVolume = 0;
                 }
@@ -2981,10 +2981,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     // Selling halves the position. Board 4 uses (int)(CanSellVolume / 2) and sets
                     // it to 0 below 200; elsewhere whole 100-share lots of the half. Example: 1050
                     // sellable gives 525 on board 4 and (int)5.25 * 100 = 500 elsewhere.
-                    double tempvalue = temp.CanSellVolume;
+                    double sellableVolume = position.CanSellVolume;
                     if (lisse == 4)
                     {
-                        StockVolume = (int)(tempvalue / 2d);
+                        StockVolume = (int)(sellableVolume / 2d);
                         if (StockVolume < 200)
                         {
                             StockVolume = 0;
@@ -2992,7 +2992,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockVolume = (int)(tempvalue / 100d / 2d) * 100;
+                        StockVolume = (int)(sellableVolume / 100d / 2d) * 100;
                     }
                 }
             }
@@ -3080,8 +3080,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
+                if (position == null)
                 {
                     StockVolume = 0;
                 }
@@ -3090,10 +3090,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     // Board 4 gives a third of the position, set to 0 below 200; elsewhere whole
                     // lots. Example: 1050 sellable gives 350 on board 4 and (int)3.5 * 100 = 300
                     // elsewhere.
-                    double tempvalue = temp.CanSellVolume;
+                    double sellableVolume = position.CanSellVolume;
                     if (lisse == 4)
                     {
-                        StockVolume = (int)(tempvalue / 3d);
+                        StockVolume = (int)(sellableVolume / 3d);
                         if (StockVolume < 200)
                         {
                             StockVolume = 0;
@@ -3101,7 +3101,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockVolume = (int)(tempvalue / 100d / 3d) * 100;
+                        StockVolume = (int)(sellableVolume / 100d / 3d) * 100;
                     }
                 }
             }
@@ -3189,8 +3189,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                var temp = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
-                if (temp == null)
+                var position = PotionViewModel.Instance().Tempall.FirstOrDefault(x => x.ContractId == StockCode);
+                if (position == null)
                 {
                     StockVolume = 0;
                 }
@@ -3198,10 +3198,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 {
                     // Example: 1050 sellable gives (int)262.5 = 262 on board 4 and (int)2.625 *
                     // 100 = 200 elsewhere.
-                    double tempvalue = temp.CanSellVolume;
+                    double sellableVolume = position.CanSellVolume;
                     if (lisse == 4)
                     {
-                        StockVolume = (int)(tempvalue / 4d);
+                        StockVolume = (int)(sellableVolume / 4d);
                         if (StockVolume < 200)
                         {
                             StockVolume = 0;
@@ -3209,7 +3209,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     }
                     else
                     {
-                        StockVolume = (int)(tempvalue / 100d / 4d) * 100;
+                        StockVolume = (int)(sellableVolume / 100d / 4d) * 100;
                     }
                 }
             }
