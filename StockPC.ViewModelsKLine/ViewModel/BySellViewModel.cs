@@ -87,8 +87,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
         private BySellViewModel()
         {
             // Reads the PriceText key of the Price section from the configured ini file.
-            var temp = Utilities.IniHelper.ProfileReadValue("Price", "PriceText", Utilities.IniHelper.configpath);
-            isShowPrice = Utilities.CommConvert.StringOrNullConvertBool(temp);
+            var priceText = Utilities.IniHelper.ProfileReadValue("Price", "PriceText", Utilities.IniHelper.configpath);
+            isShowPrice = Utilities.CommConvert.StringOrNullConvertBool(priceText);
             
             // The settings request is started with BeginInvoke on a thread-pool thread, so the
             // constructor returns without waiting for the HTTP round trip. HandleSystemSet may
@@ -104,10 +104,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             // Posts an empty body to the system-setting endpoint of the server configured in
             // ServerHelper.SitePath. A null or empty reply leaves the price mode untouched.
-            var temp = Utilities.HttpHelper.HttpPost("http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/cache/getSystemSetting", "");
-            if (!string.IsNullOrEmpty(temp))
+            var reply = Utilities.HttpHelper.HttpPost("http://" + ServerHelper.SitePath.IP + ":" + ServerHelper.SitePath.IPPort + "/cache/getSystemSetting", "");
+            if (!string.IsNullOrEmpty(reply))
             {
-                var model = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.ResultSystemSetModel>(temp);
+                var model = Newtonsoft.Json.JsonConvert.DeserializeObject<Models.ResultSystemSetModel>(reply);
                 // Only a reply with errorCode 0, a non-null data object and placeOrderPriceType
                 // equal to the string "2" forces market-price mode. Any other reply keeps the
                 // defaults: price box enabled, limit price.
@@ -481,8 +481,8 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 // board. A code missing from that list, or null, gives lisse 0 and the 100-share
                 // path below. The lambda reads StockCode, which already returns the new value
                 // because _StockCode was assigned first.
-                var temp = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == StockCode);
-                lisse = temp == null ? 0 : temp.Lissectorcd;
+                var quote = QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == StockCode);
+                lisse = quote == null ? 0 : quote.Lissectorcd;
                 // Boards 4 and 2 also copy the code into StockCodeKC, so the KC mode can pick it
                 // up later. The tick is reset only while no volume is entered; otherwise the value
                 // chosen by the StockVolume setter stays.
@@ -3698,15 +3698,15 @@ namespace StockPC.ViewModelsKLine.ViewModel
         {
             // Cancels the order selected in OrderViewModel. Only states 1, 2 and 4 are accepted;
             // no selection, or any other state, shows a message and sends nothing.
-            var temp = OrderViewModel.Instance().SelectItem;
-            if (temp == null) { Utilities.StockMessageBox.Show("请选择撤单项", "操作提示 ", MessageBoxButton.OK); return; }
-            if (temp.State != 2 && temp.State != 4 && temp.State != 1) { Utilities.StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ", MessageBoxButton.OK); return; }
+            var selectedOrder = OrderViewModel.Instance().SelectItem;
+            if (selectedOrder == null) { Utilities.StockMessageBox.Show("请选择撤单项", "操作提示 ", MessageBoxButton.OK); return; }
+            if (selectedOrder.State != 2 && selectedOrder.State != 4 && selectedOrder.State != 1) { Utilities.StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ", MessageBoxButton.OK); return; }
             Models.RequestCannelOrdelModel reqOrder = new Models.RequestCannelOrdelModel();
             // Cancel requests use code 4091 and carry the selected order's DelegateId and the user
             // id, with the same shared serial number as orders.
             reqOrder.code = 4091;
             Models.CannelOrderInfo canelOrder = new Models.CannelOrderInfo();
-            canelOrder.delegateId = temp.DelegateId;
+            canelOrder.delegateId = selectedOrder.DelegateId;
             canelOrder.userId = Utilities.UserInfoHelper.UserId;
             if (string.IsNullOrEmpty(ServerHelper.GuidString))
             {
@@ -3738,12 +3738,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             if (Utilities.StockMessageBox.Show("是否确认撤销所有委托？", "全部撤单确认  ", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                foreach (var temp in OrderViewModel.Instance().CannelOrders)
+                foreach (var order in OrderViewModel.Instance().CannelOrders)
                 {
                     Models.RequestCannelOrdelModel reqOrder = new Models.RequestCannelOrdelModel();
                     reqOrder.code = 4091;
                     Models.CannelOrderInfo canelOrder = new Models.CannelOrderInfo();
-                    canelOrder.delegateId = temp.DelegateId;
+                    canelOrder.delegateId = order.DelegateId;
                     canelOrder.userId = Utilities.UserInfoHelper.UserId;
                     reqOrder.data = canelOrder;
                     ServerHelper.tSClient.sendMessage(Newtonsoft.Json.JsonConvert.SerializeObject(reqOrder));
