@@ -3513,7 +3513,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             Models.OrderInfo order = new Models.OrderInfo();
             order.contractId = _StockCode;
             string message = null;
-            string message1 = null;
+            string extraMessage = null;
             if (isBuyOrSell)//买入委托
             {
                 order.direction = 1;
@@ -3566,10 +3566,10 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         "          买入数量             " + StockVolume + Environment.NewLine +
                         Environment.NewLine + "          确认提交此笔委托？";
                         // Board 2 limit orders add a second line, passed to the dialog as
-                        // message1, with the price-band notice.
+                        // extraMessage, with the price-band notice.
                         if (lisse == 2)
                         {
-                            message1 = "买入申报价格不得高于买入基准价格的102%";
+                            extraMessage = "买入申报价格不得高于买入基准价格的102%";
                         }
                     }
                 }
@@ -3623,7 +3623,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         Environment.NewLine + "          确认提交此笔委托？";
                         if (lisse == 2)
                         {
-                            message1 = "卖出申报价格不得低于卖出基准价格的98%";
+                            extraMessage = "卖出申报价格不得低于卖出基准价格的98%";
                         }
                     }
                 }
@@ -3678,7 +3678,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             reqorder.data = order;
             // Nothing is sent unless the confirmation dialog returns OK. The request is then
             // serialized to JSON and sent through ServerHelper.tSClient.
-            if (Utilities.StockMessageBox.Show(message, "委托确认", MessageBoxButton.OKCancel, true, message1) == MessageBoxResult.OK)
+            if (Utilities.StockMessageBox.Show(message, "委托确认", MessageBoxButton.OKCancel, true, extraMessage) == MessageBoxResult.OK)
             {
                 ServerHelper.tSClient.sendMessage(Newtonsoft.Json.JsonConvert.SerializeObject(reqorder));
             }
