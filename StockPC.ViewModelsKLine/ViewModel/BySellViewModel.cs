@@ -1570,7 +1570,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
             if (qetemp != null)
             {
-                // Reapplies the stored quote with isSend true. It keeps the current code and
+                // Reapplies the stored quote with isUpdate true. It keeps the current code and
                 // entered quantity, fills only prices that are still 0, and refreshes the ladder
                 // and colours. The board-specific choices below then override the prices.
                 SetQuotationEntity(qetemp, true);
@@ -1804,14 +1804,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// 设置行情和可能买入卖出值
         /// </summary>
         /// <param name="qe"></param>
-        public void SetQuotationEntity(StockViewModel qe, bool isSend = false)
+        public void SetQuotationEntity(StockViewModel qe, bool isUpdate = false)
         {
-            // Applies a quote snapshot. With isSend false it is a new selection: code, name,
-            // board, prices, funds and maximum quantity all come from qe. With isSend true it
+            // Applies a quote snapshot. With isUpdate false it is a new selection: code, name,
+            // board, prices, funds and maximum quantity all come from qe. With isUpdate true it
             // refreshes the current stock: a quote for any other code is ignored, and only prices
             // still at 0 are filled before the ladder and colours are updated.
             if (qe == null) { return; }
-            if (isSend)
+            if (isUpdate)
             {
                 if (qe.StockCode != this.StockCode)
                 {
@@ -1827,7 +1827,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             qetemp = qe;
             //  先选中行情， 在点击买入
-            if (!isSend)
+            if (!isUpdate)
             {
                 // lisse is set directly before StockCode. When the code changes, the StockCode
                 // setter recomputes lisse from the quote list, so a code absent from that list
@@ -2088,12 +2088,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
                 }
             }
             //为了解决，鉴定提示框的时候  价格没有赋值的问题
-            if ((this.PriceTxt == 0 && !IsKCTrade || this.PriceTxtKC == 0 && IsKCTrade) && isSend)
+            if ((this.PriceTxt == 0 && !IsKCTrade || this.PriceTxtKC == 0 && IsKCTrade) && isUpdate)
             {
                 //科创板的委托价格
                 if (qe.Lissectorcd == 4)
                 {
-                    // Reached only on a refresh (isSend) while the price to be sent is still 0:
+                    // Reached only on a refresh (isUpdate) while the price to be sent is still 0:
                     // PriceTxtKC in KC mode, PriceTxt otherwise, because && binds tighter than ||
                     // in the enclosing condition. On board 4 both prices are derived again only
                     // when PriceTxtKC itself is 0.
