@@ -1533,7 +1533,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
         /// While it is set, a later refresh that still finds the price at 0 derives it again, then
         /// clears the flag.
         /// </summary>
-        bool isBuyandSellPrice = false;
+        bool isFallbackPrice = false;
         /// <summary>
         /// Switches the panel to the normal mode in the given direction. SelectOrderAll is called
         /// first on the order, position and trade view models. IsKCTrade is cleared before any
@@ -1902,20 +1902,20 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     {
 
                         // Limit buy: PriceTxtKC takes s1p, then b1p, then cp, then Ytp. The last
-                        // two cases set isBuyandSellPrice so a later refresh can replace the
+                        // two cases set isFallbackPrice so a later refresh can replace the
                         // fallback. PriceTxt then copies PriceTxtKC.
                         if (isBuyOrSell)
                         {
 
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxtKC = qetemp.Ytp;
                             }
                             else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
                                 PriceTxtKC = qetemp.cp;
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                             }
                             else if (qetemp.s1p == 0)
                             {
@@ -1931,12 +1931,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
                         {
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxtKC = qetemp.Ytp;
                             }
                             else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxtKC = qetemp.cp; ;
                             }
                             else if (qetemp.b1p == 0)
@@ -1968,18 +1968,18 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     {
                         // Limit mode on other boards: a buy takes s1p, then b1p; a sell takes b1p,
                         // then s1p. With both sides empty, cp and then Ytp are used and
-                        // isBuyandSellPrice is set.
+                        // isFallbackPrice is set.
                         if (isBuyOrSell)
                         {
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxt = qetemp.Ytp;
                             }
                             else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
                                 PriceTxt = qetemp.cp;
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                             }
                             else if (qetemp.s1p == 0)
                             {
@@ -1995,12 +1995,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxt = qetemp.Ytp;
                             }
                             else if (qetemp.s1p == 0 && qetemp.b1p == 0)
                             {
-                                isBuyandSellPrice = true;
+                                isFallbackPrice = true;
                                 PriceTxt = qetemp.cp;
                             }
                             else if (qetemp.b1p == 0)
@@ -2152,9 +2152,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
                             // In limit mode the price is rebuilt only when the previous derivation
                             // had fallen back to cp or Ytp. The flag is cleared first, so this
                             // happens once per fallback.
-                            if (isBuyandSellPrice)
+                            if (isFallbackPrice)
                             {
-                                isBuyandSellPrice = false;
+                                isFallbackPrice = false;
                                 if (isBuyOrSell)
                                 {
 
@@ -2208,9 +2208,9 @@ namespace StockPC.ViewModelsKLine.ViewModel
                     {
                         this.PriceTxt = qe.cp;
                     }
-                    else if (isBuyandSellPrice)
+                    else if (isFallbackPrice)
                     {
-                        isBuyandSellPrice = false;
+                        isFallbackPrice = false;
                         if (this.isBuyOrSell)
                         {
                             if (qetemp.s1p == 0 && qetemp.b1p == 0 && qetemp.cp == 0)
