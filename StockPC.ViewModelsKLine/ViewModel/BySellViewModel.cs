@@ -1249,12 +1249,12 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
         }
         /// <summary>
-        /// _upBrush marks a level priced strictly above Ytp, and _downBrushTemp marks one at or
+        /// _upBrush marks a level priced strictly above Ytp, and _darkDownBrush marks one at or
         /// below it, including an empty level whose price is 0.
         /// </summary>
         private readonly string _upBrush = "Red";
         private readonly string _downBrush = "#00ff00";
-        private readonly string _downBrushTemp = "#229022";
+        private readonly string _darkDownBrush = "#229022";
         /// <summary>
         /// Quantities B1..B5 and S1..S5 and prices B1P..B5P and S1P..S5P of the ladder shown in the
         /// panel. They are copied from the quote's matching b/s fields, or zeroed by CleartWuDang.
@@ -2357,7 +2357,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S1Color = _downBrushTemp;
+                S1Color = _darkDownBrush;
             }
             if (qe.s2p - qe.Ytp > 0)
             {
@@ -2365,7 +2365,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S2Color = _downBrushTemp;
+                S2Color = _darkDownBrush;
             }
             if (qe.s3p - qe.Ytp > 0)
             {
@@ -2373,7 +2373,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S3Color = _downBrushTemp;
+                S3Color = _darkDownBrush;
             }
             if (qe.s4p - qe.Ytp > 0)
             {
@@ -2381,7 +2381,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S4Color = _downBrushTemp;
+                S4Color = _darkDownBrush;
             }
             if (qe.s5p - qe.Ytp > 0)
             {
@@ -2389,7 +2389,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S5Color = _downBrushTemp;
+                S5Color = _darkDownBrush;
             }
 
             if (qe.b1p - qe.Ytp > 0)
@@ -2398,7 +2398,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B1Color = _downBrushTemp;
+                B1Color = _darkDownBrush;
             }
             if (qe.b2p - qe.Ytp > 0)
             {
@@ -2406,7 +2406,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B2Color = _downBrushTemp;
+                B2Color = _darkDownBrush;
             }
             if (qe.b3p - qe.Ytp > 0)
             {
@@ -2414,7 +2414,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B3Color = _downBrushTemp;
+                B3Color = _darkDownBrush;
             }
             if (qe.b4p - qe.Ytp > 0)
             {
@@ -2422,7 +2422,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B4Color = _downBrushTemp;
+                B4Color = _darkDownBrush;
             }
             if (qe.b5p - qe.Ytp > 0)
             {
@@ -2430,7 +2430,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B5Color = _downBrushTemp;
+                B5Color = _darkDownBrush;
             }
             // Board 4 in market mode labels the price as a protective limit and keeps it editable.
             // Other boards in market mode lock the price box, and their tick is forced to 100,
@@ -2626,14 +2626,14 @@ namespace StockPC.ViewModelsKLine.ViewModel
             B5P = qe.b5p;
 
             // The colours follow the same rule as in SetQuotationEntity: strictly above Ytp is
-            // _upBrush, anything else is _downBrushTemp.
+            // _upBrush, anything else is _darkDownBrush.
             if (qe.s1p - qe.Ytp > 0)
             {
                 S1Color = _upBrush;
             }
             else
             {
-                S1Color = _downBrushTemp;
+                S1Color = _darkDownBrush;
             }
             if (qe.s2p - qe.Ytp > 0)
             {
@@ -2641,7 +2641,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S2Color = _downBrushTemp;
+                S2Color = _darkDownBrush;
             }
             if (qe.s3p - qe.Ytp > 0)
             {
@@ -2649,7 +2649,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S3Color = _downBrushTemp;
+                S3Color = _darkDownBrush;
             }
             if (qe.s4p - qe.Ytp > 0)
             {
@@ -2657,7 +2657,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S4Color = _downBrushTemp;
+                S4Color = _darkDownBrush;
             }
             if (qe.s5p - qe.Ytp > 0)
             {
@@ -2665,7 +2665,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                S5Color = _downBrushTemp;
+                S5Color = _darkDownBrush;
             }
 
             if (qe.b1p - qe.Ytp > 0)
@@ -2674,7 +2674,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B1Color = _downBrushTemp;
+                B1Color = _darkDownBrush;
             }
             if (qe.b2p - qe.Ytp > 0)
             {
@@ -2682,7 +2682,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B2Color = _downBrushTemp;
+                B2Color = _darkDownBrush;
             }
             if (qe.b3p - qe.Ytp > 0)
             {
@@ -2690,7 +2690,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B3Color = _downBrushTemp;
+                B3Color = _darkDownBrush;
             }
             if (qe.b4p - qe.Ytp > 0)
             {
@@ -2698,7 +2698,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B4Color = _downBrushTemp;
+                B4Color = _darkDownBrush;
             }
             if (qe.b5p - qe.Ytp > 0)
             {
@@ -2706,7 +2706,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             }
             else
             {
-                B5Color = _downBrushTemp;
+                B5Color = _darkDownBrush;
             }
 
         }
