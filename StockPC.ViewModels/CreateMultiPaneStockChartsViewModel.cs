@@ -2,10 +2,10 @@
  * Loads bars for one stock or index from a web quote service, turns each row into a Bar, and
  * rebuilds a set of chart panes that all share one BarSeries: price, volume and, when enabled,
  * MACD. The constructor or a period command calls GetBarDataKChar, which fetches through
- * getHttpUrl and records the period in AllType; SetPricessValue then stores the series and
- * rebuilds the panes. A 30-second DispatcherTimer fetches again with AllType during trading
+ * FetchBarArray and records the period in refreshBarType; SetPricessValue then stores the series and
+ * rebuilds the panes. A 30-second DispatcherTimer fetches again with refreshBarType during trading
  * sessions. A quote event from CommHelper rewrites the newest bar in place and asks every pane to
- * redraw it. The field first decides whether a fetch also resets the visible x range.
+ * redraw it. The field keepXRange decides whether a fetch also resets the visible x range.
  */
 namespace StockPC.ViewModels
 {
@@ -36,7 +36,7 @@ namespace StockPC.ViewModels
     {
         /// <summary>
         /// Visible bar index range shared by the panes. It is written only by GetBarDataKChar while
-        /// first is 0, so a later refresh keeps the user's scroll and zoom.
+        /// keepXRange is 0, so a later refresh keeps the user's scroll and zoom.
         /// </summary>
         private IndexRange _xAxisVisibleRange;
         public string StockCode = "";
@@ -81,7 +81,7 @@ namespace StockPC.ViewModels
         /// it from the period it gets, and the period commands change it.
         /// </summary>
         private string barTypeName = "日线";
-        private string StockCodeName = "";
+        private string stockName = "";
         /// <summary>
         /// Initializes a new instance of the <see cref="CreateMultiPaneStockChartsViewModel"/> class.
         /// </summary>
@@ -123,7 +123,7 @@ namespace StockPC.ViewModels
                 BaseChartPaneViewModel._stock = stock;
                 _stock = stock;
                 InstrumentID = stock.StockCode;
-                StockCodeName = stock.StockName;
+                stockName = stock.StockName;
                 barTypeName = type == EnumBarType.BarTypeFiveMinute ? "5分钟线" : type == EnumBarType.BarTypeThirtyMinute ? "30分钟线"
                     : type == EnumBarType.BarTypeSixtyMinute ? "60分钟线" : type == EnumBarType.BarTypeOneWeek ? "周线" : "日线";
                 BarSeries InitBarSeriesList = new BarSeries();
@@ -140,7 +140,7 @@ namespace StockPC.ViewModels
                 // in today's trading sessions.
                 dispatcherTimer.Interval = new TimeSpan(0, 0, 30);
                 dispatcherTimer.Start();
-                dispatcherTimer1.Tick += dispatcherTimer11_Tick;
+                dispatcherTimer1.Tick += dispatcherTimer1_Tick;
                 // The 100 ms timer is only configured here and is not started. Its tick stops it
                 // after one successful redraw.
                 dispatcherTimer1.Interval = new TimeSpan(0,0,0,0,100);
@@ -172,12 +172,12 @@ namespace StockPC.ViewModels
             if (now >= (DateTime.Today + timeAM1) && now < (DateTime.Today + timeAM2)
                 || now >= (DateTime.Today + timePM1) && now < (DateTime.Today + timePM2))
             {
-                // Setting first to 1 stops GetBarDataKChar from resetting XVisibleRange, so the
+                // Setting keepXRange to 1 stops GetBarDataKChar from resetting XVisibleRange, so the
                 // timer refresh keeps the user's view. It stays 1 for the life of this object.
-                first = 1;
-                // AllType is the period of the last fetch, so the refresh repeats whichever period
+                keepXRange = 1;
+                // refreshBarType is the period of the last fetch, so the refresh repeats whichever period
                 // is on screen.
-                BarSeries psss = GetBarDataKChar(AllType, _stock);
+                BarSeries psss = GetBarDataKChar(refreshBarType, _stock);
                 // The redraw is skipped when the fetch failed or returned exactly one bar fewer
                 // than the series on screen. For example, 500 fetched against 501 shown is
                 // skipped, while 501 against 501 rebuilds every pane.
@@ -198,11 +198,11 @@ namespace StockPC.ViewModels
         /// <summary>
         /// 100毫秒后执行一下确定是否少了前面分钟的5K
         /// </summary> 
-        private void dispatcherTimer11_Tick(object sender, EventArgs e)
+        private void dispatcherTimer1_Tick(object sender, EventArgs e)
         {
             // Uses the same period and the same count rule as the 30-second tick, but applies at
             // any time of day.
-            BarSeries psss = GetBarDataKChar(AllType, _stock);
+            BarSeries psss = GetBarDataKChar(refreshBarType, _stock);
             if (psss == null || _barSeries == null || psss.Count == _barSeries.Count - 1)
             {
                 return;
@@ -223,14 +223,14 @@ namespace StockPC.ViewModels
         /// <param name="_stock"></param>
         /// <param name="type"></param>
         /// <returns></returns>
-        private JArray getHttpUrl(StockViewModel _stock, EnumBarType type)
+        private JArray FetchBarArray(StockViewModel _stock, EnumBarType type)
         {
             string url = "";
             JArray jArray = null;
             JObject jsonObject = null;
-            // Setting AllType here, before the request is sent, means that even a failed fetch
+            // Setting refreshBarType here, before the request is sent, means that even a failed fetch
             // changes the period the timers use.
-            AllType = type;
+            refreshBarType = type;
             string exchangeCD = "";
             // These three named indices always use the sz prefix, whatever ExchangeCD holds. The
             // one index named in the day branch always uses sh.
@@ -346,7 +346,7 @@ namespace StockPC.ViewModels
         /// <summary>
         ///是否是第一次添加K线Y轴取得是前100条数据
         /// </summary>
-        private int first;
+        private int keepXRange;
         /// <summary>
         /// The series on screen. The timers compare against it, and SxKChar mutates its last bar in
         /// place.
@@ -356,19 +356,19 @@ namespace StockPC.ViewModels
         /// Always the same reference as _barSeries after SetPricessValue. AddThrid rebuilds the
         /// panes from it.
         /// </summary>
-        private BarSeries ps;
+        private BarSeries _paneSeries;
         /// <summary>
         /// Replaces the shown series and rebuilds every pane from scratch rather than updating the
         /// existing ones. A new group id is generated, but it is written to the field directly, so
         /// no change notification is raised for VerticalChartGroupId. A null series leaves the pane
         /// list empty.
         /// </summary>
-        public void SetPricessValue(BarSeries state)
+        public void SetPricessValue(BarSeries bars)
         {
             try
             {
-                _barSeries = state;
-                ps = state;
+                _barSeries = bars;
+                _paneSeries = bars;
                 
                 _verticalChartGroupId = Guid.NewGuid().ToString();
                 // The list is emptied one item at a time from the end, so the bound view gets a
@@ -377,18 +377,18 @@ namespace StockPC.ViewModels
                 {
                     _chartPaneViewModels.RemoveAt(i);
                 }
-                if (_chartPaneViewModels != null&&ps!=null)
+                if (_chartPaneViewModels != null&&_paneSeries!=null)
                 {
-                    PricePaneViewModel tp = new PricePaneViewModel(this, ps);
+                    PricePaneViewModel tp = new PricePaneViewModel(this, _paneSeries);
                     // The price pane actually shown is this second instance. The one stored in tp
                     // is never added to the list.
-                    _chartPaneViewModels.Add(new PricePaneViewModel(this, ps) { ChartName = barTypeName + " " + StockCodeName + " " }); 
-                    _chartPaneViewModels.Add(new VolumePaneViewModel(this, ps) { ChartName = "成交量 " });
+                    _chartPaneViewModels.Add(new PricePaneViewModel(this, _paneSeries) { ChartName = barTypeName + " " + stockName + " " }); 
+                    _chartPaneViewModels.Add(new VolumePaneViewModel(this, _paneSeries) { ChartName = "成交量 " });
                     // The MACD pane is added only while the server setting is on, giving either
                     // two or three panes.
                     if (ServerHelper.IsShowTh)
                     {
-                        _chartPaneViewModels.Add(new MacdPaneViewModel(this, ps) { ChartName = "MACD(12,26,9)" });
+                        _chartPaneViewModels.Add(new MacdPaneViewModel(this, _paneSeries) { ChartName = "MACD(12,26,9)" });
                     }
                     // An indicator the user chose takes the bottom pane again, as in the
                     // IndicatorType setter.
@@ -448,7 +448,7 @@ namespace StockPC.ViewModels
                 //开始绘制
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    SetPricessValue(ps);
+                    SetPricessValue(_paneSeries);
                 }));
             }
             catch (Exception)
@@ -469,15 +469,15 @@ namespace StockPC.ViewModels
             }
         }
         /// <summary>
-        /// Period of the last request, set inside getHttpUrl. NULL until the first fetch.
+        /// Period of the last request, set inside FetchBarArray. NULL until the first fetch.
         /// </summary>
-        private EnumBarType AllType = EnumBarType.Int_EnumBarType_NULL;
+        private EnumBarType refreshBarType = EnumBarType.Int_EnumBarType_NULL;
         /// <summary>
         /// Fetches bars for the period, in service order. Each row is read as time, open, close,
         /// high, low, volume at indexes 0 to 5. It returns null if anything throws, and an empty
         /// series when the service has no data for the period.
         /// </summary>
-        public BarSeries GetBarDataKChar(EnumBarType type, StockViewModel _stock)
+        public BarSeries GetBarDataKChar(EnumBarType type, StockViewModel stock)
         {
             try
             {
@@ -492,7 +492,7 @@ namespace StockPC.ViewModels
                     _xAxisLableProvider.SetFormatString(minuteFormatString);
                 }
                 BarSeries barSeriesList = new BarSeries();
-                JArray jArray = getHttpUrl(_stock, type);
+                JArray jArray = FetchBarArray(stock, type);
                 if (jArray != null)
                 {
                     for (int i = 0; i < jArray.Count; i++)
@@ -570,10 +570,10 @@ namespace StockPC.ViewModels
                         }
                     }
                 }
-                // Only fetches made before first is set reset the view. Fewer than 100 bars show
+                // Only fetches made before keepXRange is set reset the view. Fewer than 100 bars show
                 // indexes 0 to 100. Otherwise the last 100 bars are shown plus two extra slots;
                 // for example, 500 bars give a range from 400 to 502.
-                if (first == 0)
+                if (keepXRange == 0)
                 {
                     if (barSeriesList.Count < 100)
                     {
@@ -596,22 +596,22 @@ namespace StockPC.ViewModels
         /// 刷新K线【必须是当前股票】 
         /// 最后一次
         /// </summary>
-        /// <param name="stockTemp"></param>
-        public void SxKChar(StockViewModel stockTemp)
+        /// <param name="quote"></param>
+        public void SxKChar(StockViewModel quote)
         { 
             // Both the code and Type must match, so a stock and an index with the same code do not
             // update each other's chart.
-            if (stockTemp.StockCode != _stock.StockCode||stockTemp.Type!=_stock.Type)
+            if (quote.StockCode != _stock.StockCode||quote.Type!=_stock.Type)
             {
                 return;
             }
             // A quote before any bar has loaded has no bar to move, so it is dropped.
-            if (!double.IsNaN(stockTemp.cp) && _barSeries != null && _barSeries.Count > 0)
+            if (!double.IsNaN(quote.cp) && _barSeries != null && _barSeries.Count > 0)
             {
-                _barSeries[_barSeries.Count - 1].Open = stockTemp.Tp;
-                _barSeries[_barSeries.Count - 1].High = Math.Max(Math.Max(stockTemp.Tmp, stockTemp.Tip), stockTemp.cp);
-                _barSeries[_barSeries.Count - 1].Low = Math.Min(Math.Min(stockTemp.Tmp, stockTemp.Tip), stockTemp.cp);
-                _barSeries[_barSeries.Count - 1].Close = stockTemp.cp;
+                _barSeries[_barSeries.Count - 1].Open = quote.Tp;
+                _barSeries[_barSeries.Count - 1].High = Math.Max(Math.Max(quote.Tmp, quote.Tip), quote.cp);
+                _barSeries[_barSeries.Count - 1].Low = Math.Min(Math.Min(quote.Tmp, quote.Tip), quote.cp);
+                _barSeries[_barSeries.Count - 1].Close = quote.cp;
                 // The panes were built from this same series object, so after the in-place change
                 // each pane only needs to redraw its last bar.
                 UpdataLastPoint(_barSeries);
