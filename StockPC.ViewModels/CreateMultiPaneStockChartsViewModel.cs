@@ -126,11 +126,9 @@ namespace StockPC.ViewModels
                 stockName = stock.StockName;
                 barTypeName = type == EnumBarType.BarTypeFiveMinute ? "5分钟线" : type == EnumBarType.BarTypeThirtyMinute ? "30分钟线"
                     : type == EnumBarType.BarTypeSixtyMinute ? "60分钟线" : type == EnumBarType.BarTypeOneWeek ? "周线" : "日线";
-                BarSeries InitBarSeriesList = new BarSeries();
                 // The first fetch runs synchronously on the calling thread. A failed fetch returns
                 // null, and SetPricessValue then leaves the pane list empty and the chart hidden.
-                InitBarSeriesList = GetBarDataKChar(type, stock);
-                SetPricessValue(InitBarSeriesList);
+                SetPricessValue(GetBarDataKChar(type, stock));
                 SetZoomMode(); 
                 // Live quotes for every instrument come through this event. SxKChar drops those
                 // for other stocks.
@@ -177,18 +175,18 @@ namespace StockPC.ViewModels
                 keepXRange = 1;
                 // refreshBarType is the period of the last fetch, so the refresh repeats whichever period
                 // is on screen.
-                BarSeries psss = GetBarDataKChar(refreshBarType, _stock);
+                BarSeries fetched = GetBarDataKChar(refreshBarType, _stock);
                 // The redraw is skipped when the fetch failed or returned exactly one bar fewer
                 // than the series on screen. For example, 500 fetched against 501 shown is
                 // skipped, while 501 against 501 rebuilds every pane.
-                if (psss == null || psss.Count == _barSeries.Count-1)
+                if (fetched == null || fetched.Count == _barSeries.Count-1)
                 {
                     return  ;
                 }
                 //开始绘制
                 Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                 {
-                    SetPricessValue(psss);
+                    SetPricessValue(fetched);
                 }));
 
 
@@ -202,15 +200,15 @@ namespace StockPC.ViewModels
         {
             // Uses the same period and the same count rule as the 30-second tick, but applies at
             // any time of day.
-            BarSeries psss = GetBarDataKChar(refreshBarType, _stock);
-            if (psss == null || _barSeries == null || psss.Count == _barSeries.Count - 1)
+            BarSeries fetched = GetBarDataKChar(refreshBarType, _stock);
+            if (fetched == null || _barSeries == null || fetched.Count == _barSeries.Count - 1)
             {
                 return;
             }
             //开始绘制
             Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
             {
-                SetPricessValue(psss);
+                SetPricessValue(fetched);
             }));
             // Stops only after a redraw. An early return leaves the timer running, so it fetches
             // again every 100 ms until one succeeds.
