@@ -20,17 +20,17 @@ namespace StockPC.ViewModels
         OhlcPaletteProvider _paletteProvider;
         OhlcDataSeries<DateTime, double> stockPrices;
         MA ma5;
-        XyDataSeries<DateTime, double> ma_5;
+        XyDataSeries<DateTime, double> ma5Series;
         MA ma10;
-        XyDataSeries<DateTime, double> ma_10;
+        XyDataSeries<DateTime, double> ma10Series;
         MA ma20;
-        XyDataSeries<DateTime, double> ma_20;
+        XyDataSeries<DateTime, double> ma20Series;
         MA ma30;
-        XyDataSeries<DateTime, double> ma_30;
+        XyDataSeries<DateTime, double> ma30Series;
         MA ma60;
-        XyDataSeries<DateTime, double> ma_60;
+        XyDataSeries<DateTime, double> ma60Series;
         MA ma120;
-        XyDataSeries<DateTime, double> ma_120;
+        XyDataSeries<DateTime, double> ma120Series;
 
         BarSeries _barSeries;
         /// <summary>
@@ -69,16 +69,16 @@ namespace StockPC.ViewModels
             // MA leaves its line empty instead of misaligned.
             ma5 = new MA(prices, 5);
             ma5.Calculate();
-            ma_5 =
+            ma5Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA5" };
             // Points are appended one per bar with the bar's BeginTime, so MA index i matches
             // candle index i.
             if (ma5.IsValid)
                 for (int i = 0; i < prices.Count; i++)
-                    ma_5.Append(prices[i].BeginTime, ma5[i]);
+                    ma5Series.Append(prices[i].BeginTime, ma5[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_5,
+                                          ma5Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.White,
@@ -87,14 +87,14 @@ namespace StockPC.ViewModels
 
             ma10 = new MA(prices, 10);
             ma10.Calculate();
-            ma_10 =
+            ma10Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA10" };
             if (ma10.IsValid)
                 for (int i = 0; i < prices.Count; i++)
-                    ma_10.Append(prices[i].BeginTime, ma10[i]);
+                    ma10Series.Append(prices[i].BeginTime, ma10[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_10,
+                                          ma10Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.Yellow,
@@ -104,14 +104,14 @@ namespace StockPC.ViewModels
 
             ma20 = new MA(prices, 20);
             ma20.Calculate();
-            ma_20 =
+            ma20Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA20" };
             if (ma20.IsValid)
                 for (int i = 0; i < prices.Count; i++)
-                    ma_20.Append(prices[i].BeginTime, ma20[i]);
+                    ma20Series.Append(prices[i].BeginTime, ma20[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_20,
+                                          ma20Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.Gray,
@@ -121,14 +121,14 @@ namespace StockPC.ViewModels
 
             ma30 = new MA(prices, 30);
             ma30.Calculate();
-            ma_30 =
+            ma30Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA30" };
             if (ma30.IsValid)
                 for (int i = 0; i < prices.Count; i++)
-                    ma_30.Append(prices[i].BeginTime, ma30[i]);
+                    ma30Series.Append(prices[i].BeginTime, ma30[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_30,
+                                          ma30Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.Green,
@@ -139,14 +139,14 @@ namespace StockPC.ViewModels
 
             ma60 = new MA(prices, 60);
             ma60.Calculate();
-            ma_60 =
+            ma60Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA60" };
             if (ma60.IsValid)
                 for (int i = 0; i < prices.Count; i++)
-                    ma_60.Append(prices[i].BeginTime, ma60[i]);
+                    ma60Series.Append(prices[i].BeginTime, ma60[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_60,
+                                          ma60Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.LightBlue,
@@ -157,14 +157,14 @@ namespace StockPC.ViewModels
 
             ma120 = new MA(prices, 120);
             ma120.Calculate();
-            ma_120 =
+            ma120Series =
                 new XyDataSeries<DateTime, double>(
                 ) { SeriesName = "MA120" };
             if(ma120.IsValid)
             for (int i = 0; i < prices.Count; i++)
-                ma_120.Append(prices[i].BeginTime, ma120[i]);
+                ma120Series.Append(prices[i].BeginTime, ma120[i]);
             ChartSeriesViewModels.Add(new ChartSeriesViewModel(
-                                          ma_120,
+                                          ma120Series,
                                           new FastLineRenderableSeries()
                                           {
                                               SeriesColor = Colors.Gold,
@@ -199,28 +199,28 @@ namespace StockPC.ViewModels
                 // Each MA line resumes from its own count, so a line that was empty while invalid
                 // fills from index 0 once it becomes valid.
                 if (ma5.IsValid)
-                    for (int i = ma_5.Count; i < _barSeries.Count; i++)
-                        ma_5.Append(_barSeries[i].BeginTime, ma5[i]);
+                    for (int i = ma5Series.Count; i < _barSeries.Count; i++)
+                        ma5Series.Append(_barSeries[i].BeginTime, ma5[i]);
 
                 if (ma10.IsValid)
-                    for (int i = ma_10.Count; i < _barSeries.Count; i++)
-                        ma_10.Append(_barSeries[i].BeginTime, ma10[i]);
+                    for (int i = ma10Series.Count; i < _barSeries.Count; i++)
+                        ma10Series.Append(_barSeries[i].BeginTime, ma10[i]);
 
                 if (ma20.IsValid)
-                    for (int i = ma_20.Count; i < _barSeries.Count; i++)
-                        ma_20.Append(_barSeries[i].BeginTime, ma20[i]);
+                    for (int i = ma20Series.Count; i < _barSeries.Count; i++)
+                        ma20Series.Append(_barSeries[i].BeginTime, ma20[i]);
 
                 if (ma30.IsValid)
-                    for (int i = ma_30.Count; i < _barSeries.Count; i++)
-                        ma_30.Append(_barSeries[i].BeginTime, ma30[i]);
+                    for (int i = ma30Series.Count; i < _barSeries.Count; i++)
+                        ma30Series.Append(_barSeries[i].BeginTime, ma30[i]);
 
                 if (ma60.IsValid)
-                    for (int i = ma_60.Count; i < _barSeries.Count; i++)
-                        ma_60.Append(_barSeries[i].BeginTime, ma60[i]);
+                    for (int i = ma60Series.Count; i < _barSeries.Count; i++)
+                        ma60Series.Append(_barSeries[i].BeginTime, ma60[i]);
 
                 if (ma120.IsValid)
-                    for (int i = ma_120.Count; i < _barSeries.Count; i++)
-                        ma_120.Append(_barSeries[i].BeginTime, ma120[i]);
+                    for (int i = ma120Series.Count; i < _barSeries.Count; i++)
+                        ma120Series.Append(_barSeries[i].BeginTime, ma120[i]);
             }
         }
 
@@ -244,22 +244,22 @@ namespace StockPC.ViewModels
             stockPrices.Update(_barSeries[i].BeginTime, _barSeries[i].Open, _barSeries[i].High, _barSeries[i].Low, _barSeries[i].Close);
 
             if (ma5.IsValid)
-                ma_5.Update(_barSeries[i].BeginTime, ma5[i]);
+                ma5Series.Update(_barSeries[i].BeginTime, ma5[i]);
 
             if (ma10.IsValid)
-                ma_10.Update(_barSeries[i].BeginTime, ma10[i]);
+                ma10Series.Update(_barSeries[i].BeginTime, ma10[i]);
 
             if (ma20.IsValid)
-                ma_20.Update(_barSeries[i].BeginTime, ma20[i]);
+                ma20Series.Update(_barSeries[i].BeginTime, ma20[i]);
 
             if (ma30.IsValid)
-                ma_30.Update(_barSeries[i].BeginTime, ma30[i]);
+                ma30Series.Update(_barSeries[i].BeginTime, ma30[i]);
 
             if (ma60.IsValid)
-                ma_60.Update(_barSeries[i].BeginTime, ma60[i]);
+                ma60Series.Update(_barSeries[i].BeginTime, ma60[i]);
 
             if (ma120.IsValid)
-                ma_120.Update(_barSeries[i].BeginTime, ma120[i]);
+                ma120Series.Update(_barSeries[i].BeginTime, ma120[i]);
         }
 
         /// <summary>
