@@ -61,7 +61,7 @@ namespace StockPC.ViewModels
 
         private ObservableCollection<string> _UserList = new ObservableCollection<string>();
 
-        private List<LoginDataModel> UserListTemp = new List<LoginDataModel>();
+        private List<LoginDataModel> SavedLogins = new List<LoginDataModel>();
 
         public string showName = string.Empty;
 
@@ -81,12 +81,12 @@ namespace StockPC.ViewModels
 
             // The logged-in account is the first entry. showName keeps its name, and RemoveUser()
             // reverts the selection to it.
-            LoginDataModel temp1 = new LoginDataModel();
-            temp1.password = Utilities.UserInfoHelper.Password;
-            temp1.userName = Utilities.UserInfoHelper.LoginName;
-            UserList.Add(temp1.userName);
-            SelectItem = temp1.userName;
-            UserListTemp.Add(temp1);
+            LoginDataModel login = new LoginDataModel();
+            login.password = Utilities.UserInfoHelper.Password;
+            login.userName = Utilities.UserInfoHelper.LoginName;
+            UserList.Add(login.userName);
+            SelectItem = login.userName;
+            SavedLogins.Add(login);
             showName = SelectItem;
 
         }
@@ -358,18 +358,18 @@ namespace StockPC.ViewModels
             {
                 return;
             }
-            var temp = UserListTemp.Where(x => x.userName == AddName).FirstOrDefault();
-            if (temp == null)
+            var login = SavedLogins.Where(x => x.userName == AddName).FirstOrDefault();
+            if (login == null)
             {
-                temp = new LoginDataModel();
-                temp.password = AddPassWorad;
-                temp.userName = AddName;
-                UserListTemp.Add(temp);
+                login = new LoginDataModel();
+                login.password = AddPassWorad;
+                login.userName = AddName;
+                SavedLogins.Add(login);
                 UserList.Add(AddName);
             }
             else
             {
-                temp.password = AddPassWorad;
+                login.password = AddPassWorad;
             }
             AddName = "";
             AddPassWorad = "";
@@ -412,7 +412,7 @@ namespace StockPC.ViewModels
         }
         /// <summary>
         /// Copies the selected credentials into UserInfoHelper and then reconnects, so the new
-        /// connection logs in as that account. The lookup assumes UserList and UserListTemp hold
+        /// connection logs in as that account. The lookup assumes UserList and SavedLogins hold
         /// the same names.
         /// </summary>
         public void ChangeUserExecuteChanged()
@@ -421,9 +421,9 @@ namespace StockPC.ViewModels
             {
                 return;
             }
-            var temp = UserListTemp.Where(x => x.userName == SelectItem).FirstOrDefault();
-            Utilities.UserInfoHelper.LoginName = temp.userName;
-            Utilities.UserInfoHelper.Password = temp.password;
+            var login = SavedLogins.Where(x => x.userName == SelectItem).FirstOrDefault();
+            Utilities.UserInfoHelper.LoginName = login.userName;
+            Utilities.UserInfoHelper.Password = login.password;
             StockPC.WebScoket.WebScoketHelper.GetInstance().Reconnection();
         }
 
@@ -438,10 +438,10 @@ namespace StockPC.ViewModels
             {
                 UserList.Remove(name);
             }
-            var temp = UserListTemp.Where(x => x.userName == name).FirstOrDefault();
-            if (temp != null)
+            var login = SavedLogins.Where(x => x.userName == name).FirstOrDefault();
+            if (login != null)
             {
-                UserListTemp.Remove(temp);
+                SavedLogins.Remove(login);
             }
         }
 
@@ -453,10 +453,10 @@ namespace StockPC.ViewModels
         internal void RemoveUser()
         {
 
-            var temp = UserListTemp.Where(x => x.userName == SelectItem).FirstOrDefault();
-            if (temp != null)
+            var login = SavedLogins.Where(x => x.userName == SelectItem).FirstOrDefault();
+            if (login != null)
             {
-                UserListTemp.Remove(temp);
+                SavedLogins.Remove(login);
             }
             if (UserList.Contains(SelectItem))
             {
