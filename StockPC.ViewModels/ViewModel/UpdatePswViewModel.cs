@@ -10,7 +10,7 @@ namespace StockPC.ViewModels.ViewModel
 {
     public class UpdatePswViewModel : ObservableObject
     {
-        private static UpdatePswViewModel _ResultUpdatePsw;
+        private static UpdatePswViewModel _instance;
 
 
         private string _OldPSW;
@@ -19,11 +19,11 @@ namespace StockPC.ViewModels.ViewModel
 
         public static UpdatePswViewModel Instance()
         {
-            if (_ResultUpdatePsw == null)
+            if (_instance == null)
             {
-                _ResultUpdatePsw = new UpdatePswViewModel();
+                _instance = new UpdatePswViewModel();
             }
-            return _ResultUpdatePsw;
+            return _instance;
         }
 
         private UpdatePswViewModel()
@@ -82,7 +82,7 @@ namespace StockPC.ViewModels.ViewModel
         /// </summary>
         public void CannelExecuteChanged()
         {
-            _ResultUpdatePsw = null;
+            _instance = null;
             if (this.CloseAction != null)
             {
                 this.CloseAction();
@@ -139,12 +139,12 @@ namespace StockPC.ViewModels.ViewModel
             PswModel psm = new PswModel();
             psm.newPassword = NEwPSW.Trim();
             psm.oldPassword = OldPSW.Trim();
-            ReqUpdatePswModel rp = new ReqUpdatePswModel();
-            rp.code = 1007;
-            rp.data = psm;
+            ReqUpdatePswModel request = new ReqUpdatePswModel();
+            request.code = 1007;
+            request.data = psm;
             // Code 1007 is sent with no reply handling here. UserInfoHelper.Password is not
             // updated, so a later reconnect still uses the old password.
-            ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(rp));
+            ServerHelper.tSClient.sendMessage(JsonConvert.SerializeObject(request));
         }
 
         public bool LoginCanExecuteChanged()
