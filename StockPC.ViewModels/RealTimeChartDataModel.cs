@@ -83,13 +83,13 @@ namespace StockPC.ViewModels
 
                 ChartName = name + " 分时";
                 // Midnight today, so the session times below fall on the current date.
-                _dt = DateTime.Today;
+                _shownDate = DateTime.Today;
                 // Ytp is the base for every price range; if it is NaN, SetRealTimeSource later
                 // uses the first bar's price, or 50 when no bars arrive.
                 PreClose = stock.Ytp;
 
-                _startQuoteTime1 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 9, 30, 00);
-                _startQuoteTime2 = new DateTime(_dt.Year, _dt.Month, _dt.Day, 13, 00, 00);
+                _startQuoteTime1 = new DateTime(_shownDate.Year, _shownDate.Month, _shownDate.Day, 9, 30, 00);
+                _startQuoteTime2 = new DateTime(_shownDate.Year, _shownDate.Month, _shownDate.Day, 13, 00, 00);
 
                 priceDataSeries = InitDataPoint();
                 priceDataSeries.SeriesName = "最新";
@@ -763,7 +763,7 @@ namespace StockPC.ViewModels
         private IViewportManager _viewportManager;
 
         private StockViewModel _stock;
-        private DateTime _dt;
+        private DateTime _shownDate;
 
        
         int _currDataIndex = -1;
