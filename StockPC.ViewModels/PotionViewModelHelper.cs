@@ -53,14 +53,14 @@ namespace StockPC.ViewModels
                             // same contract code share one row.
                             if (PotionViewModel.Instance().Potions.Where(x => x.ContractId == item.contractId).FirstOrDefault() == null)
                             {
-                                PostionModelViewModel temp = new PostionModelViewModel(item);
-                                PotionViewModel.Instance().Potions.Add(temp);
+                                PostionModelViewModel position = new PostionModelViewModel(item);
+                                PotionViewModel.Instance().Potions.Add(position);
                                 StockViewModel sq = QuotaTabControlViewModel.Instance().Stocks.Where(x => x.StockCode == item.contractId).FirstOrDefault();
                                 if (sq != null)
                                 {
                                     // Seeds the current price from the quote list so the row shows
                                     // a price before the first pushed quote.
-                                    temp.CurrentPrice = sq.cp;
+                                    position.CurrentPrice = sq.cp;
                                 }
                                 // Subscription type 1 is sent with exchangeId + contractId as the
                                 // key, for example exchange "SH" and contract "600000" give
@@ -131,13 +131,13 @@ namespace StockPC.ViewModels
                             // so no empty row appears.
                             if (responseMessageContent.data.volume != 0)
                             {
-                                PostionModelViewModel temp1 = new PostionModelViewModel(responseMessageContent.data);
+                                PostionModelViewModel position = new PostionModelViewModel(responseMessageContent.data);
                                 StockViewModel sq = QuotaTabControlViewModel.Instance().Stocks.Where(x => x.StockCode == responseMessageContent.data.contractId).FirstOrDefault();
                                 if (sq != null)
                                 {
-                                    temp1.CurrentPrice = sq.cp;
+                                    position.CurrentPrice = sq.cp;
                                 }
-                                PotionViewModel.Instance().Potions.Add(temp1);
+                                PotionViewModel.Instance().Potions.Add(position);
                                 ScoketManager.GetInstance().SendSubscribeInfo(1, responseMessageContent.data.exchangeId + responseMessageContent.data.contractId);
 
 
