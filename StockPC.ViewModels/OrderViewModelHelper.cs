@@ -44,13 +44,13 @@ namespace StockPC.ViewModels
 								{
 									if (item != null)
 									{
-										OrderModelViewModel vmodel = new OrderModelViewModel(item);
-										OrderViewModel.Instance().Orders.Add(vmodel);
+										OrderModelViewModel order = new OrderModelViewModel(item);
+										OrderViewModel.Instance().Orders.Add(order);
 										// States 2 and 4 are the ones treated as cancellable; the
 										// same rule is used by the push handler.
 										if (item.state == 2 || item.state == 4)
 										{
-											OrderViewModel.Instance().CannelOrders.Add(vmodel);
+											OrderViewModel.Instance().CannelOrders.Add(order);
 										}
 									}
 								}
@@ -217,10 +217,10 @@ namespace StockPC.ViewModels
 
 						// Keeps CannelOrders in step with the pushed state: added on entering 2 or
 						// 4, removed on leaving them.
-						var cvm = OrderViewModel.Instance().CannelOrders.FirstOrDefault(x => x.DelegateId == pm.data.delegateId);
+						var listed = OrderViewModel.Instance().CannelOrders.FirstOrDefault(x => x.DelegateId == pm.data.delegateId);
 						if (pm.data.state == 2 || pm.data.state == 4)
 						{
-							if (cvm == null && vm != null)
+							if (listed == null && vm != null)
 							{
 								// The shared row object is added, so both lists show the same
 								// instance; an order not in Orders is not added.
@@ -229,9 +229,9 @@ namespace StockPC.ViewModels
 						}
 						else
 						{
-							if (cvm != null)
+							if (listed != null)
 							{
-								OrderViewModel.Instance().CannelOrders.Remove(cvm);
+								OrderViewModel.Instance().CannelOrders.Remove(listed);
 							}
 						}
 					}
