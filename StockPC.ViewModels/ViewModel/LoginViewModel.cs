@@ -117,8 +117,8 @@ namespace StockPC.ViewModels.ViewModel
             // The registration control is shown only when the setting is exactly "0". A missing or
             // any other value hides it.
             VisibilityRG = IniHelper.ProfileReadValue("HttpSort", "VisibilityRG", IniHelper.configpath) == "0" ? Visibility.Visible : Visibility.Collapsed;
-            System.Version newVerion = Assembly.GetEntryAssembly().GetName().Version;
-            this.VersionStr = "V" + newVerion.ToString().Trim(new char[] { '{' }).Trim(new char[] { '}' });
+            System.Version version = Assembly.GetEntryAssembly().GetName().Version;
+            this.VersionStr = "V" + version.ToString().Trim(new char[] { '{' }).Trim(new char[] { '}' });
 
             if (!string.IsNullOrEmpty(hisName))
             {
@@ -770,23 +770,23 @@ namespace StockPC.ViewModels.ViewModel
                             int sme = 0;
 
                             QuotaTabControlViewModel oqtcvm = QuotaTabControlViewModel.Instance();
-                            foreach (StockModelCode s in rsm.data.body)
+                            foreach (StockModelCode contract in rsm.data.body)
                             {
-                                if (s != null)
+                                if (contract != null)
                                 {
                                     QuotationEntity qe = new QuotationEntity();
-                                    qe.sd = s.contractId;
-                                    qe.sn = s.contractName;
-                                    qe.ed = s.exchangeId;
+                                    qe.sd = contract.contractId;
+                                    qe.sn = contract.contractName;
+                                    qe.ed = contract.exchangeId;
 
                                     StockViewModel StockViewModelobj = new StockViewModel(qe);
-                                    StockViewModelobj.TotalVolume = s.totalShares;
+                                    StockViewModelobj.TotalVolume = contract.totalShares;
                                     // A stock code that is already listed is skipped entirely,
                                     // including its sector list and subscription counters.
                                     if (QuotaTabControlViewModel.Instance().Stocks.FirstOrDefault(x => x.StockCode == StockViewModelobj.StockCode) == null)
                                     {
                                         QuotaTabControlViewModel.Instance().Stocks.Add(StockViewModelobj);
-                                        if (s.lissectorcd == 2)
+                                        if (contract.lissectorcd == 2)
                                         {
                                             QuotaTabControlViewModel.Instance().GEMList.Add(StockViewModelobj);
                                             if (gem < 50)
@@ -796,7 +796,7 @@ namespace StockPC.ViewModels.ViewModel
                                             }
                                             gem++;
                                         }
-                                        else if (s.lissectorcd == 3)
+                                        else if (contract.lissectorcd == 3)
                                         {
                                             QuotaTabControlViewModel.Instance().SMEList.Add(StockViewModelobj);
                                             if (sme < 50)
