@@ -496,23 +496,22 @@ namespace StockPC.ViewModels
                     for (int i = 0; i < jArray.Count; i++)
                     {
                         Bar bar = new Bar();
-                        List<JToken> pp = jArray[i].ToList<JToken>();
-                        List<JToken> strTimeValue = jArray[i].ToList<JToken>();
-                        bar.Open = double.Parse(pp[1].ToString(), CultureInfo.InvariantCulture);
-                        bar.High = double.Parse(pp[3].ToString(), CultureInfo.InvariantCulture);
-                        bar.Low = double.Parse(pp[4].ToString(), CultureInfo.InvariantCulture);
-                        bar.Close = double.Parse(pp[2].ToString(), CultureInfo.InvariantCulture);
-                        bar.Volume = double.Parse(pp[5].ToString(), CultureInfo.InvariantCulture); 
+                        List<JToken> oneBar = jArray[i].ToList<JToken>();
+                        bar.Open = double.Parse(oneBar[1].ToString(), CultureInfo.InvariantCulture);
+                        bar.High = double.Parse(oneBar[3].ToString(), CultureInfo.InvariantCulture);
+                        bar.Low = double.Parse(oneBar[4].ToString(), CultureInfo.InvariantCulture);
+                        bar.Close = double.Parse(oneBar[2].ToString(), CultureInfo.InvariantCulture);
+                        bar.Volume = double.Parse(oneBar[5].ToString(), CultureInfo.InvariantCulture); 
                         if (type == EnumBarType.BarTypeOneDay || type == EnumBarType.BarTypeOneWeek)
                         {
                             // Day and week times go through culture-dependent DateTime.Parse.
                             // Minute times must match the twelve-digit pattern exactly, or the
                             // whole fetch fails and returns null.
-                            bar.BeginTime = DateTime.Parse(strTimeValue[0].ToString());
+                            bar.BeginTime = DateTime.Parse(oneBar[0].ToString());
                         }
                         else
                         {
-                            bar.BeginTime = DateTime.ParseExact(strTimeValue[0].ToString(), "yyyyMMddHHmm", CultureInfo.CurrentCulture);
+                            bar.BeginTime = DateTime.ParseExact(oneBar[0].ToString(), "yyyyMMddHHmm", CultureInfo.CurrentCulture);
                         } 
                         // A row with any zero among open, high, low, close or volume is dropped,
                         // so the series can have gaps but never holds a zero price.
