@@ -85,22 +85,22 @@ namespace StockPC.ViewModels
                     if (responseMessageContent != null && responseMessageContent.data != null)
                     {
 
-                        var temp = TradeViewModel.Instance().Trades.Where(x => x.TradeId == responseMessageContent.data.tradeId).FirstOrDefault();
+                        var trade = TradeViewModel.Instance().Trades.Where(x => x.TradeId == responseMessageContent.data.tradeId).FirstOrDefault();
 
                         // Existing rows are updated field by field so the bound instance is kept.
                         if (responseMessageContent.data.volume > 0)
                         {
-                            if (temp != null)
+                            if (trade != null)
                             {
-                                temp.Price = responseMessageContent.data.price;
-                                temp.StampFee = responseMessageContent.data.stampFee;
-                                temp.TotalPrice = responseMessageContent.data.totalPrice;
-                                temp.Volume = responseMessageContent.data.volume;
-                                temp.TransferFee = responseMessageContent.data.transferFee;
-                                temp.InfoMatchFee = responseMessageContent.data.infoMatchFee;
-                                temp.CommissionFee = responseMessageContent.data.commissionFee;
-                                temp.Children = responseMessageContent.data.children;
-                                temp.CloseProfit = responseMessageContent.data.closeProfit;                            
+                                trade.Price = responseMessageContent.data.price;
+                                trade.StampFee = responseMessageContent.data.stampFee;
+                                trade.TotalPrice = responseMessageContent.data.totalPrice;
+                                trade.Volume = responseMessageContent.data.volume;
+                                trade.TransferFee = responseMessageContent.data.transferFee;
+                                trade.InfoMatchFee = responseMessageContent.data.infoMatchFee;
+                                trade.CommissionFee = responseMessageContent.data.commissionFee;
+                                trade.Children = responseMessageContent.data.children;
+                                trade.CloseProfit = responseMessageContent.data.closeProfit;                            
                             }
                             else
                             {
@@ -111,7 +111,7 @@ namespace StockPC.ViewModels
                         {
                             // Remove with a null argument finds no match and does nothing, so an
                             // unknown tradeId with zero volume is harmless.
-                            TradeViewModel.Instance().Trades.Remove(temp);
+                            TradeViewModel.Instance().Trades.Remove(trade);
                         }
 
                         string msg = null;
