@@ -611,11 +611,11 @@ namespace StockPC.ViewModels
         /// </summary>
         public void SetRealTimeSource()
         {
-            List<RealTimeDataViewModel> instItem = viewModel.loadBarSeries(_stock.ExchangeCD, _stock.StockCode);
+            List<RealTimeDataViewModel> bars = viewModel.loadBarSeries(_stock.ExchangeCD, _stock.StockCode);
 
-            if (instItem.Count > 0)
+            if (bars.Count > 0)
             {
-                foreach (RealTimeDataViewModel bar in instItem)
+                foreach (RealTimeDataViewModel bar in bars)
                 {
                     // Without a supplied PreClose, the first bar's price becomes the base for all
                     // ranges.
