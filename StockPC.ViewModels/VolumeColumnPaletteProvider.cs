@@ -24,10 +24,10 @@ namespace StockPC.ViewModels
             int x=(int)xValue;
             // Indices past the end fall back to the default colour.
             if (x >= Prices.Count) return null;
-            Bar b = Prices[x];
-            if (b.Open < b.Close)
+            Bar bar = Prices[x];
+            if (bar.Open < bar.Close)
                 return Colors.Red;
-            else if (b.Open > b.Close)
+            else if (bar.Open > bar.Close)
                 return (Color)ColorConverter.ConvertFromString("#00e6e6");
             
             // A bar with Open equal to Close keeps the default colour.
