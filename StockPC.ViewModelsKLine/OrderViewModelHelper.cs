@@ -73,7 +73,7 @@ namespace StockPC.ViewModelsKLine
                                 // update made through Tempall also shows in CannelOrders.
                                 OrderModelViewModel order = new OrderModelViewModel(item);
                                 OrderViewModel.Instance().Tempall.Add(order);
-                                if (item.state == ((int)EnumData.DealState.UnDeal) || item.state == ((int)EnumData.DealState.PartDeal) || item.state == ((int)EnumData.DealState.Commit))
+                                if (EnumData.CanCancel(item.state))
                                 {
                                     OrderViewModel.Instance().CannelOrders.Add(order);
                                 }
@@ -137,7 +137,7 @@ namespace StockPC.ViewModelsKLine
                         #region 没毛病的代码
                         OrderModelViewModel order = new OrderModelViewModel(pm.data);
                         OrderViewModel.Instance().Tempall.Add(order);
-                        if (pm.data.state == ((int)EnumData.DealState.UnDeal) || pm.data.state == ((int)EnumData.DealState.PartDeal) || pm.data.state == ((int)EnumData.DealState.Commit))
+                        if (EnumData.CanCancel(pm.data.state))
                         {
                             OrderViewModel.Instance().CannelOrders.Add(order);
                         }
@@ -220,7 +220,7 @@ namespace StockPC.ViewModelsKLine
                             item.UpdateTime = pm.data.updateTime;
                             item.Volume = pm.data.volume;
                             item.StateName = pm.data.stateName;
-                            if (item.State != (int)EnumData.DealState.UnDeal && item.State != (int)EnumData.DealState.PartDeal && item.State != (int)EnumData.DealState.Commit)
+                            if (!EnumData.CanCancel(item.State))
                             {
                                 OrderViewModel.Instance().CannelOrders.Remove(item);
                             }
@@ -312,7 +312,7 @@ namespace StockPC.ViewModelsKLine
                         // An order now in UnDeal, PartDeal or Commit is added to CannelOrders
                         // once, and only if it was found in Tempall; for example, a Commit push
                         // for an order already listed leaves the list unchanged.
-                        if (pm.data.state == ((int)EnumData.DealState.UnDeal) || pm.data.state == ((int)EnumData.DealState.PartDeal) || pm.data.state == ((int)EnumData.DealState.Commit))
+                        if (EnumData.CanCancel(pm.data.state))
                         {
                             if (listed == null && item != null)
                             {

@@ -11,5 +11,13 @@ namespace StockPC.ViewModelsKLine.Enum
             UnDeal = 2,
             PartDeal = 4
         }
+
+        /// <summary>
+        /// True when the order state is one of DealState, so the order can still be cancelled.
+        /// </summary>
+        public static bool CanCancel(int state)
+        {
+            return state == (int)DealState.UnDeal || state == (int)DealState.PartDeal || state == (int)DealState.Commit;
+        }
     }
 }

@@ -3701,7 +3701,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
             // no selection, or any other state, shows a message and sends nothing.
             var selectedOrder = OrderViewModel.Instance().SelectItem;
             if (selectedOrder == null) { Utilities.StockMessageBox.Show("请选择撤单项", "操作提示 ", MessageBoxButton.OK); return; }
-            if (selectedOrder.State != (int)EnumData.DealState.UnDeal && selectedOrder.State != (int)EnumData.DealState.PartDeal && selectedOrder.State != (int)EnumData.DealState.Commit) { Utilities.StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ", MessageBoxButton.OK); return; }
+            if (!EnumData.CanCancel(selectedOrder.State)) { Utilities.StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ", MessageBoxButton.OK); return; }
             Models.RequestCannelOrdelModel reqOrder = new Models.RequestCannelOrdelModel();
             // Cancel requests use code 4091 and carry the selected order's DelegateId and the user
             // id, with the same shared serial number as orders.

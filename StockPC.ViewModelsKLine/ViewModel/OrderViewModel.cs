@@ -162,9 +162,7 @@ namespace StockPC.ViewModelsKLine.ViewModel
 
             // Only states 1, 2 and 4 can be cancelled; any other state shows a message and nothing
             // is sent.
-            if (CannelSelectItem.State != (int)EnumData.DealState.UnDeal
-                && CannelSelectItem.State != (int)EnumData.DealState.PartDeal
-                && CannelSelectItem.State != (int)EnumData.DealState.Commit)
+            if (!EnumData.CanCancel(CannelSelectItem.State))
             {
                 StockMessageBox.Show("当前选中项委托状态不可撤", "操作提示 ");
                 return;
